@@ -1,0 +1,10 @@
+namespace VisiMath.Collisions
+{
+    public class Grid3D
+    {
+        public Grid3D()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using VisiMath.Collisions;
+
+namespace VisiMath.Collisions
+{
+    public class LinkedCells
+    {
+        public LinkedCells()
+        {
+
+        }
+    }
+}
