@@ -10,14 +10,14 @@ namespace VisimRenderGL
     /// </summary>
     class GLIndexBuffer: IndexBuffer
     {
-        public GLIndexBuffer(int count, bool cache = false, ResourceUsage usage = ResourceUsage.Default) :
+        public GLIndexBuffer(int count, bool cache = false, ResourceUsage usage = ResourceUsage.Static) :
             base(count, cache, usage)
         {
         }
         /// <summary>
         /// The cache argument is ignored: this constructor always passes false to the base class.
         /// </summary>
-        public GLIndexBuffer(int []indices, bool cache = false, ResourceUsage usage = ResourceUsage.Default) :
+        public GLIndexBuffer(int []indices, bool cache = false, ResourceUsage usage = ResourceUsage.Static) :
             base(indices, false, usage)
         {
         }

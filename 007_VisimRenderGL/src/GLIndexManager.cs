@@ -8,7 +8,7 @@ namespace VisimRenderGL
 {
     class GLIndexManager: IndexBufferManager
     {
-        public override IIndexBuffer CreateBuffer(int[] indices, ResourceUsage usage = ResourceUsage.Default)
+        public override IIndexBuffer CreateBuffer(int[] indices, ResourceUsage usage = ResourceUsage.Static)
         {
             try
             {

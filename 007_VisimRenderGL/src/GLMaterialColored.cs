@@ -18,7 +18,7 @@ namespace VisimRenderGL
 
         public GLMaterialColored(string name, ref StandardColorValues values)
         {
-            _materialType = RenderMaterialType.StandardColored;
+            _materialType = RenderMaterialType.Colored;
 
             this.Name = name;
             ColorValues = values;
@@ -72,7 +72,7 @@ namespace VisimRenderGL
             {
                 case MaterialElement.Ambient: return true;
                 case MaterialElement.Diffuse: return true;
-                case MaterialElement.Emissive: return true;
+                case MaterialElement.Emmissive: return true;
                 case MaterialElement.Specular: return true;
             }
             return false;
@@ -89,7 +89,7 @@ namespace VisimRenderGL
             {
                 case MaterialElement.Ambient: return ColorValues.Ambient;
                 case MaterialElement.Diffuse: return ColorValues.Diffuse;
-                case MaterialElement.Emissive: return ColorValues.Emissive;
+                case MaterialElement.Emmissive: return ColorValues.Emissive;
                 case MaterialElement.Specular: return ColorValues.Specular;
             }
             return ColorByte.White;
@@ -106,7 +106,7 @@ namespace VisimRenderGL
             {
                 case MaterialElement.Ambient: ColorValues.Ambient = color; break;
                 case MaterialElement.Diffuse: ColorValues.Diffuse = color; break;
-                case MaterialElement.Emissive: ColorValues.Emissive = color; break;
+                case MaterialElement.Emmissive: ColorValues.Emissive = color; break;
                 case MaterialElement.Specular: ColorValues.Specular = color; break;
             }
             CalcValues();

@@ -26,7 +26,7 @@ namespace VisimRenderGL
                 // An alpha texture turns HasAlpha on; a texture without alpha never turns it off.
                 tex.AddReference(this);
             }
-            _materialType = RenderMaterialType.TexturedColor;
+            _materialType = RenderMaterialType.Textured;
         }
 
         public override IRenderMaterial CreateCopy(string newname)

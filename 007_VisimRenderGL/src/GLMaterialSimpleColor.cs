@@ -18,7 +18,7 @@ namespace VisimRenderGL
 
         public GLMaterialSimpleColor(string name, ColorByte col)
         {
-            _materialType = RenderMaterialType.SimpleColored;
+            _materialType = RenderMaterialType.Simple;
             this.Name = name;
             MyColor = col;
             // HasAlpha is set only here. SetColorElement and ReadXml can change the alpha later

@@ -48,7 +48,7 @@ namespace VisimRenderGL
 		public override Bitmap GetBitmap()
 		{
 			// Only RGBA8888 can be read into a 32-bit bitmap; other formats return null.
-			if (_format != TextureFormat.RGBA8888) {
+			if (_format != TextureFormat.RGBA) {
 				VisimBox.Console.DebugLine("Unsupported type of texture format!");
 				return null;
 			}

@@ -13,22 +13,22 @@ namespace VisimRenderGL
     class GLVertexBuffer: VertexBuffer
     {
         #region Public constructors
-        public GLVertexBuffer(Type vertexType, int count, ResourceUsage usage = ResourceUsage.Default):
+        public GLVertexBuffer(Type vertexType, int count, ResourceUsage usage = ResourceUsage.Static):
             base(vertexType, count, false, usage)
         {
         }
 
-        public GLVertexBuffer(Type vertexType, int count, bool usecache = false, ResourceUsage usage = ResourceUsage.Default):
+        public GLVertexBuffer(Type vertexType, int count, bool usecache = false, ResourceUsage usage = ResourceUsage.Static):
             base(vertexType, count, usecache, usage)
         {
         }
 
-        public GLVertexBuffer(IVertex[] values, bool cache = false, bool useArrayAsCache = false, ResourceUsage usage = ResourceUsage.Default): 
+        public GLVertexBuffer(IVertex[] values, bool cache = false, bool useArrayAsCache = false, ResourceUsage usage = ResourceUsage.Static): 
             base(values, cache, useArrayAsCache, usage)
         {
         }
 
-        public GLVertexBuffer(ICollection<IVertex> values, bool cache = false, ResourceUsage usage = ResourceUsage.Default):
+        public GLVertexBuffer(ICollection<IVertex> values, bool cache = false, ResourceUsage usage = ResourceUsage.Static):
             base(values, cache, usage)
         {
         }
@@ -36,7 +36,7 @@ namespace VisimRenderGL
 		/// <summary>
 		/// Takes the vertex type from the first element, so an empty array cannot be used here.
 		/// </summary>
-		public GLVertexBuffer(IVertexArray varray, bool cache = false, ResourceUsage usage = ResourceUsage.Default) :
+		public GLVertexBuffer(IVertexArray varray, bool cache = false, ResourceUsage usage = ResourceUsage.Static) :
 			base(usage)
 		{
             VertexType = varray[0].GetType();
@@ -100,9 +100,9 @@ namespace VisimRenderGL
         {
             switch (usage)
             {
-                case ResourceUsage.Default: return BufferUsageHint.StaticDraw;
+                case ResourceUsage.Static: return BufferUsageHint.StaticDraw;
                 case ResourceUsage.Dynamic: return BufferUsageHint.DynamicDraw;
-                case ResourceUsage.Stream: return BufferUsageHint.StreamDraw;
+                case ResourceUsage.Streamed: return BufferUsageHint.StreamDraw;
 				
 				case ResourceUsage.WritedOnce_ReadRepeatedly: return BufferUsageHint.DynamicRead;
 				case ResourceUsage.WritedOnce_ReadNever: return BufferUsageHint.StreamRead;

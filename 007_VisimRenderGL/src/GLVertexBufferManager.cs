@@ -30,7 +30,7 @@ namespace VisimRenderGL
             GL.BindBuffer(BufferTarget.ArrayBuffer, 0);
         }
 
-        public override IVertexBuffer CreateBuffer(IVertexArray varray, ResourceUsage usage = ResourceUsage.Default)
+        public override IVertexBuffer CreateBuffer(IVertexArray varray, ResourceUsage usage = ResourceUsage.Static)
         {
             IVertexBuffer rb;
             try

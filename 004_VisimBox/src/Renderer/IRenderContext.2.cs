@@ -14,7 +14,7 @@ namespace VisimBox.Renderer
   /// <summary>
   /// Basisklasse für alle Rendering Kontexte, bietet Methoden zum Zeichnen auf dem Bildschirm
   /// </summary>
-  public interface IRenderContext : IDisposable
+  public partial interface IRenderContext : IDisposable
   {
     #region Allgemein
 

@@ -42,6 +42,7 @@ namespace VisimBox.Renderer
         GRAY,   //8 bit - white to foat / black to 0
         LA4,    //16 bit - 8bit white to black + 8bit alpha
         FLOAT,  //floating point
+        ARGB,   //32 bit - 8 bits for each - alpha first
     }
 
     /// <summary>

@@ -1331,7 +1331,7 @@ namespace VisimBox.Renderer
       Bitmap bitmap = GetScreenShot();
       if (bitmap == null)
       {
-        VisimBox.Diagnostics.Console.DebugLine("Screenshot saving failed!");
+        VisimBox.Console.DebugLine("Screenshot saving failed!");
       }
       else
       {
@@ -1339,7 +1339,7 @@ namespace VisimBox.Renderer
         // disposed.
         bitmap.Save(filename, imgformat);
         bitmap.Dispose();
-        VisimBox.Diagnostics.Console.WriteLine("Screenshot " + filename + "saved.");
+        VisimBox.Console.WriteLine("Screenshot " + filename + "saved.");
       }
     }
 

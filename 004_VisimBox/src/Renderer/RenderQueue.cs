@@ -146,7 +146,7 @@ namespace VisimBox.Renderer
                 LightManager lm = args.Renderer.LightMan;
                 // Unlit and simple textured materials turn lighting off; the others pick lights
                 // from the bounding object, or from the center when there is none.
-                if (item.Material.MaterialType != RenderMaterialType.Unlit &&
+                if (item.Material.MaterialType != RenderMaterialType.Simple &&
                     item.Material.MaterialType != RenderMaterialType.SimpleTextured)
                 {
                     lm.EnableLighting(true);

@@ -2,7 +2,6 @@ using System;
 
 using VisiMath;
 
-using VisimBox.Shared;
 using VisimBox.Resources;
 
 namespace VisimBox.Renderer

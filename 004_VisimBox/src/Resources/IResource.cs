@@ -35,7 +35,11 @@ namespace VisimBox.Resources
         ReadOnly, //Can only read, cannot render to it
         WriteOnly, // Can only write, cannot read it
         StreamedRead,
-        StreamedWrite
+        StreamedWrite,
+        WritedOnce_ReadRepeatedly, //filled once, read back often
+        WritedOnce_ReadNever, //filled once, only drawn
+        WritedRepeatedly_ReadRepeatedly, //filled and read back often
+        WritedStreamed_ReadNever //streamed in, only drawn
     }
 
     public interface IResource : IDisposable

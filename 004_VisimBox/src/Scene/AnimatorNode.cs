@@ -1,4 +1,3 @@
-using VisimBox.Shared;
 using System.Xml;
 
 namespace VisimBox.Scene

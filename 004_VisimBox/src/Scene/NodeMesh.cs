@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using VisimBox.Shared;
 using VisimBox.Resources;
 using System.ComponentModel;
 using VisimBox.Renderer.RenderObjects;

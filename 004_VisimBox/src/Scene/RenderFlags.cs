@@ -21,6 +21,10 @@ namespace VisimBox.Scene
         PhysicalBody    = 1 << 12,
         PhysicalCollision = 1 << 13,
         PhysicalObject  = 1 << 14,
+        /// <summary>
+        /// Draws the scene with the bounding volumes of its nodes.
+        /// </summary>
+        ShowBoundingVolumes = Normal | BoundingObject,
 
         /// <summary>
         /// All sets every bit, including the unnamed bits 0-3, 11 and 15-63, so tests against it
