@@ -247,5 +247,44 @@ namespace EarthAttacks
 
             return base.TimeTick(time);
         }
+
+        /// <summary>
+        /// Adds a contact for each pair of planets and each planet and the big body that touch,
+        /// judged by the squared distances and directions cached by TimeTick. Fills the list from
+        /// index on, never past its end, and returns how many contacts were added.
+        /// </summary>
+        public int AddContact(List<PhysicalContact> List, int index)
+        {
+            int added = 0;
+            for (int i = 0; i < EarthCount; i++)
+            {
+                PhysSphere e1 = EarthList[i];
+                // The last column is the big body.
+                for (int j = i + 1; j <= EarthCount; j++)
+                {
+                    bool target = j == EarthCount;
+                    float dist = Distances[i, j];
+                    if (dist >= (target ? EarthTargetRadiusSq : EarthRadiusesSq)) continue;
+                    if (index == List.Count) return added;
+
+                    PhysSphere e2 = target ? Asteroid : EarthList[j];
+                    float d = (float)Math.Sqrt(dist);
+                    // Directions point from the planet to the other body; the normal points from
+                    // the second body toward the first.
+                    Vector3 normal = new Vector3(Directions[i, j], -1.0f / d);
+
+                    PhysicalContact contact = List[index];
+                    contact.SetBodyData(e1, e2, e1.Material.DynamicFriction * e2.Material.DynamicFriction,
+                        e1.Material.Restitution * e2.Material.Restitution);
+                    contact.ContactNormal = normal;
+                    // The point on the planet's surface facing the other body.
+                    contact.ContactPoint1 = e1.Position - new Vector3(normal, EarthRadius);
+                    contact.Penetration = (target ? EarthTargetRadius : EarthRadiuses) - d;
+                    index++;
+                    added++;
+                }
+            }
+            return added;
+        }
     }
 }

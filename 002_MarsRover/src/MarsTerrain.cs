@@ -214,7 +214,7 @@ namespace MarsRover
             string str = String.Format("Terrain built in {0}\nUnique boulders in {1}\nBoulder placement in {2}\nCollision build {3}\nTotal time {4}", time1 / 1000, (time2 - time1) / 1000, (time3 - time2) / 1000, (time4 - time3) / 1000, time4 / 1000);
             VisimBox.Console.MessageBox(str);
 
-            IndexedMesh spheremesh = GeoFactory.CreateSphere<TexturedVertex>(new Vector3(0), 1, ref BounceSphere, 0.5f);
+            IndexedMesh spheremesh = GeoFactory.CreateSphere<TexturedVertex>(new Vector3(0), 1, out BounceSphere, 0.5f);
             SphereMat = mat;
             SphereMesh = mm.Create(spheremesh, null);
             mm.Add("spheremesh", SphereMesh);

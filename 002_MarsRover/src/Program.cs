@@ -4,7 +4,6 @@ using VisimBox.Renderer;
 using VisimBox.Scene;
 using VisiMath.Geometry;
 
-using VisimBox.Renderer.Scene;
 using VisimBox.Renderer.RenderObjects;
 using VisiMath;
 

@@ -503,7 +503,7 @@ namespace VisiMath
 				                    (m01 + m10) * invSqual,
 				                    (m02 + m20) * invSqual,
 				                    (m21 - m12) * invSqual);
-				} else if (m11 > m12)
+				} else if (m11 > m22)
 				 {
 						squal = 2.0f * (float)Math.Sqrt (1.0f + m11 - m00 - m22);
 						invSqual = 1.0f / squal;
@@ -532,7 +532,7 @@ namespace VisiMath
 		/// <returns></returns>
 		public static Quaternion CreateFromMatrix(ref Matrix3 matrix)
 		{
-			return CreateFromMatrix(matrix.m00,matrix.m01,matrix.m02,matrix.m10,matrix.m11,matrix.m12,matrix.m20,matrix.m21,matrix.m22);
+			return CreateFromMatrix(matrix.m00,matrix.m10,matrix.m20,matrix.m01,matrix.m11,matrix.m21,matrix.m02,matrix.m12,matrix.m22);
 		}
 		
 		/// <summary>
@@ -542,7 +542,7 @@ namespace VisiMath
 		/// <returns></returns>
 		public static Quaternion CreateFromMatrix(ref Matrix4 matrix)
 		{
-			return CreateFromMatrix(matrix.m00,matrix.m01,matrix.m02,matrix.m10,matrix.m11,matrix.m12,matrix.m20,matrix.m21,matrix.m22);
+			return CreateFromMatrix(matrix.m00,matrix.m10,matrix.m20,matrix.m01,matrix.m11,matrix.m21,matrix.m02,matrix.m12,matrix.m22);
 		}
 		
 		

@@ -72,7 +72,7 @@ namespace SymeNia {
         /// <summary>
         /// Current light type (chosen by radio buttons)
         /// </summary>
-        protected LightTypes _SelectedLightType = LightTypes.DirectionalLight;
+        protected LightTypes _SelectedLightType = LightTypes.Directional;
         /// <summary>
         /// Light manipulated by this class
         /// </summary>
@@ -414,14 +414,14 @@ namespace SymeNia {
         /// <returns></returns>
         private LightTypes GetTypeFromRadio() {
             // Only one button in the group can be checked. When none is checked, the result falls
-            // back to AmbientLight.
+            // back to Ambient.
             if ( radioButtonCone.Checked )
-                return LightTypes.ConicalLight;
+                return LightTypes.Spot;
             if ( radioButtonDir.Checked )
-                return LightTypes.DirectionalLight;
+                return LightTypes.Directional;
             if ( radioButtonPoint.Checked )
-                return LightTypes.PointLight;
-            return LightTypes.AmbientLight;
+                return LightTypes.Position;
+            return LightTypes.Ambient;
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace SymeNia {
         private void EnableFromType( LightTypes ltype ) {
             // An unknown type leaves every control's enabled state as it was.
             switch ( ltype ) {
-                case LightTypes.AmbientLight:
+                case LightTypes.Ambient:
                     // An ambient light uses only its ambient color, so every other field is
                     // disabled.
                     colorEditingDiffuse.Enabled = false;
@@ -442,7 +442,7 @@ namespace SymeNia {
                     numericUpDownIntensity.Enabled = false;
                     vectorEditingAtt.Enabled = false;
                     break;
-                case LightTypes.DirectionalLight:
+                case LightTypes.Directional:
                     colorEditingDiffuse.Enabled = true;
                     colorEditingSpecular.Enabled = true;
                     // Direction and position depend on the type and also on EnablePosAndDir; a
@@ -453,7 +453,7 @@ namespace SymeNia {
                     numericUpDownIntensity.Enabled = false;
                     vectorEditingAtt.Enabled = false;
                     break;
-                case LightTypes.PointLight:
+                case LightTypes.Position:
                     colorEditingDiffuse.Enabled = true;
                     colorEditingSpecular.Enabled = true;
                     vectorEditingDir.Enabled = false;
@@ -462,7 +462,7 @@ namespace SymeNia {
                     numericUpDownIntensity.Enabled = false;
                     vectorEditingAtt.Enabled = true;
                     break;
-                case LightTypes.ConicalLight:
+                case LightTypes.Spot:
                     colorEditingDiffuse.Enabled = true;
                     colorEditingSpecular.Enabled = true;
                     vectorEditingDir.Enabled = _EnablePosAndDir;

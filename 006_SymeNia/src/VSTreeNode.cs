@@ -1,6 +1,6 @@
 using System.Windows.Forms;
-using CytetorBox;
-using CytetorBox.Scene;
+using VisimBox;
+using VisimBox.Scene;
 
 namespace SymeNia
 {

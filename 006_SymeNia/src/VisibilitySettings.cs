@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CytetorBox;
-using CytetorBox.Scene;
+using VisimBox;
+using VisimBox.Scene;
 
 namespace SymeNia
 {
@@ -389,26 +389,26 @@ namespace SymeNia
             // Starts from zero, so with every box unchecked the renderer gets a mask of 0.
             RenderFlags flags = 0;
 
-            if (cbVisual.Checked) flags |= RenderFlags.AbstractList;
-            // Both the hierarchy nodes and the links boxes set HierarchyLines, so that bit stays
+            if (cbVisual.Checked) flags |= RenderFlags.Normal;
+            // Both the hierarchy nodes and the links boxes set HierarchyNode, so that bit stays
             // on while either one is checked.
-            if (cbHierarchy.Checked) flags |= RenderFlags.HierarchyLines;
-            if (cbLinks.Checked) flags |= RenderFlags.HierarchyLines;
-            if (cbRigids.Checked) flags |= RenderFlags.PhysicsDebug;
-            if (cbStaticCol.Checked) flags |= RenderFlags.StaticCollisionDebug;
-            if (cbPhysCol.Checked) flags |= RenderFlags.PhysicsCollisionDebug;
-            if (cbCameras.Checked) flags |= RenderFlags.CamerasAndFrames;
-            if (cbLights.Checked) flags |= RenderFlags.Lights;
-            if (cbAreas.Checked) flags |= RenderFlags.AreasOfEffect;
-            if (cbUser.Checked) flags |= RenderFlags.UserCode;
-            if (cbBound.Checked) flags |= RenderFlags.EmptyBBoxes;
+            if (cbHierarchy.Checked) flags |= RenderFlags.HierarchyNode;
+            if (cbLinks.Checked) flags |= RenderFlags.HierarchyNode;
+            if (cbRigids.Checked) flags |= RenderFlags.PhysicalBody;
+            if (cbStaticCol.Checked) flags |= RenderFlags.PhysicalCollision;
+            if (cbPhysCol.Checked) flags |= RenderFlags.PhysicalObject;
+            if (cbCameras.Checked) flags |= RenderFlags.Camera;
+            if (cbLights.Checked) flags |= RenderFlags.Light;
+            if (cbAreas.Checked) flags |= RenderFlags.AreaOfEfect;
+            if (cbUser.Checked) flags |= RenderFlags.DataObject;
+            if (cbBound.Checked) flags |= RenderFlags.BoundingObject;
             // The main context takes the mask as a ulong, so the enum value is cast before it is
             // assigned.
             ulong l = (ulong)flags;
 
             // Takes effect at once on the shared engine instance; nothing is stored in this
             // control.
-            CytetorEngine.Instance.Renderer.MainContext.RenderFlags = l;
+            VisimEngine.Instance.Renderer.MainContext.RenderFlags = l;
  
         }
 

@@ -2,7 +2,6 @@ using System;
 using VisimBox.Renderer;
 using OpenTK.Graphics.OpenGL;
 using VisimBox.Resources;
-using VisimBox.Utils;
 
 namespace VisimRenderGL
 {

@@ -84,14 +84,14 @@ namespace VisimRenderGL
 			diffuse = Diffuse.GetFloats();
 			specular = Specular.GetFloats();
 
-			if (LightType == LightTypes.positional || LightType == LightTypes.spot)
+			if (LightType == LightTypes.Position || LightType == LightTypes.Spot)
 			{
 				position[0] = Position.X;
 				position[1] = Position.Y;
 				position[2] = Position.Z;
 			}
 			
-			if (LightType == LightTypes.directional || LightType == LightTypes.spot)
+			if (LightType == LightTypes.Directional || LightType == LightTypes.Spot)
 			{
 				direction[0] = Direction.X;
 				direction[1] = Direction.Y;
@@ -131,7 +131,7 @@ namespace VisimRenderGL
 				_typeChanged = false;
 			}
 			switch (LightType) {
-				case LightTypes.ambient:
+				case LightTypes.Ambient:
 					{
 					GL.Light(name, LightParameter.Ambient, ambient);
 					GL.Light(name, LightParameter.Diffuse, zeroes);
@@ -147,7 +147,7 @@ namespace VisimRenderGL
 					GL.Light(name, LightParameter.Position, zeroes);
 					break;
 					}
-				case LightTypes.directional:
+				case LightTypes.Directional:
 					{
 					GL.Light(name, LightParameter.Ambient, ambient);
 					GL.Light(name, LightParameter.Diffuse, diffuse);
@@ -164,7 +164,7 @@ namespace VisimRenderGL
 					GL.Light(name, LightParameter.Position, direction); // wtf... :-( ale je to tak, ze ve svetech se podle tohto direction urci smer
 					break;
 					}
-				case LightTypes.positional:
+				case LightTypes.Position:
 					{
 					GL.Light(name, LightParameter.Ambient, ambient);
 					GL.Light(name, LightParameter.Diffuse, diffuse);
@@ -178,7 +178,7 @@ namespace VisimRenderGL
 					GL.Light(name, LightParameter.Position, position);
 					break;
 					}
-				case LightTypes.spot:
+				case LightTypes.Spot:
 					{
 					GL.Light(name, LightParameter.Ambient, ambient);
 					GL.Light(name, LightParameter.Diffuse, diffuse);
@@ -206,14 +206,14 @@ namespace VisimRenderGL
 		{	
 			{
 				string tt = reader["type"];
-				if (tt == LightTypes.ambient.ToString()) LightType = LightTypes.ambient;
-				else if (tt == LightTypes.directional.ToString()) LightType = LightTypes.directional;
-				else if (tt == LightTypes.positional.ToString()) LightType = LightTypes.positional;
-				else if (tt == LightTypes.spot.ToString()) LightType = LightTypes.spot;
+				if (tt == LightTypes.Ambient.ToString()) LightType = LightTypes.Ambient;
+				else if (tt == LightTypes.Directional.ToString()) LightType = LightTypes.Directional;
+				else if (tt == LightTypes.Position.ToString()) LightType = LightTypes.Position;
+				else if (tt == LightTypes.Spot.ToString()) LightType = LightTypes.Spot;
 				else {
 					VisimBox.Console.WriteLine("GLLight ReadXML: unknown type of light, assuming ambient");
 					// Unknown or missing type falls back to ambient rather than failing the load.
-					LightType = LightTypes.ambient;
+					LightType = LightTypes.Ambient;
 				}
 
 				_Name = reader["name"];

@@ -77,20 +77,20 @@ namespace VisimRenderGL
 		protected override ILight CreateAmbient(ColorByte color)
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.ambient;
+			l.LightType = LightTypes.Ambient;
 			l.Ambient = color;
 			return l;
 		}
 		protected override ILight CreateDirectional()
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.directional;
+			l.LightType = LightTypes.Directional;
 			return l;
 		}
 		protected override ILight CreateDirectional(Vector3 direction, ColorByte ambient, ColorByte diffuse, ColorByte specular)
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.directional;
+			l.LightType = LightTypes.Directional;
 			l.Direction = direction;
 			l.Ambient = ambient;
 			l.Diffuse = diffuse;
@@ -100,13 +100,13 @@ namespace VisimRenderGL
 		protected override ILight CreatePositional()
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.positional;
+			l.LightType = LightTypes.Position;
 			return l;
 		}
 		protected override ILight CreatePositional(Vector3 position, ColorByte ambient, ColorByte diffuse, ColorByte specular)
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.positional;
+			l.LightType = LightTypes.Position;
 			l.Position = position;
 			l.Ambient = ambient;
 			l.Diffuse = diffuse;
@@ -116,13 +116,13 @@ namespace VisimRenderGL
 		protected override ILight CreateSpot()
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.spot;
+			l.LightType = LightTypes.Spot;
 			return l;
 		}
 		protected override ILight CreateSpot(Vector3 position, Vector3 direction, float angle, ColorByte ambient, ColorByte diffuse, ColorByte specular)
 		{
 			ILight l = new GLLight();
-			l.LightType = LightTypes.spot;
+			l.LightType = LightTypes.Spot;
 			l.Position = position;
 			l.Direction = direction;
 			l.Ambient = ambient;

@@ -1,6 +1,6 @@
 using System.Xml;
 
-using VisimMath;
+using VisiMath;
 using VisimBox;
 using VisimBox.Renderer;
 using OpenTK.Graphics.OpenGL;
@@ -15,6 +15,8 @@ namespace VisimRenderGL
     /// </summary>
     class GLMaterialColoredTex : GLMaterialColored, IResourceConsumer
     {
+        Texture Tex;
+
         public GLMaterialColoredTex(string name, ref StandardColorValues values, Texture tex)
             : base(name, ref values)
         {

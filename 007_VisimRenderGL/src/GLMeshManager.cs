@@ -16,7 +16,7 @@ namespace VisimRenderGL
             // its elements are taken to share one type.
             if (VertexType != null && vertices[0].GetType() != VertexType)
             {
-                VisiMath.VertexFactory.CopyVertexArray(VertexType, vertices, ref newvert);
+                VisiMath.VertexFactory.CopyVertexArray(VertexType, vertices, out newvert);
             }
             else
                 newvert = vertices;

@@ -16,7 +16,6 @@ using OpenTK.Platform;
 
 
 using System.Windows.Forms;
-using VisimBox.Renderer.Render3D;
 
 
 namespace VisimRenderGL
@@ -474,6 +473,7 @@ namespace VisimRenderGL
             switch (type)
             {
                 case PrimitiveTypes.TriangleList:
+                case PrimitiveTypes.IndexedTriangleList:
                     bm = BeginMode.Triangles;
                     vertperelement = 3;
                     break;
@@ -486,6 +486,7 @@ namespace VisimRenderGL
                     vertperelement = 3;
                     break;
                 case PrimitiveTypes.QuadList:
+                case PrimitiveTypes.IndexedQuadList:
                     bm = BeginMode.Quads;
                     vertperelement = 4;
                     break;
@@ -503,6 +504,8 @@ namespace VisimRenderGL
                     vertperelement = 2;
                     break;
                 case PrimitiveTypes.LinesList:
+                case PrimitiveTypes.IndexedLineList:
+                case PrimitiveTypes.LineList:
                     bm = BeginMode.Lines;
                     vertperelement = 2;
                     break;
@@ -516,6 +519,7 @@ namespace VisimRenderGL
                     vertperelement = 1;
                     break;
                 case PrimitiveTypes.Points:
+                case PrimitiveTypes.PointList:
                     bm = BeginMode.Points;
                     vertperelement = 1;
                     break;

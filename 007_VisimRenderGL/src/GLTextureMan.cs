@@ -37,7 +37,7 @@ namespace VisimRenderGL
 
             // The format is always recorded as ARGB because the bitmap was locked as 32bpp ARGB,
             // whatever its own pixel format.
-            GLTexture tex = new GLTexture(ID, bmp.Width, bmp.Height, TextureFormat.ARGB, name);
+            GLTexture tex = new GLTexture(ID, bmp.Width, bmp.Height, TextureFormat.ARGB, name, null);
 
             GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
             // Both filters are linear and no mipmaps are built, so the minification filter must

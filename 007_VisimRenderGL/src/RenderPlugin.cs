@@ -2,9 +2,8 @@ using System.Windows.Forms;
 
 using VisimBox;
 using VisimBox.Renderer;
-using VisimMath;
+using VisiMath;
 using VisimBox.Renderer.Render2D;
-using VisimBox.Renderer.Render3D;
 
 using OpenTK;
 using OpenTK.Graphics;

@@ -10,7 +10,7 @@ namespace VisiMath.Geometry
     /// Class for intersection and other operations with convex hull
     /// don't attempt to instantiate directly
     /// </summary>
-    public class ConvexHull : IndexedMesh, IVolumetric
+    public class ConvexHull : IndexedMesh, IVolumetric, IConvexObject, ISpatialIndex
     {
         /// <summary>
         /// Built only when needed; boxvalid marks whether it is current.

@@ -15,7 +15,7 @@ namespace VisiMath.Geometry
 		/// </summary>
 		public override IGeometry GetCopy()
 		{
-			return new Geometry.IndexedLines(this);
+			return new IndexedLines(this);
 		}
 
 		/// <summary>

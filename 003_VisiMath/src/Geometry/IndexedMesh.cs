@@ -95,7 +95,9 @@ namespace VisiMath.Geometry
             for (int i = 0; i < Vertices.Count; i++)
             {
                 // Normals must be zeroed first, because the loop below adds to them.
-                Vertices[i].Normal = new Vector3(0);
+                IVertex vert = Vertices[i];
+                vert.Normal = new Vector3(0);
+                Vertices[i] = vert;
             }
 
             //cache for each vertex - how many time its normals have been added
@@ -113,9 +115,11 @@ namespace VisiMath.Geometry
                     {
                         // Vertices[] may hand back a copy, so the normal is read, changed and
                         // written back.
-                        Vector3 tempnorm = Vertices[Indices[s][i + v]].Normal;
+                        IVertex vert = Vertices[Indices[s][i + v]];
+                        Vector3 tempnorm = vert.Normal;
                         tempnorm.Add(norm);
-                        Vertices[Indices[s][i + v]].Normal = tempnorm;
+                        vert.Normal = tempnorm;
+                        Vertices[Indices[s][i + v]] = vert;
                         indexcounts[Indices[s][i + v]]++;
                     }
                     // Moves i to the first index of the next face.
@@ -132,7 +136,9 @@ namespace VisiMath.Geometry
                 norm.Divide(indexcounts[i]);
                 // Normalising makes the division above not change the direction; it only scales.
                 norm.Normalize();
-                Vertices[i].Normal = norm;
+                IVertex vert = Vertices[i];
+                vert.Normal = norm;
+                Vertices[i] = vert;
             }
         }
 

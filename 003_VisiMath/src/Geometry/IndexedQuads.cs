@@ -509,7 +509,9 @@ namespace VisiMath.Geometry
             int t = 0;
             for (; t < (Vertices.Count); t++)
             {
-                Vertices[t].Normal = new Vector3(0);
+                IVertex vert = Vertices[t];
+                vert.Normal = new Vector3(0);
+                Vertices[t] = vert;
             }
             // each one counts how often was added to the normal. Then divide to normalize
             int[] count = new int[Vertices.Count];
@@ -533,9 +535,11 @@ namespace VisiMath.Geometry
                     k = 0;
                     for (; k < QuadSize; k++)
                     {
-                        a = Vertices[Indices[t][q + k]].Normal;
+                        IVertex vert = Vertices[Indices[t][q + k]];
+                        a = vert.Normal;
                         a.Add(tn);
-                        Vertices[Indices[t][q + k]].Normal = a;
+                        vert.Normal = a;
+                        Vertices[Indices[t][q + k]] = vert;
                         // A vertex shared by several faces averages their normals; true flat
                         // shading only results when each face has its own vertices.
                         count[Indices[t][q + k]]++;
@@ -552,7 +556,9 @@ namespace VisiMath.Geometry
                 // before normalizing.
                 a.Divide(count[t]);
                 a.Normalize();
-                Vertices[t].Normal = a;
+                IVertex vert = Vertices[t];
+                vert.Normal = a;
+                Vertices[t] = vert;
             }
         }
     }

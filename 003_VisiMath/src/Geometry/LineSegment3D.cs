@@ -1,7 +1,7 @@
 using System;
 using VisiMath.Collisions;
 using System.Xml;
-using VisiMath.Collisions.CollisionSolver;
+using static VisiMath.Collisions.CollisionSolver;
 
 #region LineSegment3D
 namespace VisiMath.Geometry {
@@ -39,9 +39,10 @@ namespace VisiMath.Geometry {
 				: base(typeof(PositionVertex), 2)
 			{
 				// Relies on the base constructor having filled both slots with vertices of the
-				// given type, so only their positions are written here.
-				Vertices[0].Position = first;
-				Vertices[1].Position = second;
+				// given type; each is replaced by a new one of that type at its position, since a
+				// write through the indexer would only change a copy.
+				Vertices[0] = Vertices[0].CreateNew(first);
+				Vertices[1] = Vertices[1].CreateNew(second);
 			}
 		#endregion
 

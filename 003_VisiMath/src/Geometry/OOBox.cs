@@ -54,9 +54,7 @@ namespace VisiMath.Geometry
 			for (int i = 0; i < 3; i++)
 			{
 				float distance = Line.Dot(ref Axes[i]);
-				// Arguments here are in (value, max, min) order as this helper is called. The same
-				// order is used elsewhere in this file.
-				MathTools.Clamp(ref distance, HalfSize[i], -HalfSize[i]);
+				MathTools.Clamp(ref distance, -HalfSize[i], HalfSize[i]);
 				target.AddScaled(ref Axes[i],distance);
 			}
 		}

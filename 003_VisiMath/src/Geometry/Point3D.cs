@@ -220,7 +220,7 @@ namespace VisiMath.Geometry
         }
         public bool ContainsLine(Vector3 line1, Vector3 line2)
         {
-            return MathTools.PointOnLineSegment(GetPosition(0), line1, line2);
+            return MathTools.PointOnLineSegment(line1, line2, GetPosition(0));
         }
         public bool ContainsLine(ref Vector3 line1, ref Vector3 line2)
         {

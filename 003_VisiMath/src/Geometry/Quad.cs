@@ -38,10 +38,10 @@ namespace VisiMath.Geometry
 		}
 		public Quad (Vector3 first, Vector3 second, Vector3 third, Vector3 fourth)  : this ()
 		{
-			Vertices [0].Position = first;
-			Vertices [1].Position = second;
-			Vertices [2].Position = third;
-			Vertices [3].Position = fourth;
+			Vertices [0] = Vertices [0].CreateNew (first);
+			Vertices [1] = Vertices [1].CreateNew (second);
+			Vertices [2] = Vertices [2].CreateNew (third);
+			Vertices [3] = Vertices [3].CreateNew (fourth);
 		}
 		public Quad (IVertexArray vert) : base (vert)
 		{
@@ -261,7 +261,12 @@ namespace VisiMath.Geometry
 			// The normal of triangle 0-1-2 is applied to all four corners, which assumes the quad
 			// is planar.
 			Vector3 normal = MathTools.CalcTriNormal (Vertices[0].Position, Vertices[1].Position, Vertices[2].Position,true);
-			for (int i=0; i<4; i++) Vertices [i].Normal = normal;
+			for (int i=0; i<4; i++)
+			{
+				IVertex v = Vertices [i];
+				v.Normal = normal;
+				Vertices [i] = v;
+			}
 		}
 		
 		#endregion

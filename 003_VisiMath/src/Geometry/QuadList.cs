@@ -348,7 +348,11 @@ namespace VisiMath.Geometry
                 // all four.
                 Vector3 normal  = MathTools.CalcTriNormal(Vertices[i * 4].Position, Vertices[i * 4 + 1].Position, Vertices[i * 4 + 2].Position, true);
                 for (int j = 0; j < 4; j++)
-                    Vertices[i * 4 + j].Normal = normal;
+                {
+                    IVertex v = Vertices[i * 4 + j];
+                    v.Normal = normal;
+                    Vertices[i * 4 + j] = v;
+                }
             }
         }
         #endregion

@@ -264,7 +264,7 @@ namespace VisiMath.Geometry
             Point3DList rval = new Point3DList(VertexType, 100);
             for (int i = 0; i < 100; i++)
             {
-                rval.Vertices[i].Position = Vector3.MoveInDirection(ref Origin,ref Direction,i);
+                rval.Vertices[i] = rval.Vertices[i].CreateNew(Vector3.MoveInDirection(ref Origin,ref Direction,i));
             }
             return rval;
         }
@@ -272,9 +272,9 @@ namespace VisiMath.Geometry
         public override LineList ToLines(System.Type VertexType, float quality = 0, int vertexlimit = 0)
         {
             LineList rval = new LineList(VertexType, 2);
-            rval.Vertices[0].Position = Origin;
+            rval.Vertices[0] = rval.Vertices[0].CreateNew(Origin);
             // The infinite ray is drawn as a segment 10000 units long.
-            rval.Vertices[1].Position = Vector3.MoveInDirection(ref Origin, ref Direction,10000);
+            rval.Vertices[1] = rval.Vertices[1].CreateNew(Vector3.MoveInDirection(ref Origin, ref Direction,10000));
             return rval;
         }
 

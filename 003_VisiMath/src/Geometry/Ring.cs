@@ -44,7 +44,7 @@ namespace VisiMath.Geometry
 		///<param name="segments">The number of rectangles to approximate the ring</param>
 		///<param name="angle">The angle of the ring in radians, up to two pi</param>
 		public Ring(Vector3 center, float radius, float height, float thickness, int segments = 10, float angle = 0)
-			: this(typeof(VertexFormats.NormalVertex), center, radius,height, thickness, segments, angle)
+			: this(typeof(NormalVertex), center, radius,height, thickness, segments, angle)
 		{}
 
 		///<summary>

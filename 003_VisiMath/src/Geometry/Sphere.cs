@@ -13,7 +13,7 @@ namespace VisiMath.Geometry
 	/// Sphere given by a center and radius; distance queries return 0 for any point inside, so the
 	/// solid ball counts, not just its surface.
 	/// </summary>
-	public class  Sphere   : BaseGeometry, IVolumetric, IConvexObject
+	public class  Sphere   : BaseGeometry, IVolumetric, IConvexObject, ISpatialIndex
 	{
 		#region Variables
 
@@ -76,7 +76,7 @@ namespace VisiMath.Geometry
 		}
 		public override float Distance(IGeometry obj)
 		{
-			float dist = base.Distance (obj);
+			float dist = obj.Distance (_Center);
 			if (dist < Radius) return 0;
 			return dist-Radius;
 		}

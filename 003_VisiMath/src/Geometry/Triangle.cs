@@ -55,9 +55,9 @@ namespace VisiMath.Geometry
         public Triangle(Vector3 first,Vector3 second, Vector3 third)
             : this()
         {
-            Vertices[0].Position = first;
-            Vertices[1].Position = second;
-            Vertices[2].Position = third;
+            Vertices[0] = Vertices[0].CreateNew(first);
+            Vertices[1] = Vertices[1].CreateNew(second);
+            Vertices[2] = Vertices[2].CreateNew(third);
         }
 
         /// <summary>
@@ -314,7 +314,11 @@ namespace VisiMath.Geometry
             // it. Every vertex receives the same face normal.
             Vector3 x = MathTools.CalcTriNormal(Vertices[0].Position, Vertices[1].Position, Vertices[2].Position,true);
             for (int i = 0; i < 3; i++)
-                Vertices[i].Normal = x;
+            {
+                IVertex v = Vertices[i];
+                v.Normal = x;
+                Vertices[i] = v;
+            }
         }
     }
 

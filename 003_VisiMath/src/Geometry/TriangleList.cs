@@ -306,8 +306,11 @@ namespace VisiMath.Geometry
 									Vertices [i * 3].Position,
 									Vertices [i * 3 + 1].Position,
 									Vertices [i * 3 + 2].Position);
-							for (int j = 0; j < 3; j++)
-									Vertices [i * 3 + j].Normal = normal;
+							for (int j = 0; j < 3; j++) {
+									IVertex v = Vertices [i * 3 + j];
+									v.Normal = normal;
+									Vertices [i * 3 + j] = v;
+							}
 
 
 					}

@@ -325,6 +325,8 @@ namespace VisimBox.Renderer
                 Console.DebugLine("MaterialManager: load library - uncompatible version");
                 return false;
             }
+            // An empty library element has no end tag to read up to.
+            if (reader.IsEmptyElement) return true;
             while (reader.Read())
             {
                 // Any node that is not a Material start element ends the load with false,

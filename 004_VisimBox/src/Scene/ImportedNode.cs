@@ -70,12 +70,10 @@ namespace VisimBox.Scene
         public override void WriteInternalData(System.Xml.XmlWriter writer)
         {
             base.WriteInternalData(writer);
-            // FileName and FileFormat are written as attributes, while ReadInternalData matches
-            // elements with those names.
-            writer.WriteAttributeString("FileName", FileName);
+            writer.WriteElementString("FileName", FileName);
             if (FileFormat != null)
             {
-                writer.WriteAttributeString("FileFormat", FileFormat);
+                writer.WriteElementString("FileFormat", FileFormat);
             }
             if (ImportedSettings != null)
             {

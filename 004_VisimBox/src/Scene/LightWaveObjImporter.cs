@@ -445,37 +445,8 @@ namespace VisimBox.Scene
                     continue;
                 if (line.StartsWith("newmtl"))
                 {//adding new material
-                    // A material is stored only when the next "newmtl" starts, so the last entry
-                    // in the file is never added to the library.
-                    if (curmat != null)
-                    {//lets finish this one
-                        if (curmat.name == null)
-                        {
-                            Console.DebugLine("Unknamed material! Using name defaultimported");
-                            curmat.name = "defaultimported";
-                        }
-                        if (!MatLibrary.ContainsKey(curmat.name))
-                        {
-                            MatLibrary.Add(curmat.name, curmat);
-                        }
-                        else
-                        {
-                            Console.DebugLine("Material with the same name already in the library!");
-                            // A duplicate name gets the first free number appended, e.g. "wood"
-                            // becomes "wood0", then "wood1".
-                            int numbr = 0;
-                            string newname = curmat.name + numbr;
-                            while (MatLibrary.ContainsKey(newname))
-                            {
-                                numbr++;
-                                newname = curmat.name + numbr;
-                            }
-                            Console.DebugLine("Renamed to " + newname);
-                            curmat.name = newname;
-                            MatLibrary.Add(newname, curmat);
-
-                        }
-                    }
+                    // A material is stored when the next "newmtl" starts; the last one after the loop.
+                    StoreMaterial(curmat);
                     newmat = new OBJMat();
                     // Substring throws when the line is just "newmtl" with no name; the material
                     // then stays unnamed and is renamed when stored.
@@ -569,7 +540,7 @@ namespace VisimBox.Scene
                         Console.DebugLine("OBJ mat import - value without specified name! " + line);
                         continue;
                     }
-                    curmat.AmbientTexture = line.Substring(6);
+                    curmat.AmbientTexture = line.Substring(6).Trim();
                     continue;
                 }
                 if (line.StartsWith("map_Kd"))//diffuse texture
@@ -579,7 +550,7 @@ namespace VisimBox.Scene
                         Console.DebugLine("OBJ mat import - value without specified name! " + line);
                         continue;
                     }
-                    curmat.DiffuseTexture = line.Substring(6);
+                    curmat.DiffuseTexture = line.Substring(6).Trim();
                     continue;
                 }
                 if (line.StartsWith("map_Ks"))//specular texture
@@ -589,7 +560,7 @@ namespace VisimBox.Scene
                         Console.DebugLine("OBJ mat import - value without specified name! " + line);
                         continue;
                     }
-                    curmat.SpecularTexture = line.Substring(6);
+                    curmat.SpecularTexture = line.Substring(6).Trim();
                     continue;
                 }
                 if (line.StartsWith("map_bump"))//bumpt texture
@@ -614,8 +585,42 @@ namespace VisimBox.Scene
                 }
                 Console.WriteLine("OBJ material importer: " + line + " wasn't identified, ignoring");
             }
+            StoreMaterial(curmat);
             reader.Close();
             return true;
+        }
+
+        private void StoreMaterial(OBJMat curmat)
+        {
+            if (curmat != null)
+            {//lets finish this one
+                if (curmat.name == null)
+                {
+                    Console.DebugLine("Unknamed material! Using name defaultimported");
+                    curmat.name = "defaultimported";
+                }
+                if (!MatLibrary.ContainsKey(curmat.name))
+                {
+                    MatLibrary.Add(curmat.name, curmat);
+                }
+                else
+                {
+                    Console.DebugLine("Material with the same name already in the library!");
+                    // A duplicate name gets the first free number appended, e.g. "wood"
+                    // becomes "wood0", then "wood1".
+                    int numbr = 0;
+                    string newname = curmat.name + numbr;
+                    while (MatLibrary.ContainsKey(newname))
+                    {
+                        numbr++;
+                        newname = curmat.name + numbr;
+                    }
+                    Console.DebugLine("Renamed to " + newname);
+                    curmat.name = newname;
+                    MatLibrary.Add(newname, curmat);
+
+                }
+            }
         }
 
         /// <summary>

@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CytetorBox;
-using CytetorBox.Renderer;
-using CytetorBox.Scene;
+using VisimBox;
+using VisimBox.Renderer;
+using VisimBox.Scene;
 using VisiMath;
-using CytetorBoxControl;
+using VisimBoxControl;
 
 namespace SymeNia.ObjectCreation
 {
@@ -61,7 +61,7 @@ namespace SymeNia.ObjectCreation
             // an empty selection.
             if (checkBoxToRoot.Checked == true || Boss.SelectedNode == null)
             {
-                fatherNode = CytetorEngine.Instance.MainScene;
+                fatherNode = VisimEngine.Instance.MainScene;
             }
             else
             {
@@ -69,11 +69,11 @@ namespace SymeNia.ObjectCreation
             }
             CameraNode k = new CameraNode(cam);
             fatherNode.AddNode(k,textBoxName.Text);
-            CytetorBox.Console.WriteLine("New object "+k.XMLNodeName+" "+textBoxName.Text+ " created.");
+            VisimBox.Console.WriteLine("New object "+k.XMLNodeName+" "+textBoxName.Text+ " created.");
             // The scene is refreshed before the new node is selected, so the selection can find it
             // in the updated tree.
             Boss.UpdateSceneChange();
-            Boss.SelectNode(k);
+            Boss.SelectNode(k, false);
 
         }
          /// <summary>

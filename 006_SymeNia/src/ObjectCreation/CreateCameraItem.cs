@@ -1,8 +1,8 @@
-using CytetorBox;
-using CytetorBox.Scene;
-using CytetorBox.Renderer;
+using VisimBox;
+using VisimBox.Scene;
+using VisimBox.Renderer;
 using VisiMath;
-using CytetorBoxControl;
+using VisimBoxControl;
 
 
 namespace SymeNia.ObjectCreation

@@ -1,5 +1,4 @@
 using VisimBox.Scene;
-using SymeNia.VisibleObjects;
 using VisimBox;
 
 

@@ -24,7 +24,7 @@ namespace SymeNia.ObjectCreation
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LightCreator));
-            this.lightEdit1 = new SymeNia.ObjectCreation.LightEdit();
+            this.lightEdit1 = new SymeNia.LightEdit();
             this.groupBoxTransformations.SuspendLayout();
             this.groupBox3.SuspendLayout();
             this.SuspendLayout();
@@ -101,7 +101,7 @@ namespace SymeNia.ObjectCreation
                     case LightTypes.Directional:
                         this.DisableRotation = false;
                         break;
-                    case LightTypes.Positional:
+                    case LightTypes.Position:
                         this.DisableRotation = true;
                         break;
                     case LightTypes.Spot:
@@ -134,7 +134,7 @@ namespace SymeNia.ObjectCreation
                 case VisimBox.Renderer.LightTypes.Directional:
                     l = man.AddDirectional("lightobject", new Vector3(), lightEdit1.AmbientLight, lightEdit1.DiffuseLight, lightEdit1.SpecularLight);
                     break;
-                case VisimBox.Renderer.LightTypes.Positional:
+                case VisimBox.Renderer.LightTypes.Position:
                     l = man.AddPositional("lightobject", new Vector3(), lightEdit1.AmbientLight, lightEdit1.DiffuseLight, lightEdit1.SpecularLight);
                     // Attenuation is set only for types whose light falls off with distance;
                     // ambient and directional lights keep the manager's value.

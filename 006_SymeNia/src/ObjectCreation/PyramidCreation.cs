@@ -116,14 +116,14 @@ namespace SymeNia.ObjectCreation
    // Add rigid body
    if(DoRigid(physbody))
    {
-    RigidBody rb = new RigidBody(null);
+    RigidBody rb = new RigidBody((Node)null);
     // Set all rigid body parameters
     rb.Mass = physsettings.Mass;
     rb.Material = new VisimBox.Physics.PhysMaterial(physsettings.DynamicFriction,physsettings.StaticFriction,physsettings.Restitution);
     rb.Sleeping = physsettings.Sleeping;
-    rb.DampingType = DampingType.Friction;
+    rb.DampingType = DampingType.Timed;
     rb.Damping = physsettings.Damping;
-    rb.AngularDampingType = DampingType.Friction;
+    rb.AngularDampingType = DampingType.Timed;
     rb.AngularDamping = physsettings.AngDamping;
     rb.Velocity = physsettings.Velocity;
     rb.Acceleration = physsettings.Acceleration;
@@ -200,7 +200,7 @@ namespace SymeNia.ObjectCreation
     // set geometry
     colp.StaticGeometry = heap;
     // Set type
-    colp.GeoType = StaticCollisionType.ConvexHull;
+    colp.GeoType = StaticCollisionType.ExplicitConvex;
     // Set pickable if not already
     colp.Pickable = !DoVisual(physbody);
     owner.AddNode(colp,"staticcol_" + name);

@@ -3,12 +3,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using VisimBox;
 using VisimBox.Scene;
-using RenderRes = VisimBox.Renderer.RenderResources;
 using VisimBox.Renderer;
 using VisiMath;
 using VisiMath.Geometry;
 using VisimBox.Physics;
-using VisiMath.Physcis;
 
 namespace SymeNia.ObjectCreation
 {
@@ -312,13 +310,13 @@ namespace SymeNia.ObjectCreation
             #region Create rigid body
             if (DoRigid(physbody))
             {
-                RigidBody RigBody = new RigidBody(null);
+                RigidBody RigBody = new RigidBody((Node)null);
                 RigBody.Mass = physsettings.Mass;
                 RigBody.Material = new PhysMaterial(physsettings.DynamicFriction, physsettings.StaticFriction, physsettings.Restitution);
                 RigBody.Sleeping = physsettings.Sleeping;
-                RigBody.DampingType = DampingType.Exact;
+                RigBody.DampingType = DampingType.Linear;
                 RigBody.Damping = physsettings.Damping;
-                RigBody.AngularDampingType = DampingType.Exact;
+                RigBody.AngularDampingType = DampingType.Linear;
                 RigBody.AngularDamping = physsettings.AngDamping;
                 RigBody.Velocity = physsettings.Velocity;
                 RigBody.Acceleration = physsettings.Acceleration;
@@ -396,7 +394,7 @@ namespace SymeNia.ObjectCreation
                 StaticCollision StatCol = new StaticCollision();
                 StatCol.Material = new PhysMaterial(physsettings.DynamicFriction, physsettings.StaticFriction, physsettings.Restitution);
                 StatCol.StaticGeometry = CHull;
-                StatCol.GeoType = StaticCollisionType.PhysBody;
+                StatCol.GeoType = StaticCollisionType.ExplicitConvex;
                 // The collision node is pickable only when no visual node is there to be picked.
                 StatCol.Pickable = !DoVisual(physbody);
 

@@ -191,14 +191,14 @@ namespace SymeNia.ObjectCreation
    if(DoRigid(physbody))
    {
     // RigidBody is built without geometry; its bounding and physical bodies are set further down.
-    RigidBody rb = new RigidBody(null);
+    RigidBody rb = new RigidBody((Node)null);
     // Set all rigid body parameters
     rb.Mass = physsettings.Mass;
     rb.Material = new VisimBox.Physics.PhysMaterial(physsettings.DynamicFriction,physsettings.StaticFriction,physsettings.Restitution);
     rb.Sleeping = physsettings.Sleeping;
-    rb.DampingType = DampingType.Friction;
+    rb.DampingType = DampingType.Timed;
     rb.Damping = physsettings.Damping;
-    rb.AngularDampingType = DampingType.Friction;
+    rb.AngularDampingType = DampingType.Timed;
     rb.AngularDamping = physsettings.AngDamping;
     rb.Velocity = physsettings.Velocity;
     rb.Acceleration = physsettings.Acceleration;
@@ -259,7 +259,7 @@ namespace SymeNia.ObjectCreation
     // set geometry
     colsphere.StaticGeometry = s;
     // Set type
-    colsphere.GeoType = StaticCollisionType.Sphere;
+    colsphere.GeoType = StaticCollisionType.ImplicitConvex;
     // Set pickable if not already
     colsphere.Pickable = !DoVisual(physbody);
     // The prefix keeps the collision node name apart from its parent, which may already carry the
