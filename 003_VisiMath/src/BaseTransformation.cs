@@ -236,7 +236,12 @@ namespace VisiMath
         public virtual Quaternion Rotation
         {
             get {
-                return Quaternion.CreateFromMatrix(ref this.trans);
+                float scale;
+                Vector3 v, pos;
+                Quaternion q;
+                // Decomposed, so that a scale in the matrix does not end up in the rotation.
+                trans.Deconstruct(out scale, out v, out q, out pos);
+                return q;
             }
             set {
                 float scale;
@@ -255,7 +260,7 @@ namespace VisiMath
         {
             get
             {
-                return Quaternion.CreateFromMatrix(ref this.trans).GetRPY();
+                return Rotation.GetRPY();
             }
             set
             {
@@ -487,8 +492,9 @@ namespace VisiMath
 
         public Vector3 GetPointInWorldSpace(Vector3 point)
         {
-            // Transforms the local copy of point, so the caller's value is untouched.
-            trans.Transform(ref point);
+            // Transforms the local copy of point, so the caller's value is untouched. TransMatrix
+            // is read so that a lazily rebuilt matrix is up to date.
+            TransMatrix.Transform(ref point);
             return point;
         }
 

@@ -135,11 +135,12 @@ namespace VisiMath
         public override void ReadXml(XmlReader reader)
         {
             if (reader["type"] != "MoveTrans") return;
-            // Expects Translation as the next element. The reader throws XmlException if it is not
-            // there.
-            reader.ReadStartElement("Translation");
+            // Expects Translation as the first child element and leaves the reader on the end tag,
+            // as the other kinds do.
+            reader.ReadToDescendant("Translation");
             _position.ReadXml(reader);
-            reader.ReadEndElement();
+            reader.Skip();
+            reader.MoveToContent();
             // Marks the matrix for a rebuild on its next read.
             changed = true;
         }

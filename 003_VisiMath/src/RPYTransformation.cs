@@ -88,10 +88,11 @@ namespace VisiMath
         {
             if (reader["type"] != "RPYTrans") return;
             changed = true;
-            // Walks node by node and stops at the first node that is neither Translation nor
-            // Rotation, end tags and whitespace included.
+            // Walks element by element and stops at the first one that is neither Translation nor
+            // Rotation, or at the end tag; whitespace is stepped over.
             while (reader.Read())
             {
+                reader.MoveToContent();
                 if (reader.Name == "Translation")
                 {
                     _position.ReadXml(reader);

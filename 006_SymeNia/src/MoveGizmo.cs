@@ -36,8 +36,8 @@ namespace SymeNia
 			ArrowLength = 1.5f;
 			MoveSpeed = 1f;
 			ConstructArrows();
-			// Set after ConstructArrows, which does not depend on it.
-			InLocalCoords = true;
+			// Matches the "In Local Coordinates" menu item, which starts unchecked.
+			InLocalCoords = false;
 		}
 
 		/// <summary>

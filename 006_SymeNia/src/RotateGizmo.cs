@@ -126,8 +126,8 @@ namespace SymeNia
 		}
 
 		/// <summary>
-		/// Rotates the selected node about the axis of the selected ring. The angle is the part of the
-		/// ray change (origo) along the ring's tangent at the picked point, times dist.
+		/// Rotates the selected node about the axis of the selected ring. The size of the angle is the
+		/// part of the ray change (origo) along the ring's tangent at the picked point, times dist.
 		/// </summary>
 		/// <param name="dist"></param>
 		/// <param name="origo"></param>
@@ -153,7 +153,10 @@ namespace SymeNia
 			if (tangent.Length < MathTools.Epsilon)
 				return;
 			tangent.Normalize();
-			angle = dist * origo.Dot(ref tangent);
+			// The angle is negated because a positive angle turns clockwise about the axis here
+			// (RotateLocal about Z by +90 degrees takes local X to world -Y), and the ring must
+			// turn the way the mouse drags it.
+			angle = -dist * origo.Dot(ref tangent);
 
 			rb = Boss.SelectedNode as VisimBox.Physics.RigidBody;
 			sc = Boss.SelectedNode as VisimBox.Physics.StaticCollision;

@@ -41,9 +41,8 @@ namespace VisimRenderGL
 
             _count = count;
             if (justPrepare) return;
-            // The size in bytes equals count, not count multiplied by sizeof(int). For example, 6
-            // indices reserve 6 bytes.
-            int size = count;
+            // The size is in bytes: 6 indices reserve 24 bytes.
+            int size = count * sizeof(int);
             GL.BufferData(BufferTarget.ElementArrayBuffer, (IntPtr)size, IntPtr.Zero, GLVertexBuffer.GetHint(_usage));
         }
 

@@ -610,11 +610,11 @@ namespace VisimRenderGL
 
             
 
-            // No element buffer is bound here, so the index array is read from client memory. The
-            // draw always starts at indices[0] and startindex is not applied.
+            // No element buffer is bound here, so the index array is read from client memory,
+            // starting at indices[startindex].
             SetArrayPointers(vertices.Descriptor, IntPtr.Zero, vertices.InternalID, 0);
 
-            GL.DrawElements<int>(bm, count, DrawElementsType.UnsignedInt, indices);
+            GL.DrawElements<int>(bm, count, DrawElementsType.UnsignedInt, ref indices[startindex]);
             
 
 
@@ -645,7 +645,7 @@ namespace VisimRenderGL
 
             // With an element buffer bound, the last argument is a byte offset into that buffer,
             // not an element number.
-            GL.DrawElements(bm, count, DrawElementsType.UnsignedInt, startindex);
+            GL.DrawElements(bm, count, DrawElementsType.UnsignedInt, startindex * sizeof(int));
             
 
             ResetArrayPointers();
@@ -694,9 +694,10 @@ namespace VisimRenderGL
 
           
             // Orthographic projection in window pixels: x runs 0..Width and y runs 0..Height with
-            // the origin at the bottom left, so 2D draw calls take pixel coordinates directly.
+            // the origin at the top left, so 2D draw calls take pixel coordinates directly, sprites
+            // show their texture rows top down and their quads face the front (clockwise).
             // Depth is limited to -1..1, so the 2D quads must keep z at 0.
-            Matrix4 proj2d = Matrix4.CreateOrtographic(0, settings.Width, 0, settings.Height, -1.0f, 1.0f);
+            Matrix4 proj2d = Matrix4.CreateOrtographic(0, glcontrol.ClientSize.Width, glcontrol.ClientSize.Height, 0, -1.0f, 1.0f);
             LoadMatrix(ref proj2d);
             GL.MatrixMode(MatrixMode.Modelview);
 
@@ -1206,7 +1207,7 @@ namespace VisimRenderGL
             if (_showFPS)
             {
                 // The FPS counter is drawn at pixel (0,0). With the 2D projection that is the
-                // bottom-left corner.
+                // top-left corner.
                 SetColor(ColorByte.White);
                 DrawText(0,0,fps.ToString());
             }

@@ -47,8 +47,9 @@ namespace VisimRenderGL
 		#region Direct accessors
 		public override Bitmap GetBitmap()
 		{
-			// Only RGBA8888 can be read into a 32-bit bitmap; other formats return null.
-			if (_format != TextureFormat.RGBA) {
+			// Only ARGB, the format GLTextureMan records, can be read into a 32-bit bitmap; other
+			// formats return null.
+			if (_format != TextureFormat.ARGB) {
 				VisimBox.Console.DebugLine("Unsupported type of texture format!");
 				return null;
 			}

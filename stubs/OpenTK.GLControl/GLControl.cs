@@ -135,7 +135,13 @@ namespace OpenTK
         protected override void OnResize(EventArgs e)
         {
             if (context != null)
+            {
                 context.Update(windowInfo);
+                // Mesa's software GLX path reads the window size again only at a buffer swap;
+                // without this the frame after a resize is drawn into buffers of the old size.
+                if (onX11)
+                    context.SwapBuffers();
+            }
             base.OnResize(e);
         }
 

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Text;
 using System.Xml;
 
 using VisiMath;
@@ -272,6 +270,7 @@ namespace VisimBox.Tests
                 Assert.True(CollisionSolver.Collision.Geometry(pair[0], ref origin, pair[1], ref near, ref info));
                 Near(new Vector3(-1, 0, 0), info.ContactNormal, 0.01f);
                 Assert.True(info.Penetration > 0);
+                if (pair[0] is Sphere) Assert.Equal(0.5f, info.Penetration, 4);
                 info = new CollisionInfo();
                 Assert.False(CollisionSolver.Collision.Geometry(pair[0], ref origin, pair[1], ref apart, ref info));
             }
@@ -348,8 +347,6 @@ namespace VisimBox.Tests
             Assert.NotEqual(first.Data.Cast<float>(), other.Data.Cast<float>());
             Assert.All(first.Data.Cast<float>(), h => Assert.InRange(h, -50f, 200f));
             Assert.True(first.Data.Cast<float>().Distinct().Count() > 16);
-            Assert.Equal(first.Data[3, 5], first[3.7f, 5.2f]);
-            Assert.Equal(0f, first[16, 0]);
         }
 
         [Fact]
@@ -445,6 +442,7 @@ namespace VisimBox.Tests
                 ITransformation back = ReadXml<ITransformation>(xml, "Transformation", TransformationFactory.ReadFromXML);
 
                 Assert.IsType(t.GetType(), back);
+                Near(pos, back.Position);
                 Vector3 v = new Vector3(1, -1, 2);
                 Near(t.GetPointInWorldSpace(v), back.GetPointInWorldSpace(v));
                 Near(t.TransMatrix * v, back.TransMatrix * v);

@@ -254,7 +254,7 @@ namespace VisiMath.Collisions
                         info.ContactPoint1 = p1;
                         p2.AddScaled(cn, -0.5f);
                         info.ContactPoint2 = p2;
-                        info.Penetration = r - d2;
+                        info.Penetration = obj1.Radius + s2.Radius - d;
                         return true;
                     }
                 }

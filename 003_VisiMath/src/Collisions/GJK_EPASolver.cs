@@ -304,10 +304,12 @@ namespace VisiMath.Collisions
 				Face f = FindBest();
 				if (f != null) {
 					bestFace = f;
-					Support(ref f.Normal, ref minkoVert);
+					// Face normals point in towards the origin, so the polytope grows against them.
+					Vector3 outward = -f.Normal;
+					Support(ref outward, ref minkoVert);
 					// This is how far the new support point goes past the closest face. If the
 					// gain is no more than EPAAccuracy, that face is taken as the boundary.
-					float EPA = f.Normal.Dot(minkoVert.Vertice) - f.Distance;
+					float EPA = outward.Dot(minkoVert.Vertice) - f.Distance;
 					if (EPA > EPAAccuracy) {
 						Face cf = null;
 						Face ff = null;

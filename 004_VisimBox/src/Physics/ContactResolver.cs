@@ -169,6 +169,9 @@ namespace VisimBox.Physics
                                     // velocity.
                                     dv.Mul(b != 0 ? -1 : 1);
                                     mcon.ContactVelocity += dv;
+                                    // The wanted change follows the new closing speed, so a
+                                    // resolved contact is not picked again.
+                                    mcon.CalculateDeltaV(time);
                                 }
                             }                            
                         }

@@ -366,7 +366,7 @@ namespace VisimBox.Physics
         /// <summary>
         /// Calculates change in velocity.
         /// </summary>
-        protected void CalculateDeltaV(float time)
+        public void CalculateDeltaV(float time)
         {
             float velocityFromAcc = 0;
             // Without restitution the goal is just to cancel the closing velocity along the
@@ -389,10 +389,12 @@ namespace VisimBox.Physics
             if (Second != null && !Second.Sleeping) {
                 correction = Second.AccelerationLastFrame;
                 correction.Mul(time);
-                velocityFromAcc += correction.Dot(ref ContactNormal);
+                // The contact velocity is the first body's minus the second's, so is this.
+                velocityFromAcc -= correction.Dot(ref ContactNormal);
             }
 
-            DesiredDeltaV += Restitution * (ContactVelocity.X - velocityFromAcc);
+            // The bounce reverses the closing velocity, scaled by the restitution.
+            DesiredDeltaV -= Restitution * (ContactVelocity.X - velocityFromAcc);
         }
 
         /// <summary>

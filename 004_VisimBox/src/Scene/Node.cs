@@ -746,15 +746,15 @@ namespace VisimBox.Scene
 
 
         /// <summary>
-        /// Copies settings only. The name is set directly, bypassing any dictionary; a non-null
-        /// transform is not copied, and RenderFlags is left at the target's default.
+        /// Copies settings and a copy of the transform. The name is set directly, bypassing any
+        /// dictionary, and RenderFlags is left at the target's default.
         /// </summary>
         protected virtual void CopyData(Node targetNode)
         {
             targetNode._Name = this._Name;
             if (_Trans != null)
             {
-                
+                targetNode.Trans = _Trans.GetCopy();
             }
             else targetNode._Trans = null;
             targetNode.Visible = this.Visible;
