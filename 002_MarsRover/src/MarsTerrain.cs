@@ -260,6 +260,9 @@ namespace MarsRover
             frm.KeyDown += new KeyEventHandler(frm_KeyDown);
             frm.KeyUp += new KeyEventHandler(frm_KeyUp);
             frm.KeyPress += new KeyPressEventHandler(frm_KeyPress);
+            // Takes the keyboard back after the build-time box: under Mono's WinForms a closed modal
+            // box leaves no control focused, and keys would reach no handler.
+            frm.Focus();
 
             Singleton<VisimEngine>.Instance.Renderer.MainContext.FrameEnd += new RendererEvent(MainContext_FrameEnd);
         }
@@ -291,6 +294,7 @@ namespace MarsRover
                     break;
                 case 'h':
                     System.Windows.Forms.MessageBox.Show("Use WASD keys to steer robot or move camera\nUse Space to switch betweeen automatic and manual mode\nUse C to switch between tied and free camera","MarsRobot help");
+                    ((Form)sender).Focus();
                     break;
                   
 
@@ -311,7 +315,6 @@ namespace MarsRover
         private void UpdateKeyboard(KeyEventArgs e, bool down)
         {
             Keys key = e.KeyCode;
-            System.Console.WriteLine("DBG key " + key + " " + down);
 
             switch (key)
             {
@@ -389,12 +392,9 @@ namespace MarsRover
             PhysScene.RegisterContactGenerator(physNode);
 
         }
-        int dbgn = 0;
         public override bool TimeTick(double time)
         {
             bool something = false;
-            dbgn++; if (dbgn % 100 == 0) { Form f = (Form)Singleton<VisimEngine>.Instance.Renderer.MainContext.Settings.Window; System.Console.WriteLine("DBG focus " + f.Focused + " " + f.ContainsFocus + " active " + (f.ActiveControl == null ? "null" : f.ActiveControl.GetType().Name) + " activeform " + (Form.ActiveForm == null ? "null" : Form.ActiveForm.Text) + " n " + dbgn); }
-            if (dbgn % 100 == 0) System.Console.WriteLine("DBG tick " + RobotState + " rover " + RoverNode.Trans.Position.X + "," + RoverNode.Trans.Position.Y + "," + RoverNode.Trans.Position.Z + " cam " + Singleton<VisimEngine>.Instance.Renderer.MainContext.MainCamera.Position.X + "," + Singleton<VisimEngine>.Instance.Renderer.MainContext.MainCamera.Position.Y + "," + Singleton<VisimEngine>.Instance.Renderer.MainContext.MainCamera.Position.Z);
             // In free camera mode WASD/R/F move the camera instead of the rover; the rover
             // branches below check freecamera so the same keys are not applied twice.
             if (freecamera == true)

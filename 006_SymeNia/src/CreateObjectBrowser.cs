@@ -77,6 +77,8 @@ namespace SymeNia
             // 
             // CreateObjectBrowser
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.panelCreator);
             this.Controls.Add(this.ObjectTree);
             this.Name = "CreateObjectBrowser";

@@ -38,7 +38,6 @@ namespace SymeNia
             // 
             this.lightEdit1.Location = new System.Drawing.Point(12, 12);
             this.lightEdit1.Name = "lightEdit1";
-            this.lightEdit1.Size = new System.Drawing.Size(292, 353);
             this.lightEdit1.TabIndex = 0;
             // 
             // buttonClose
@@ -53,6 +52,8 @@ namespace SymeNia
             // 
             // LightEditDlg
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AcceptButton = this.buttonClose;
             this.CancelButton = this.buttonClose;
             this.ClientSize = new System.Drawing.Size(316, 406);

@@ -102,11 +102,12 @@ namespace SymeNia
             // 
             this.lightEdit1.Location = new System.Drawing.Point(3, 104);
             this.lightEdit1.Name = "lightEdit1";
-            this.lightEdit1.Size = new System.Drawing.Size(292, 353);
             this.lightEdit1.TabIndex = 2;
             // 
             // LightsBrowser
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoScroll = true;
             this.Controls.Add(this.listBoxLights);
             this.Controls.Add(this.buttonRefresh);

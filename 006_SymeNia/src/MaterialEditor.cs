@@ -157,6 +157,8 @@ namespace SymeNia
             // 
             // MaterialEditor
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(460, 400);
             this.Controls.Add(this.listBoxMaterials);
             this.Controls.Add(this.propertyGridMaterial);

@@ -142,6 +142,8 @@ namespace SymeNia
             // 
             // SceneBrowser
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.treeViewScene);
             this.Controls.Add(this.buttonRefresh);
             this.Name = "SceneBrowser";

@@ -39,7 +39,6 @@ namespace SymeNia.ObjectCreation
             // 
             this.PhysData.Location = new System.Drawing.Point(12, 12);
             this.PhysData.Name = "PhysData";
-            this.PhysData.Size = new System.Drawing.Size(206, 304);
             this.PhysData.TabIndex = 0;
             // 
             // buttonOK
@@ -54,6 +53,8 @@ namespace SymeNia.ObjectCreation
             // 
             // PhysSettingDlg
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AcceptButton = this.buttonOK;
             this.ClientSize = new System.Drawing.Size(230, 357);
             this.Controls.Add(this.PhysData);
