@@ -50,6 +50,8 @@ namespace VisimBox.Tests
         /// </summary>
         public static VisimEngine Engine()
         {
+            if (editor != null && !editor.IsDisposed) editor.Close();
+            editor = null;
             VisimEngine engine = VisimEngine.Instance;
             if (engine.Renderer == null || engine.Renderer.MainContext.Settings.Window.IsDisposed)
             {
@@ -58,6 +60,25 @@ namespace VisimBox.Tests
             }
             engine.NewScene();
             return engine;
+        }
+
+        static SymeNia.MainBuilderForm editor;
+
+        /// <summary>
+        /// Opens the scene editor's main window as its Program does, which initializes the engine
+        /// with the editor's 3D view; the engine of an earlier test is closed first. Call it on the
+        /// UI thread.
+        /// </summary>
+        public static SymeNia.MainBuilderForm Editor()
+        {
+            if (editor == null || editor.IsDisposed)
+            {
+                VisimEngine.Instance.Close();
+                editor = new SymeNia.MainBuilderForm();
+                editor.Show();
+                Application.DoEvents();
+            }
+            return editor;
         }
 
         /// <summary>
