@@ -17,7 +17,7 @@ namespace VisimBox.Physics
         private PhysicalScene _physworld;
         public PhysicalScene PhysWorld { get { return _physworld; } set { _physworld = value; } }
 
-        private bool _autoreg;
+        private bool _autoreg = true;
         public bool AutoRegister { get { return _autoreg; } set { _autoreg = value; } }
 
         #endregion

@@ -167,7 +167,8 @@ namespace VisimBox.Scene
         protected void CheckNodeAdded(Node newnode)
         {
             RigidBody body = newnode as RigidBody;
-            if (body != null) PhysScene.RegisterBody(body);
+            // A body whose owner registers it in its own physical scene is left to the owner.
+            if (body != null && body.AutoRegister) PhysScene.RegisterBody(body);
             StaticCollision col = newnode as StaticCollision;
             if (col != null) PhysScene.RegisterStaticCol(col);
             foreach (Node subnode in newnode)
