@@ -51,6 +51,8 @@ namespace VisimBox
         /// </summary>
         public string GetRelativePath(string path)
         {
+            // A path outside StartPath has no relative form, so it is returned as it is.
+            if (!path.StartsWith(_StartPath)) return path;
             for (int i = 0; i < path.Length; i++)
             {
                 // Simply compare the parts of StartPath which equals path

@@ -263,6 +263,7 @@ namespace SymeNia {
             OrigoSpecular = _AttachedLight.Specular;
             OrigoPos = _AttachedLight.Position;
             OrigoDir = _AttachedLight.Direction;
+            OrigoAtt = _AttachedLight.Attenuation;
             OrigoType = _AttachedLight.LightType;
             OrigoName = _AttachedLight.Name;
             OrigoRadius = _AttachedLight.Radius;
@@ -286,6 +287,7 @@ namespace SymeNia {
                 _AttachedLight.Position = OrigoPos;
                 _AttachedLight.Direction = OrigoDir;
             }
+            _AttachedLight.Attenuation = OrigoAtt;
             _AttachedLight.LightType = OrigoType;
             _AttachedLight.Name = OrigoName;
             _AttachedLight.Radius = OrigoRadius;
@@ -313,6 +315,7 @@ namespace SymeNia {
             // Goes through the property so the enabled state of the controls follows the restored
             // type.
             SelectedLightType = OrigoType;
+            CheckTypeRadio( OrigoType );
         }
         /// <summary>
         /// Save backup from values in controls
@@ -347,6 +350,7 @@ namespace SymeNia {
                 // The field is set directly; the EnableFromType call below does what the
                 // SelectedLightType setter would.
                 _SelectedLightType = _AttachedLight.LightType;
+                CheckTypeRadio( _SelectedLightType );
                 EnableFromType( _SelectedLightType );
                 colorEditingAmbient.EditedColor = _AttachedLight.Ambient;
                 colorEditingSpecular.EditedColor = _AttachedLight.Specular;
@@ -364,6 +368,23 @@ namespace SymeNia {
                 MathTools.Clamp( ref intensity, 0, 128 );
                 numericUpDownAngle.Value = (decimal)angle;
                 numericUpDownIntensity.Value = (decimal)intensity;
+                // The radius control runs 0..1000 and is loaded too, so Save keeps the light's
+                // radius.
+                float radius = _AttachedLight.Radius;
+                MathTools.Clamp( ref radius, 0, 1000 );
+                numericUpDownRadius.Value = (decimal)radius;
+            }
+        }
+        /// <summary>
+        /// Checks the radio button of the given type, so the buttons show the type of the light
+        /// the controls were loaded from.
+        /// </summary>
+        private void CheckTypeRadio( LightTypes ltype ) {
+            switch ( ltype ) {
+                case LightTypes.Ambient: radioButtonAmb.Checked = true; break;
+                case LightTypes.Directional: radioButtonDir.Checked = true; break;
+                case LightTypes.Position: radioButtonPoint.Checked = true; break;
+                case LightTypes.Spot: radioButtonCone.Checked = true; break;
             }
         }
         /// <summary>
@@ -379,8 +400,8 @@ namespace SymeNia {
 #region Events
 
         private void LightEdit_Load( object sender, EventArgs e ) {
-            // No light is attached at load, so the enabled state follows the designer's default
-            // radio button (Directional). Save and Refresh stay off until a light is set.
+            // With no light attached, the enabled state follows the designer's default radio
+            // button (Directional). Save and Refresh stay off until a light is set.
             EnableFromType( GetTypeFromRadio() );
             buttonRefresh.Enabled = false;
             buttonSave.Enabled = false;
@@ -389,6 +410,10 @@ namespace SymeNia {
             // the control's tooltip states.
             vectorEditingDir.EditedVector = new Vector3( 0, 0, -1 );
             vectorEditingAtt.EditedVector = new Vector3( 1, 0, 0 );
+            // A light attached before the first show (as the light dialog does) is loaded again
+            // over these defaults.
+            if ( _AttachedLight != null )
+                UpdateFromLight();
         }
         private void ColorsChanged( ColorEditing sender, ColorByte newcolor ) {
             // With direct change off, the light keeps its old values until Save and only listeners

@@ -54,7 +54,6 @@ namespace SymeNia
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.AcceptButton = this.buttonClose;
             this.CancelButton = this.buttonClose;
             this.ClientSize = new System.Drawing.Size(316, 406);
             this.Controls.Add(this.lightEdit1);

@@ -2124,7 +2124,7 @@ namespace SymeNia
 
             if (videograbbing)
             {
-                RenCont.SaveScreenShot("video"+GrabbedFrames.ToString()+".png",null);
+                RenCont.SaveScreenShot(System.IO.Path.Combine(GrabbingPath, "video"+GrabbedFrames.ToString()+".png"),null);
                 GrabbedFrames++;
             }
         }
@@ -2611,6 +2611,7 @@ namespace SymeNia
                     "Reload scene",
                     MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No) return;
                 VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.ReloadScene();
+                SelectedNode = null;
                 UpdateSceneChange();
             }
             else System.Windows.Forms.MessageBox.Show("Scene wasn't saved, so it cannot be reloaded!");
@@ -2623,6 +2624,8 @@ namespace SymeNia
                 "New scene",
                 MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No) return;
             VisimBox.Singleton<VisimBox.VisimEngine>.Instance.NewScene();
+            SelectedNode = null;
+            UpdateSceneChange();
         }
 
         private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -2659,6 +2662,7 @@ namespace SymeNia
             {
 
                 VisimBox.Singleton<VisimBox.VisimEngine>.Instance.LoadScene(openFileDialogScene.FileName);
+                SelectedNode = null;
                 UpdateSceneChange();
             }
         }
@@ -2681,6 +2685,7 @@ namespace SymeNia
                 {
                     string name = System.IO.Path.GetFileNameWithoutExtension(openFileDialogImport.FileName);
                     Scene.AddNode(n, name);
+                    UpdateSceneChange();
                 }
             }
         }
@@ -3049,6 +3054,7 @@ namespace SymeNia
             VisimBox.Scene.Node parent = source.Parent;
             if (parent == null) parent = Scene;
             parent.AddNode(ncopy, ncopy.Name);
+            UpdateSceneChange();
             return ncopy;
         }
         private void toolStripDropDownButtonCopy_Click(object sender, EventArgs e)

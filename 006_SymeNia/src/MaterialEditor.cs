@@ -9,8 +9,8 @@ namespace SymeNia
 {
     /// <summary>
     /// Window listing the renderer's materials: the selected one is edited in the property grid,
-    /// New adds a white material under the typed name, Use makes the selected one the builder's
-    /// current material.
+    /// New adds a white lit material under the typed name, Use makes the selected one the
+    /// builder's current material.
     /// </summary>
     public class MaterialEditor : Form
     {
@@ -59,7 +59,8 @@ namespace SymeNia
         }
 
         /// <summary>
-        /// A name already in use gets a number appended, as the material manager does.
+        /// A name already in use gets a number appended, as the material manager does. The material
+        /// is lit, unlike the flat "default", so objects made with it show the scene's lights.
         /// </summary>
         private void buttonNew_Click(object sender, EventArgs e)
         {
@@ -68,7 +69,7 @@ namespace SymeNia
             if (name == "")
                 name = "material";
             name = matman.GetUniqueName(name);
-            matman.Add(name, new ColorByte(255, 255, 255));
+            matman.Add(name, new StandardColorValues(new ColorByte(255, 255, 255)));
             UpdateMaterials();
             listBoxMaterials.SelectedItem = name;
             Boss.RefreshMaterialList();

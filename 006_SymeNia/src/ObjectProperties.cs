@@ -106,6 +106,7 @@ namespace SymeNia
             // Children come from enumerating the node itself; an empty list disables the combo.
             comboBoxChildren.Enabled = true;
             comboBoxChildren.Items.Clear();
+            comboBoxChildren.Text = "";
             foreach (Node n in myNode)
             {
                 comboBoxChildren.Items.Add(n);
@@ -237,6 +238,10 @@ namespace SymeNia
                 MessageBoxButtons.YesNo)) == DialogResult.Yes)
             {
                 myNode.Rename(textBoxName.Text);
+                // The grid and the scene tree show the new name and full name at once.
+                propertyGrid1.Refresh();
+                if (Boss != null)
+                    Boss.UpdateSceneChange();
             }
             // Restores the box to the stored name whether the rename was refused or the node kept
             // a different name.

@@ -48,11 +48,12 @@ namespace SymeNia
 
         /// <summary>
         /// Adds an entry for node and, below it, entries for all its children. A node without a
-        /// name (the scene root of a new scene) is listed as "Scene".
+        /// name (the scene root of a new scene, or the empty one of a loaded scene) is listed as
+        /// "Scene".
         /// </summary>
         public static void AddNodes(TreeNodeCollection nodes, Node node)
         {
-            VSTreeNode tn = new VSTreeNode(node.Name ?? "Scene", node);
+            VSTreeNode tn = new VSTreeNode(string.IsNullOrEmpty(node.Name) ? "Scene" : node.Name, node);
             nodes.Add(tn);
             foreach (Node n in node)
             {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VisimBox;
 using VisimBox.Scene;
+using VisimBox.Renderer;
 
 namespace SymeNia
 {
@@ -412,12 +413,28 @@ namespace SymeNia
  
         }
 
+        /// <summary>
+        /// The view distance is the main viewport's visibility.
+        /// </summary>
         private void ViewDistChanged(object sender, EventArgs e)
         {
+            VisimEngine.Instance.Renderer.MainContext.ViewQual.Visibility = (float)numericViewDistance.Value;
         }
 
+        /// <summary>
+        /// Each level sets the main viewport's quality: wireframe draws lines without colours,
+        /// colored draws colours without textures, textured adds the base textures, and full
+        /// quality is the viewport's default texturing and materials.
+        /// </summary>
         private void QualityChanged(object sender, EventArgs e)
         {
+            ViewQuality q = VisimEngine.Instance.Renderer.MainContext.ViewQual;
+            q.WireFrame = rbWireFrame.Checked;
+            q.Colored = !rbWireFrame.Checked;
+            if (rbFullQuality.Checked) q.Texturing = TexturingType.Advanced;
+            else if (rbTextured.Checked) q.Texturing = TexturingType.Basic;
+            else q.Texturing = TexturingType.No;
+            q.Materials = rbFullQuality.Checked ? MaterialQuality.Advanced : MaterialQuality.Basic;
         }
 
         private void buttonAdvanced_Click(object sender, EventArgs e)

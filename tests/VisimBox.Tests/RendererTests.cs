@@ -82,5 +82,58 @@ namespace VisimBox.Tests
             }
             finally { File.Delete(png); }
         }
+
+        [Fact]
+        public void Renderer_DrawsTextOverTheBackgroundAtTheFontsHeight()
+        {
+            const string text = "Hg|(Mars)";
+            Ui.Run(() =>
+            {
+                VisimEngine engine = Ui.Engine();
+                IRenderContext rc = engine.Renderer.MainContext;
+                ColorByte oldBack = rc.Settings.BackgroundColor;
+                try
+                {
+                    rc.Settings.BackgroundColor = new ColorByte(0, 0, 255);
+                    var font = engine.Renderer.FontMan.GetDefault();
+                    int width = font.GetLineWidth(text);
+
+                    rc.StartFrame();
+                    rc.Start2DRender();
+                    rc.DrawText(10, 40, text, ColorByte.White);
+                    rc.Stop2DRender();
+                    rc.EndFrame();
+
+                    using (Bitmap shot = rc.GetScreenShot())
+                    {
+                        // The glyphs are blended over the background: it shows between them and
+                        // nothing in the text's box is left black.
+                        int background = 0, black = 0, top = -1, bottom = -1;
+                        for (int y = 40; y < 40 + font.Height; y++)
+                            for (int x = 10; x < 10 + width; x++)
+                            {
+                                Color c = shot.GetPixel(x, y);
+                                if (c.ToArgb() == Color.FromArgb(0, 0, 255).ToArgb()) background++;
+                                if (c.R < 16 && c.G < 16 && c.B < 16) black++;
+                                if (c.R > 128 && c.G > 128)
+                                {
+                                    if (top < 0) top = y;
+                                    bottom = y;
+                                }
+                            }
+                        Assert.True(background > width * font.Height / 2, "background pixels " + background);
+                        Assert.Equal(0, black);
+                        // Caps, descenders and brackets reach over most of the font's line, not a
+                        // squashed part of it.
+                        Assert.True(top >= 0 && bottom - top + 1 >= font.Height * 3 / 4,
+                            "ink rows " + top + ".." + bottom + " of height " + font.Height);
+                    }
+                }
+                finally
+                {
+                    rc.Settings.BackgroundColor = oldBack;
+                }
+            });
+        }
     }
 }

@@ -767,6 +767,9 @@ namespace VisimBox.Physics
             body._invertedInertia = _invertedInertia;
             body._standardGravity = _standardGravity;
             body._acceleration = _acceleration;
+            // The world's gravity is folded into the acceleration; the copy gets it again when it
+            // is registered, so it is taken out here.
+            if (_standardGravity && PhysWorld != null) body._acceleration.Substract(PhysWorld.Gravity);
             body._accelLastFrame = _accelLastFrame;
             body._angularAcceleration = _angularAcceleration;
             body._angularVelocity = _angularVelocity;

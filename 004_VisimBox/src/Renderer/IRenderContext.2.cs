@@ -61,6 +61,14 @@ namespace VisimBox.Renderer
     }
 
     /// <summary>
+    /// Quality settings of the main viewport, e.g. its view distance (Visibility)
+    /// </summary>
+    ViewQuality ViewQual
+    {
+      get;
+    }
+
+    /// <summary>
     /// Erstellt in der Standardcamera.
     /// </summary>
     ICamera CreateDefaultCamera();

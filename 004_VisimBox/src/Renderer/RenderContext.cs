@@ -227,6 +227,13 @@ namespace VisimBox.Renderer
       }
     }
     /// <summary>
+    /// Quality settings of the main viewport; the object is shared, so changes to it take effect.
+    /// </summary>
+    public ViewQuality ViewQual
+    {
+      get { return mainViewport.ViewQual; }
+    }
+    /// <summary>
     /// Die Anzahl der Bilder (Frames per Second), wird für eine bestimmte 
     /// Szene mit dem aktuellen Context berechnet.
     /// </summary>

@@ -102,8 +102,9 @@ namespace VisimBox.Renderer
             {
                 switch (_format)
                 {
-                    // Only the RGBA and LA4 formats report alpha.
+                    // Only the RGBA, ARGB and LA4 formats report alpha.
                     case TextureFormat.RGBA: return true;
+                    case TextureFormat.ARGB: return true;
                     case TextureFormat.LA4: return true;
                     default: return false;
                 }

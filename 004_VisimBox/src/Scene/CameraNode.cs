@@ -143,7 +143,9 @@ namespace VisimBox.Scene
         override public bool ReadInternalData(XmlReader reader)
         {
            
-            if (reader.Name == "Camera")
+            // The node's Transformation element holds the camera too, under a camera type name
+            // that TransformationFactory does not know, so it is read here like Camera.
+            if (reader.Name == "Camera" || reader.Name == "Transformation")
             {
                 // Only the two named camera types are read; any other is skipped and reported as
                 // handled so loading continues.

@@ -112,8 +112,8 @@ namespace VisimBox.Scene
             }
             if (reader.Name == "ImportSettings")
             {
-                // Settings are read, but false is still returned, as for an unhandled element.
                 ImportedSettings = new NodeImportSettings(reader);
+                return true;
             }
             return false;
         }

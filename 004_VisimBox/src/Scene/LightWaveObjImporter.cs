@@ -344,6 +344,9 @@ namespace VisimBox.Scene
                 {
                     GeometryNode gn = new GeometryNode(triag, triag.PreferredVertexType, mat, 0.5f);
                     gn.BoundingObject = BBox;
+                    // An ImportedNode rebuilds its blocks by reimporting when it is read, so they
+                    // are not saved with it.
+                    gn.DontSave = node is ImportedNode;
                     // Child names are the file name plus the block index, e.g. "a.obj_block#0".
                     node.AddNode(gn, filename + "_block#" + b);
                 }
@@ -354,6 +357,7 @@ namespace VisimBox.Scene
                         "OBJ " + b, 1.0f);
                     NodeMesh nm = new NodeMesh(mesh, mat);
                     nm.BoundingObject = BBox;
+                    nm.DontSave = node is ImportedNode;
                     node.AddNode(nm, filename + "_block#" + b);
                 }
             }
@@ -550,7 +554,8 @@ namespace VisimBox.Scene
                         Console.DebugLine("OBJ mat import - value without specified name! " + line);
                         continue;
                     }
-                    curmat.DiffuseTexture = line.Substring(6).Trim();
+                    // Resolved against the library's directory, as the library is against the model's.
+                    curmat.DiffuseTexture = Path.Combine(Path.GetDirectoryName(filename), line.Substring(6).Trim());
                     continue;
                 }
                 if (line.StartsWith("map_Ks"))//specular texture
@@ -624,15 +629,15 @@ namespace VisimBox.Scene
         }
 
         /// <summary>
-        /// Always reads three values; any missing or bad one is left as the parser's result, which
-        /// callers check for NaN.
+        /// Reads up to three values; a missing one stays NaN, which callers check for, and a bad
+        /// one reads as 0.
         /// </summary>
         private Vector3 ReadVector(string line)
         {
             Vector3 result = Vector3.Invalid;
             line = line.TrimStart(' ');
             StringParser parser = new StringParser(line);
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 && i < parser.WordCount; i++)
             {
                 result[i] = XMLHelper.FloatFromString(parser.GetWord(i));
             }

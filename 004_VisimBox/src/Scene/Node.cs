@@ -43,7 +43,7 @@ namespace VisimBox.Scene
 
             if (_parent != null && remove)
             {
-                _parent.Children.Remove(this);
+                _parent.RemoveNode(this);
             }
             _parent = newparent;
 
@@ -100,6 +100,7 @@ namespace VisimBox.Scene
         {
             if (name == null) name = "unnamed";
             Children.Add(name, node);
+            OnNodeAdded(this, node);
         }
 
         /// <summary>
@@ -142,12 +143,9 @@ namespace VisimBox.Scene
             }
             else
             {
-                // The removal is reported starting at the parent, so this node's own NodeRemoved
-                // event is not raised. A root node reports to nobody.
-                if (_parent != null)
-                {
-                    Parent.OnNodeRemoved(this, child);
-                }
+                // Reported from this node up to the root, so a root takes the child out of its
+                // physics too.
+                OnNodeRemoved(this, child);
             }
         }
 

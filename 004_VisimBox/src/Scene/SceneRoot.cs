@@ -122,16 +122,8 @@ namespace VisimBox.Scene
 
         #region Children events
         /// <summary>
-        /// Added child gets checked for destination
-        /// </summary>
-        public override void AddNode(Node node, string name = "subnode")
-        {
-            base.AddNode(node, name);
-            CheckNodeAdded(node);
-        }
-        /// <summary>
-        /// Covers children attached deeper in the tree, where AddNode on this root is not the entry
-        /// point.
+        /// Every AddNode reports here, on this root or deeper in the tree, so the added child gets
+        /// checked for destination.
         /// </summary>
         public override void OnNodeAdded(Node tonode, Node newchild)
         {

@@ -383,6 +383,8 @@ namespace SymeNia.ObjectCreation
                 VisualNode.Pickable = pickable;
                 owner.AddNode(VisualNode, name);
                 owner = VisualNode;
+                if (returnvalue == null)
+                    returnvalue = VisualNode;
             }
 
             #endregion
@@ -401,8 +403,8 @@ namespace SymeNia.ObjectCreation
                 // Owner may be the body or the visual node here, depending on which branches ran.
                 owner.AddNode(StatCol, "staticcol_" + name);
 
-                // The result is the rigid body if one was made, else the static collision. A
-                // visual-only quad returns null.
+                // The result is the rigid body if one was made, else the visual node, else the
+                // static collision.
                 if (returnvalue == null)
                     returnvalue = StatCol;
             }

@@ -96,7 +96,7 @@ namespace SymeNia.ObjectCreation
    this.textBoxSphereRadius.Name = "textBoxSphereRadius";
    this.textBoxSphereRadius.Size = new System.Drawing.Size(100, 20);
    this.textBoxSphereRadius.TabIndex = 3;
-   this.textBoxSphereRadius.Text = "1,00";
+   this.textBoxSphereRadius.Text = "1.00";
    this.textBoxSphereRadius.KeyPress += new System.Windows.Forms.KeyPressEventHandler( this.RadiusKeyPress );
    this.textBoxSphereRadius.Leave += new System.EventHandler( this.RadiusFocusLeave );
    // 

@@ -149,9 +149,9 @@ namespace VisimBox.Renderer.Render2D
                     // measured width.
                     imgwidth = 5.0f / (float)texwidth;
                 }
-                // Each glyph covers the full texture height, because all glyphs sit in one row
-                // starting at top 0.
-                float imgheight = 1;
+                // Each glyph covers one font line from top 0, as a share of the texture's rounded
+                // height, so the Height-tall sprite shows it unscaled.
+                float imgheight = (float)Height / (float)texheight;
 
                 float imgleft = (float)left / (float)texwidth;
                 float imgtop = 0;
