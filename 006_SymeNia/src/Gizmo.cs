@@ -52,6 +52,52 @@ namespace SymeNia
 		/// <param name="origo"></param>
 		public abstract void MyMove(float dist, Vector3 origo);
 
+		/// <summary>
+		/// Applies a step of MyMove to the selected node: step is given the transformation and the
+		/// part of the whole step to take.
+		/// </summary>
+		protected void ApplyStep(Action<ITransformation, float> step)
+		{
+			VisimBox.Physics.RigidBody rb = Boss.SelectedNode as VisimBox.Physics.RigidBody;
+			VisimBox.Physics.StaticCollision sc = Boss.SelectedNode as VisimBox.Physics.StaticCollision;
+			float part = 1;
+			// Without this check, or for non-rigid nodes, the step is applied directly below.
+			if ((Boss.Settings.RigidBodyColCheck) && (rb != null))
+			{
+				// At most 64 tries. Each blocked try shrinks the step to 80%, and the step is
+				// dropped when the tries run out.
+				for (int loops = 0; loops < 64; loops++)
+				{
+					// The state is saved so a colliding step can be undone with PopState.
+					// UndoPushState keeps a successful step.
+					rb.Trans.PushState();
+					step(rb.Trans, part);
+					if (!VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.CheckPhysicalCollision(rb))
+					{
+						rb.Trans.UndoPushState();
+						Boss.SceneChanged = true;
+						return;
+					}
+					part *= 0.8f;
+					rb.Trans.PopState();
+				}
+				return;
+			}
+			Boss.SceneChanged = true;
+			step(Boss.SelectedNode.Trans, part);
+			// Changed static collision is either rebuilt at once or flagged as invalid for a later
+			// rebuild, depending on settings.
+			if (sc != null)
+			{
+				if (Boss.Settings.StaticColUpdate)
+				{
+					VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.PhysScene.UpdateStaticCol(sc);
+				}
+				else
+					Boss.StaticCollisionInvalid = true;
+			}
+		}
+
 		// Creates material to be used by the Gizmo rendering
 		public virtual void CreateMaterial(IRenderContext irc)
 		{

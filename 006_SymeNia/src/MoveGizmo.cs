@@ -114,8 +114,6 @@ namespace SymeNia
 		public override void MyMove(float dist, Vector3 origo)
 		{
 			Vector3 move;
-			VisimBox.Physics.RigidBody rb;
-			VisimBox.Physics.StaticCollision sc;
 			
 			if (Boss.SelectedNode.Trans == null)
 				return;
@@ -135,58 +133,14 @@ namespace SymeNia
 					return;
 			}
 
-			rb = Boss.SelectedNode as VisimBox.Physics.RigidBody;
-			sc = Boss.SelectedNode as VisimBox.Physics.StaticCollision;
-			// Without this check, or for non-rigid nodes, the move is applied directly below.
-			if ((Boss.Settings.RigidBodyColCheck) && (rb != null))
+			ApplyStep((trans, part) =>
 			{
-				// At most 64 tries. Each blocked try shrinks the step to 80%, and the move is
-				// dropped when the tries run out.
-				int loops = 64;
-				bool retry = true;
-				while (retry)
-				{
-					loops--;
-					if (loops < 0)
-						return;
-					// The state is saved so a colliding step can be undone with PopState.
-					// UndoPushState keeps a successful step.
-					rb.Trans.PushState();
-					if (InLocalCoords)
-						rb.Trans.MoveLocal(ref move);
-					else
-						rb.Trans.Move(ref move);
-					if (VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.CheckPhysicalCollision(rb))
-					{
-						move.Mul(0.8f);
-						rb.Trans.PopState();
-					}
-					else
-					{
-						rb.Trans.UndoPushState();
-						Boss.SceneChanged = true;
-						// Returns here so the later unconditional move does not apply the step
-						// twice.
-						return;
-					}
-				}
-			}
-			Boss.SceneChanged = true;
-			if (InLocalCoords)
-				Boss.SelectedNode.Trans.MoveLocal(ref move);
-			else
-				Boss.SelectedNode.Trans.Move(ref move);
-			// Moved static collision is either rebuilt at once or flagged as invalid for a later
-			// rebuild, depending on settings.
-			if (sc != null)
-			{
-				if (Boss.Settings.StaticColUpdate)
-				{
-					VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.PhysScene.UpdateStaticCol(sc);
-				}
+				Vector3 step = move * part;
+				if (InLocalCoords)
+					trans.MoveLocal(ref step);
 				else
-					Boss.StaticCollisionInvalid = true;
-			}
+					trans.Move(ref step);
+			});
 		}
 
 		/// <summary>

@@ -138,8 +138,6 @@ namespace SymeNia
 			Vector3 hit;
 			float distance;
 			float angle;
-			VisimBox.Physics.RigidBody rb;
-			VisimBox.Physics.StaticCollision sc;
 
 			if (Boss.SelectedNode.Trans == null)
 				return;
@@ -158,54 +156,13 @@ namespace SymeNia
 			// turn the way the mouse drags it.
 			angle = -dist * origo.Dot(ref tangent);
 
-			rb = Boss.SelectedNode as VisimBox.Physics.RigidBody;
-			sc = Boss.SelectedNode as VisimBox.Physics.StaticCollision;
-			// Without this check, or for non-rigid nodes, the rotation is applied directly below.
-			if ((Boss.Settings.RigidBodyColCheck) && (rb != null))
+			ApplyStep((trans, part) =>
 			{
-				// At most 64 tries. Each blocked try shrinks the angle to 80%, and the rotation is
-				// dropped when the tries run out.
-				int loops = 64;
-				bool retry = true;
-				while (retry)
-				{
-					loops--;
-					if (loops < 0)
-						return;
-					rb.Trans.PushState();
-					if (InLocalCoords)
-						rb.Trans.RotateLocal(ref axis, angle);
-					else
-						rb.Trans.Rotate(ref axis, angle);
-					if (VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.CheckPhysicalCollision(rb))
-					{
-						angle *= 0.8f;
-						rb.Trans.PopState();
-					}
-					else
-					{
-						rb.Trans.UndoPushState();
-						Boss.SceneChanged = true;
-						return;
-					}
-				}
-			}
-			Boss.SceneChanged = true;
-			if (InLocalCoords)
-				Boss.SelectedNode.Trans.RotateLocal(ref axis, angle);
-			else
-				Boss.SelectedNode.Trans.Rotate(ref axis, angle);
-			// Rotated static collision is either rebuilt at once or flagged as invalid for a later
-			// rebuild, depending on settings.
-			if (sc != null)
-			{
-				if (Boss.Settings.StaticColUpdate)
-				{
-					VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.PhysScene.UpdateStaticCol(sc);
-				}
+				if (InLocalCoords)
+					trans.RotateLocal(ref axis, angle * part);
 				else
-					Boss.StaticCollisionInvalid = true;
-			}
+					trans.Rotate(ref axis, angle * part);
+			});
 		}
 
 		/// <summary>

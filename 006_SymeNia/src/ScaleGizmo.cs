@@ -142,8 +142,6 @@ namespace SymeNia
 		public override void MyMove(float dist, Vector3 origo)
 		{
 			float amount;
-			VisimBox.Physics.RigidBody rb;
-			VisimBox.Physics.StaticCollision sc;
 
 			if (Boss.SelectedNode.Trans == null)
 				return;
@@ -166,48 +164,7 @@ namespace SymeNia
 			if (1 + amount <= 0)
 				return;
 
-			rb = Boss.SelectedNode as VisimBox.Physics.RigidBody;
-			sc = Boss.SelectedNode as VisimBox.Physics.StaticCollision;
-			// Without this check, or for non-rigid nodes, the scaling is applied directly below.
-			if ((Boss.Settings.RigidBodyColCheck) && (rb != null))
-			{
-				// At most 64 tries. Each blocked try shrinks the change to 80%, and the scaling is
-				// dropped when the tries run out.
-				int loops = 64;
-				bool retry = true;
-				while (retry)
-				{
-					loops--;
-					if (loops < 0)
-						return;
-					rb.Trans.PushState();
-					ApplyScale(rb.Trans, 1 + amount);
-					if (VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.CheckPhysicalCollision(rb))
-					{
-						amount *= 0.8f;
-						rb.Trans.PopState();
-					}
-					else
-					{
-						rb.Trans.UndoPushState();
-						Boss.SceneChanged = true;
-						return;
-					}
-				}
-			}
-			Boss.SceneChanged = true;
-			ApplyScale(Boss.SelectedNode.Trans, 1 + amount);
-			// Scaled static collision is either rebuilt at once or flagged as invalid for a later
-			// rebuild, depending on settings.
-			if (sc != null)
-			{
-				if (Boss.Settings.StaticColUpdate)
-				{
-					VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.PhysScene.UpdateStaticCol(sc);
-				}
-				else
-					Boss.StaticCollisionInvalid = true;
-			}
+			ApplyStep((trans, part) => ApplyScale(trans, 1 + amount * part));
 		}
 
 		/// <summary>
