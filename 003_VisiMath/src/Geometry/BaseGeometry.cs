@@ -378,6 +378,19 @@ namespace VisiMath.Geometry
         /// Vertex type stored in the array: the type of its first vertex, or the array's type
         /// argument when it is empty.
         /// </summary>
+        /// <summary>
+        /// Average of the vertex positions.
+        /// </summary>
+        internal static Vector3 GetCenter(IVertexArray array)
+        {
+            Vector3 center = new Vector3();
+            for (int i = 0; i < array.Count; i++)
+                center.Add(array[i].Position);
+            if (array.Count > 0)
+                center.Divide(array.Count);
+            return center;
+        }
+
         internal static Type GetVertexType(IVertexArray array)
         {
             if (array.Count > 0)

@@ -83,15 +83,7 @@ namespace VisiMath.Geometry
         /// </summary>
         public override Vector3 Center
         {
-            get
-            {
-                Vector3 center = new Vector3();
-                for (int i = 0; i < Vertices.Count; i++)
-                    center.Add(Vertices[i].Position);
-                if (Vertices.Count > 0)
-                    center.Divide(Vertices.Count);
-                return center;
-            }
+            get { return GetCenter(Vertices); }
         }
 
         public override Type PreferredVertexType
