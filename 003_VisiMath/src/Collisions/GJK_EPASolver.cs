@@ -79,7 +79,12 @@ namespace VisiMath.Collisions
 		}
 		public bool Collide(IConvexObject shape1, ref Matrix4 mat1, IConvexObject shape2, ref Matrix4 mat2, ref CollisionInfo info) {
 			if (!Collide(shape1, ref mat1, shape2, ref mat2)) return false;
-			return EPAPenetration(ref info);
+			if (!EPAPenetration(ref info)) return false;
+			// EPA answers in the first shape's frame; callers take contacts in world space.
+			mat1.TransformFast(ref info.ContactPoint1);
+			mat1.TransformFast(ref info.ContactPoint2);
+			mat1.TransformNormal(ref info.ContactNormal);
+			return true;
 		}
 		/// <summary>
 		/// If the shapes overlap this returns 0. Otherwise the distance is measured between the
@@ -340,9 +345,9 @@ namespace VisiMath.Collisions
 			}
 
 			info.ContactNormal = bestFace.Normal;
-			// The margin added to every support point in Support is also part of the depth.
-			info.Penetration = bestFace.Distance + GJKMargin;
-			info.Penetration *= 10f;
+			// The distance includes the margin added to every support point in Support, so it is
+			// taken off to give the true depth.
+			info.Penetration = bestFace.Distance - GJKMargin;
 			// Barycentric weights of the origin's projection on the best face. They are applied to
 			// each shape's own support points to get matching contact points.
 			Vector3 v = GetCoordinates(bestFace);
@@ -464,7 +469,7 @@ namespace VisiMath.Collisions
 			sum = a + b + c;
 			if (sum > 0) {
 				sum = 1f/ sum;
-				return new Vector3(sum*a, sum*b, sum*c);
+				return new Vector3(sum*b, sum*c, sum*a);
 			} else {
 				return returns = new Vector3();
 			}

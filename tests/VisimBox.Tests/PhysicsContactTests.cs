@@ -1,0 +1,51 @@
+using VisiMath;
+using VisiMath.Geometry;
+using VisimBox.Physics;
+using VisimBox.Scene;
+using Xunit;
+
+namespace VisimBox.Tests
+{
+    public class PhysicsContactTests
+    {
+        [Fact]
+        public void RigidSphere_DroppedOnAStaticQuadOrBox_RestsOnTop()
+        {
+            // The editor's static quad (the hull of a flat quad facing +Z) and a box, both moved so
+            // that their top is at z = 0.5.
+            IGeometry[] floors = {
+                new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 4, 4, Vector3.UnitZ).ToIndexedMesh(0, 0)),
+                new AABox(new Vector3(-2, -2, -1), new Vector3(2, 2, 0)) };
+            foreach (IGeometry geometry in floors)
+            {
+                PhysicalScene world = new PhysicalScene();
+                StaticCollision floor = new StaticCollision();
+                floor.StaticGeometry = geometry;
+                floor.Trans = new MoveTransformation();
+                floor.Trans.Position = new Vector3(0, 0, 0.5f);
+                floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
+                world.RegisterStaticCol(floor);
+
+                RigidBody ball = new RigidBody();
+                ball.PhysicalBody = new Sphere(Vector3.Zero, 1);
+                ball.Mass = 1;
+                ball.InertiaTensor = Matrix3.CreateInertiaSphere(1, 1);
+                ball.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
+                ball.CanSleep = false;
+                ball.Position = new Vector3(0.3f, -0.2f, 4);
+                world.RegisterBody(ball);
+
+                // Two seconds: the fall takes about 0.7 of them.
+                for (int i = 0; i < 100; i++)
+                {
+                    world.StartFrame();
+                    world.TimeTick(0.02f);
+                }
+
+                string what = geometry.GetType().Name + ": " + ball.Position + " moving " + ball.Velocity;
+                Assert.True(ball.Position.Z > 1.49f && ball.Position.Z < 1.51f, what);
+                Assert.True(ball.Velocity.Length < 0.1f, what);
+            }
+        }
+    }
+}
