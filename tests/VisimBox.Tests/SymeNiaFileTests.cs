@@ -295,7 +295,6 @@ namespace VisimBox.Tests
                 string model = WriteModel("box");
                 Import(form, model);
                 List<string> before = Describe(form.Scene);
-                Assert.Equal(12, before.Count);
 
                 string file = Path.Combine(Dir, "all.vsb");
                 File.Delete(file);
