@@ -35,8 +35,8 @@ namespace VisimBox.Tests
                 ball.Position = new Vector3(0.3f, -0.2f, 4);
                 world.RegisterBody(ball);
 
-                // Two seconds: the fall takes about 0.7 of them.
-                for (int i = 0; i < 100; i++)
+                // Eight seconds: the fall takes about 0.7 of them, and the ball must not roll away.
+                for (int i = 0; i < 400; i++)
                 {
                     world.StartFrame();
                     world.TimeTick(0.02f);
@@ -44,7 +44,7 @@ namespace VisimBox.Tests
 
                 string what = geometry.GetType().Name + ": " + ball.Position + " moving " + ball.Velocity;
                 Assert.True(ball.Position.Z > 1.49f && ball.Position.Z < 1.51f, what);
-                Assert.True(ball.Velocity.Length < 0.1f, what);
+                Assert.True(ball.Velocity.Length < 0.01f, what);
             }
         }
     }

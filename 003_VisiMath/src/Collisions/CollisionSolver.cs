@@ -267,7 +267,13 @@ namespace VisiMath.Collisions
                     IConvexObject cobj2 = obj2 as IConvexObject;
                     if (cobj1 != null && cobj2 != null)
                     {
-                        return solver.Collide(cobj1, ref mat1, cobj2, ref mat2, ref info);
+                        if (!solver.Collide(cobj1, ref mat1, cobj2, ref mat2, ref info)) return false;
+                        // The sphere's point of contact is known exactly, a radius from its centre
+                        // against the normal; the solver finds it only to its tolerance.
+                        Vector3 p1 = obj1.Center; p1.Add(mat1.Translation);
+                        p1.AddScaled(info.ContactNormal, -obj1.Radius);
+                        info.ContactPoint1 = p1;
+                        return true;
                     }
                     else return false;
                 }
