@@ -49,9 +49,5 @@ namespace VisiMath
     /// </summary>
     public interface IVertexArray<T> : IVertexArray where T : IVertex
     {
-        VertexIndexerVec3 Positions { get; }
-        VertexIndexerVec3 Normals { get; }
-        VertexIndexerVec2 TexCoords { get; }
-        VertexIndexerColorByte Colors { get; }
     }
 }

@@ -16,11 +16,6 @@ namespace VisiMath.Collisions
             Points[2] = p3;
         }
 
-        public ConvexObjectType BaseType
-        {
-            get { return ConvexObjectType.Explicit; }
-        }
-
         public int VertexCount
         {
             get { return 3; }

@@ -15,8 +15,6 @@ namespace VisiMath.Geometry
     /// </summary>
     public interface IConvexObject
     {
-        ConvexObjectType BaseType { get; }
-
         /// <summary>
         /// Number of vertices of an explicit object.
         /// </summary>

@@ -35,6 +35,5 @@ namespace VisiMath.Geometry
     {
         T this[int index] { get; set; }
         int Count { get; }
-        void Add(T geoobject);
     }
 }

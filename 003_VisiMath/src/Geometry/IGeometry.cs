@@ -17,11 +17,6 @@ namespace VisiMath.Geometry
         /// </summary>
         bool IsPrimitive { get; }
 
-        /// <summary>
-        /// True for objects holding a sequence of elements.
-        /// </summary>
-        bool IsContainer { get; }
-
         Vector3 Center { get; }
 
         /// <summary>
@@ -52,8 +47,6 @@ namespace VisiMath.Geometry
         IndexedMesh ToIndexedMesh(float quality = 0, int vertexlimit = 0);
         IndexedMesh ToIndexedMesh<T>(float quality = 0, int vertexlimit = 0) where T : IVertex, new();
 
-        IGeometry ConvertToPrimitive(Type VertexType, PrimitiveTypes primType, float quality = 0, int vertexlimit = 0);
-
         #endregion
 
         #region Distances
@@ -68,7 +61,6 @@ namespace VisiMath.Geometry
         float DistanceSphere(ref Vector3 center, float radius);
         float DistanceTriangle(ref Vector3 pos1, ref Vector3 pos2, ref Vector3 pos3);
         float DistanceTriangle(Triangle triangle);
-        float DistanceQuad(ref Vector3 p1, ref Vector3 p2, ref Vector3 p3, ref Vector3 p4);
         float DistanceQuad(Quad quad);
 
         /// <summary>
@@ -93,20 +85,12 @@ namespace VisiMath.Geometry
         bool Intersects(IGeometry obj);
         bool Intersects(Ray ray);
         bool ContainsPosition(Vector3 pos);
-        Vector3 IntersectionPoint(IGeometry obj);
-        Vector3 IntersectionPoint(Ray ray);
-        float IntersectionDistance(Ray ray);
 
         /// <summary>
         /// Records the hit in inters only when it is nearer than inters.Distance; returns true
         /// when it did.
         /// </summary>
         bool GetIntersectionInfo(Ray obj, ref IIntersectionInfo inters);
-
-        /// <summary>
-        /// Adds the hits of the ray to ilist; returns true when there was any.
-        /// </summary>
-        bool GetIntersectionInfo(Ray obj, IntersectionList ilist);
 
         /// <summary>
         /// Sweeps a sphere of the given radius from the ray origin along the ray. Returns the

@@ -10,9 +10,5 @@ namespace VisimBox.Renderer
     public interface IIndexBuffer //the indices are just ints typically implemented with an element VBO
         : IHWBuffer<int>
     {
-        /// <summary>
-        /// Bind the Buffer to the renderer
-        /// </summary>
-        void BindBuffer();
     }
 }
