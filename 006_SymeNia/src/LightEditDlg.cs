@@ -38,6 +38,8 @@ namespace SymeNia
             // 
             this.lightEdit1.Location = new System.Drawing.Point(12, 12);
             this.lightEdit1.Name = "lightEdit1";
+            // The node's transformation sets the light's position and direction on every step.
+            this.lightEdit1.EnablePosAndDir = false;
             this.lightEdit1.TabIndex = 0;
             // 
             // buttonClose

@@ -1512,7 +1512,7 @@ namespace SymeNia
             // folderBrowserDialogVideoGrabb
             // 
             this.folderBrowserDialogVideoGrabb.Description = resources.GetString("folderBrowserDialogVideoGrabb.Description");
-            this.folderBrowserDialogVideoGrabb.RootFolder = System.Environment.SpecialFolder.Recent;
+            this.folderBrowserDialogVideoGrabb.RootFolder = System.Environment.SpecialFolder.Desktop;
             // 
             // openFileDialogImport
             // 
@@ -2999,7 +2999,7 @@ namespace SymeNia
 
             if (SelectedNode == null) return ;
 
-            if (CheckParent(SelectedNode, source))
+            if (SelectedNode == source || CheckParent(SelectedNode, source))
             {
                 System.Windows.Forms.MessageBox.Show("Selected parent for node would result in cyclical graph, which is NOT allowed");
             }

@@ -422,9 +422,9 @@ namespace SymeNia
         }
 
         /// <summary>
-        /// Each level sets the main viewport's quality: wireframe draws lines without colours,
-        /// colored draws colours without textures, textured adds the base textures, and full
-        /// quality is the viewport's default texturing and materials.
+        /// Each level sets the main viewport's quality: wireframe draws the faces' edges as lines
+        /// and colored draws them filled, both without textures; textured and full quality draw
+        /// the textures too.
         /// </summary>
         private void QualityChanged(object sender, EventArgs e)
         {

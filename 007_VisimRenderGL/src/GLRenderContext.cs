@@ -676,7 +676,7 @@ namespace VisimRenderGL
             ResetArrayPointers();
         }
 
-        protected bool _IS2D=false;
+        protected internal bool _IS2D=false;
         public override void Start2DRender()
         {
             // Calling this twice must not push a second pair of matrices, because Stop2DRender
@@ -702,6 +702,9 @@ namespace VisimRenderGL
             GL.MatrixMode(MatrixMode.Modelview);
 
             GL.Disable(EnableCap.Lighting);
+            // 2D drawing is filled whatever the view's quality; the next frame's viewport sets
+            // the 3D mode again.
+            GL.PolygonMode(MaterialFace.FrontAndBack, PolygonMode.Fill);
             _IS2D = true;
         }
 
@@ -1160,6 +1163,7 @@ namespace VisimRenderGL
         {
 
             GL.Viewport(viewp.Coordinates);
+            GL.PolygonMode(MaterialFace.FrontAndBack, viewp.ViewQual.WireFrame ? PolygonMode.Line : PolygonMode.Fill);
             float vDist=viewp.ViewQual.Visibility;
 
             if (vDist<=0.0f)

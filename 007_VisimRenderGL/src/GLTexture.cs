@@ -35,6 +35,11 @@ namespace VisimRenderGL
 		public override void Activate(IRenderContext rc)
 		{
 			rc.CurrentTexture = this;
+			// The view's quality may ask for no textures in 3D; 2D images and text keep theirs.
+			if (rc.ViewQual.Texturing == TexturingType.No && !((GLRenderContext)rc)._IS2D) {
+				GL.Disable(EnableCap.Texture2D);
+				return;
+			}
 			GL.Enable(EnableCap.Texture2D);
 			GL.BindTexture(TextureTarget.Texture2D, GLID);
 			// Blending follows the texture's alpha, so activating an opaque texture also turns

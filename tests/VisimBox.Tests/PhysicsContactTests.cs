@@ -1,4 +1,5 @@
 using VisiMath;
+using VisiMath.Collisions;
 using VisiMath.Geometry;
 using VisimBox.Physics;
 using VisimBox.Scene;
@@ -46,6 +47,18 @@ namespace VisimBox.Tests
                 Assert.True(ball.Position.Z > 1.49f && ball.Position.Z < 1.51f, what);
                 Assert.True(ball.Velocity.Length < 0.01f, what);
             }
+        }
+
+        [Fact]
+        public void SpheresAtOneCentre_GetAUnitContactNormal()
+        {
+            // As a copy made at its original's place.
+            Matrix4 at = Matrix4.Identitity;
+            at.Translation = new Vector3(1, 2, 3);
+            CollisionInfo info = new CollisionInfo();
+            Assert.True(CollisionSolver.Collision.Geometry(new Sphere(Vector3.Zero, 1), ref at, new Sphere(Vector3.Zero, 1), ref at, ref info));
+            Assert.Equal(1f, info.ContactNormal.Length, 5);
+            Assert.Equal(2f, info.Penetration, 5);
         }
     }
 }

@@ -223,6 +223,19 @@ namespace VisimBox.Tests
                 + (m.HasTextureElement(MaterialElement.Diffuse) ? " textured" : "");
         }
 
+        /// <summary>
+        /// The size of the box around a geometry node's drawn vertices.
+        /// </summary>
+        static Vector3 Extent(Node node)
+        {
+            GeometryNode n = (GeometryNode)node;
+            n.CreateMesh();
+            IVertexBuffer v = n.RenderMesh.Vertices;
+            VisiMath.Geometry.AABox box = VisiMath.Geometry.AABox.ConstructFromPositions(
+                Enumerable.Range(0, v.Count).Select(i => v.ReadElement(i).Position).ToList());
+            return box.Maximum - box.Minimum;
+        }
+
         static TreeNodeCollection Browser(MainBuilderForm form)
         {
             return Find<TreeView>(form, "treeViewScene").Nodes;
@@ -295,6 +308,7 @@ namespace VisimBox.Tests
                 string model = WriteModel("box");
                 Import(form, model);
                 List<string> before = Describe(form.Scene);
+                Vector3 peak = Extent(form.Scene["Peak"]["renderablePeak"]);
 
                 string file = Path.Combine(Dir, "all.vsb");
                 File.Delete(file);
@@ -310,6 +324,7 @@ namespace VisimBox.Tests
                     Click(form, "loadSceneToolStripMenuItem");
 
                 Assert.Equal(before, Describe(form.Scene));
+                Assert.Equal(peak, Extent(form.Scene["Peak"]["renderablePeak"]));
                 Assert.Equal(model, ((ImportedNode)form.Scene["box"]).FileName);
                 Assert.Equal("Scene", Browser(form)[0].Text);
                 Assert.Equal(7, Browser(form)[0].Nodes.Count);
@@ -400,6 +415,16 @@ namespace VisimBox.Tests
                     .Select(i => verts.ReadElement(i).TexCoord2).ToList();
                 Assert.Contains(new Vector2(1, 0), uvs);
                 Assert.Contains(new Vector2(1, 1), uvs);
+
+                // Faces of positions alone, and a material whose texture file isn't there.
+                string bare = Path.Combine(Dir, "model", "bare.obj");
+                File.WriteAllLines(bare, new[] { "mtllib bare.mtl", "v 0 0 0", "v 1 0 0", "v 1 1 0", "usemtl gone", "f 1 2 3" });
+                File.WriteAllLines(Path.Combine(Dir, "model", "bare.mtl"), new[] { "newmtl gone", "Kd 0 1 0", "map_Kd gone.png" });
+                GeometryNode plain = Assert.IsType<GeometryNode>(Assert.Single(Import(form, bare)));
+                Assert.False(plain.Material.HasTextureElement(MaterialElement.Diffuse));
+                Assert.Equal(new ColorByte(0, 255, 0), plain.Material.GetColorElement(MaterialElement.Diffuse));
+                plain.CreateMesh();
+                Assert.Equal(Vector3.UnitZ, plain.RenderMesh.Vertices.ReadElement(0).Normal);
             });
         }
 

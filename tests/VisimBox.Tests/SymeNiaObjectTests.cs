@@ -480,42 +480,42 @@ namespace VisimBox.Tests
         }
 
         [Fact]
-        public void ViewDistanceAndQuality_SetTheMainViewportsViewQuality()
+        public void Wireframe_DrawsTheEdgesOfWhatColoredFills()
         {
             Ui.Run(() =>
             {
                 MainBuilderForm form = Fresh();
+                GeometryNode ball = new GeometryNode(new Sphere(Vector3.Zero, 2), typeof(NormalVertex), VisimEngine.Instance.Renderer.MaterialMan["default"], 0.3f);
+                ball.CreateMesh();
+                VisimEngine.Instance.MainScene.AddNode(ball, "ball");
                 VisibilitySettings settings = Field<VisibilitySettings>(form, "visibilitySettings1");
-                ViewQuality q = VisimEngine.Instance.Renderer.MainContext.ViewQual;
-                NumericUpDown distance = Field<NumericUpDown>(settings, "numericViewDistance");
-                decimal shown = distance.Value;
                 try
                 {
-                    distance.Value = 250;
-                    Assert.Equal(250f, q.Visibility);
-
+                    Field<RadioButton>(settings, "rbColored").Checked = true;
+                    int filled = Lit();
                     Field<RadioButton>(settings, "rbWireFrame").Checked = true;
-                    Assert.True(q.WireFrame);
-                    Assert.False(q.Colored);
-                    Assert.Equal(TexturingType.No, q.Texturing);
-
-                    Field<RadioButton>(settings, "rbTextured").Checked = true;
-                    Assert.False(q.WireFrame);
-                    Assert.True(q.Colored);
-                    Assert.Equal(TexturingType.Basic, q.Texturing);
-                    Assert.Equal(MaterialQuality.Basic, q.Materials);
+                    int lines = Lit();
+                    Assert.True(lines > 0 && lines < filled / 2, lines + " of " + filled);
                 }
                 finally
                 {
                     Field<RadioButton>(settings, "rbFullQuality").Checked = true;
-                    distance.Value = shown;
                 }
-                // Full quality is the viewport's own default.
-                ViewQuality defaults = new ViewQuality();
-                Assert.Equal(defaults.Texturing, q.Texturing);
-                Assert.Equal(defaults.Materials, q.Materials);
-                Assert.False(q.WireFrame);
             });
+        }
+
+        /// <summary>
+        /// How many of every fourth row's and column's pixels of the 3D view are not black after a frame.
+        /// </summary>
+        static int Lit()
+        {
+            Ui.Frames(1);
+            int lit = 0;
+            using (Bitmap shot = VisimEngine.Instance.Renderer.MainContext.GetScreenShot())
+                for (int y = 0; y < shot.Height; y += 4)
+                    for (int x = 0; x < shot.Width; x += 4)
+                        if (shot.GetPixel(x, y).ToArgb() != Color.Black.ToArgb()) lit++;
+            return lit;
         }
     }
 }

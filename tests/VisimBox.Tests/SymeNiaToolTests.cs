@@ -503,6 +503,13 @@ namespace VisimBox.Tests
                 Assert.Contains(texts, t => t.Contains("cyclical"));
                 Assert.Same(form.Scene, ball.Parent);
                 Assert.Same(ball, group.Parent);
+
+                // Nor under itself.
+                texts.Clear();
+                Answering(f => { Choose(ball)(f); Reply(DialogResult.OK, texts)(f); },
+                    () => Control<ToolStripItem>(form, "toolStripDropDownButtonLink").PerformClick());
+                Assert.Contains(texts, t => t.Contains("cyclical"));
+                Assert.Same(form.Scene, ball.Parent);
             });
         }
 

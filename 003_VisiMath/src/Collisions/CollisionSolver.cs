@@ -246,9 +246,10 @@ namespace VisiMath.Collisions
                     {
                         float d = MathTools.Sqrt(d2);
                         // The normal points from the second sphere toward the first, so it is
-                        // relative to obj1 as passed in.
+                        // relative to obj1 as passed in; spheres at one centre take +Z.
                         Vector3 cn = p1 - p2;
-                        cn.Normalize();
+                        if (d2 == 0) cn = Vector3.UnitZ;
+                        else cn.Normalize();
                         info.ContactNormal = cn;
                         p1.AddScaled(cn, 0.5f);
                         info.ContactPoint1 = p1;

@@ -114,10 +114,6 @@ namespace VisiMath.Geometry
 						IVertex v = VertexFactory.CreateNewVertex (vertextype);
 						if (hascolor)
 								v.Color = ColorByte.White;
-						// Width and Height are halved a second time after the corners are built;
-						// Volume reads these reduced values.
-						Width /= 2.0f;
-						Height /= 2.0f;
 						// The base faces away from the apex, opposite to the axis.
 						Vector3 normal = PyramidCenter - PyramidTop;
 						normal.Normalize ();
@@ -286,8 +282,7 @@ namespace VisiMath.Geometry
 						writer.WriteAttributeString ("VertexType", PreferredVertexType.ToString ());
 						PyramidCenter.WriteXml (writer, "PyramidCenter");
 						PyramidTop.WriteXml (writer, "PyramidTop");
-						// Width and Height hold halved values at this point, while
-						// Construct(center, top, width, height) expects full extents.
+						// Width and Height are the half extents that Construct() builds the corners from.
 						XMLHelper.WriteFloat (writer,"Width",Width);
 						XMLHelper.WriteFloat (writer,"Height",Height);
 				}
@@ -339,9 +334,9 @@ namespace VisiMath.Geometry
 				public float Volume {
 						get {
 								Vector3 axis=this.PyramidTop-this.PyramidCenter;
-								// Base area times axis length over three, for a pyramid of base
-								// area Width*Height.
-								return Width*Height*axis.Length/3.0f;
+								// Base area times axis length over three; the base is 2*Width by
+								// 2*Height.
+								return 4*Width*Height*axis.Length/3.0f;
 
 						}
 				}

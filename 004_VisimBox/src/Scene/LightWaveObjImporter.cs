@@ -322,12 +322,15 @@ namespace VisimBox.Scene
                 VertexArray<TexturedVertex> geometry =
                     new VertexArray<TexturedVertex>(block.Count);
                 // Each face corner becomes its own vertex (no index sharing); file indices are
-                // 1-based, hence the -1.
+                // 1-based, hence the -1. A corner without a normal takes its triangle's normal,
+                // and one without texture coordinates takes (0,0).
                 for (int i = 0; i < geometry.Count; i++)
                 {
                     Vector3 pos = new Vector3(verts[block[i].Pos - 1]);
-                    Vector3 norm = normals[block[i].Norm - 1];
-                    Vector2 tex = uvs[block[i].Tex - 1];
+                    int f = i - i % 3;
+                    Vector3 norm = block[i].Norm > 0 ? normals[block[i].Norm - 1] : MathTools.CalcTriNormal(
+                        verts[block[f].Pos - 1], verts[block[f + 1].Pos - 1], verts[block[f + 2].Pos - 1], true);
+                    Vector2 tex = block[i].Tex > 0 ? uvs[block[i].Tex - 1] : new Vector2();
                     geometry[i] = new TexturedVertex(pos, norm, tex);
                 }
 
@@ -403,10 +406,14 @@ namespace VisimBox.Scene
                 mat.colorvals.Diffuse.A = (byte)(255 * mat.alpha);
             }
             if (mat.DiffuseTexture != null)
-                return Singleton<VisimEngine>.Instance.Renderer.MaterialMan.Add(
+            {
+                Renderer.IRenderMaterial textured = Singleton<VisimEngine>.Instance.Renderer.MaterialMan.Add(
                     mat.name, mat.DiffuseTexture, ref mat.colorvals);
-            else
-                return Singleton<VisimEngine>.Instance.Renderer.MaterialMan.Add(mat.name, ref mat.colorvals);
+                if (textured != null)
+                    return textured;
+                Console.WriteLine("OBJ MAT import - texture " + mat.DiffuseTexture + " of material " + mat.name + " can't be loaded, using its colours");
+            }
+            return Singleton<VisimEngine>.Instance.Renderer.MaterialMan.Add(mat.name, ref mat.colorvals);
         }
         /// <summary>
         /// Reads three color components; any missing one gives a zero color instead of a partly
@@ -661,8 +668,12 @@ namespace VisimBox.Scene
                     case 1:
                         indices.Add(new OBJIndice(parser2.GetInteger(0), -1, -1));
                         break;
+                    // pos//norm or pos/tex: the delimiter run hides which, the word shows it.
                     case 2:
-                        indices.Add(new OBJIndice(parser2.GetInteger(0), parser2.GetInteger(1), -1));
+                        if (parser.GetWord(i).Contains("//"))
+                            indices.Add(new OBJIndice(parser2.GetInteger(0), parser2.GetInteger(1), -1));
+                        else
+                            indices.Add(new OBJIndice(parser2.GetInteger(0), -1, parser2.GetInteger(1)));
                         break;
                     // The order in the file is pos/tex/norm, while the struct takes pos, norm,
                     // tex, so the last two are swapped.
