@@ -45,7 +45,7 @@ namespace VisiMath
     }
 
     /// <summary>
-    /// Vertex array of one known vertex type, with indexers over single vertex elements.
+    /// Vertex array of one known vertex type.
     /// </summary>
     public interface IVertexArray<T> : IVertexArray where T : IVertex
     {

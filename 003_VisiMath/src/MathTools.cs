@@ -375,7 +375,7 @@ namespace VisiMath
         /// <summary>
         /// Point of the triangle a-b-c closest to p (Voronoi regions of corners, edges and face).
         /// </summary>
-        private static Vector3 ClosestPointTriangle(ref Vector3 a, ref Vector3 b, ref Vector3 c, ref Vector3 p)
+        internal static Vector3 ClosestPointTriangle(ref Vector3 a, ref Vector3 b, ref Vector3 c, ref Vector3 p)
         {
             Vector3 ab = b - a;
             Vector3 ac = c - a;

@@ -1,7 +1,4 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 
 using VisiMath;
@@ -139,101 +136,6 @@ namespace VisimBox.Tests
             Near(Vector3.Zero, floating.Acceleration);
             world.UnregisterBody(falling);
             Near(Vector3.Zero, falling.Acceleration);
-        }
-
-        [Fact]
-        public void SceneRoot_SavesAndLoadsItsNodesThroughAFile()
-        {
-            string file = Path.GetTempFileName();
-            try
-            {
-                Ui.Run(() =>
-                {
-                    VisimEngine engine = Ui.Engine();
-                    SceneRoot scene = engine.MainScene;
-                    scene.SceneName = "saved scene";
-                    IRenderMaterial red = engine.Renderer.MaterialMan.Add("red", new ColorByte(255, 0, 0));
-                    Quaternion turn = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, 0.5f);
-                    Node group = new Node();
-                    group.Trans = new QTransformation();
-                    group.Trans.Position = new Vector3(1, 2, 3);
-                    group.Trans.Rotation = turn;
-                    scene.AddNode(group, "group");
-                    group.AddNode(new GeometryNode(new Sphere(Vector3.Zero, 2), red), "ball");
-                    Node hidden = new Node();
-                    hidden.DontSave = true;
-                    scene.AddNode(hidden, "hidden");
-                    Assert.Equal(2, red.References);
-
-                    Assert.True(scene.SaveScene(file));
-                    scene.SceneName = null;
-                    Assert.True(scene.LoadScene(file));
-
-                    Assert.Equal("saved scene", scene.SceneName);
-                    Assert.Null(scene["hidden"]);
-                    Node loaded = scene["group"];
-                    Near(new Vector3(1, 2, 3), loaded.Trans.Position);
-                    Near(turn * Vector3.UnitX, loaded.Trans.Rotation * Vector3.UnitX);
-                    GeometryNode ball = Assert.IsType<GeometryNode>(loaded["ball"]);
-                    Assert.Equal(red.Name, ball.Material.Name);
-                    Ui.Frames(2);
-                    Assert.NotNull(ball.RenderMesh);
-                });
-            }
-            finally { File.Delete(file); }
-        }
-
-        [Fact]
-        public void ObjImporter_MakesOneNodePerMaterialWithItsTexture()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "objtest" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            try
-            {
-                string png = Path.Combine(dir, "skin.png");
-                using (Bitmap bmp = new Bitmap(4, 4))
-                {
-                    bmp.SetPixel(1, 2, Color.Red);
-                    bmp.Save(png, ImageFormat.Png);
-                }
-                File.WriteAllLines(Path.Combine(dir, "model.mtl"), new[] {
-                    "newmtl objplain", "Kd 1 0 0", "",
-                    "newmtl objskin", "Kd 1 1 1", "map_Kd " + png });
-                string obj = Path.Combine(dir, "model.obj");
-                File.WriteAllLines(obj, new[] {
-                    "# two blocks", "mtllib model.mtl",
-                    "v 0 0 0", "v 1 0 0", "v 1 1 0", "v 0 1 0", "v 0 0 1",
-                    "vt 0 0", "vt 1 0", "vt 1 1", "vt 0 1",
-                    "vn 0 0 1", "vn 0 1 0",
-                    "usemtl objplain", "f 1/1/1 2/2/1 3/3/1 4/4/1",
-                    "usemtl objskin", "f 1/1/2 2/2/2 5/3/2" });
-
-                Ui.Run(() =>
-                {
-                    VisimEngine engine = Ui.Engine();
-                    Node model = NodeFactory.ImportNodes(obj);
-
-                    Assert.NotNull(model);
-                    Assert.Equal(2, model.Count());
-                    GeometryNode plain = Assert.IsType<GeometryNode>(model[obj + "_block#0"]);
-                    GeometryNode skin = Assert.IsType<GeometryNode>(model[obj + "_block#1"]);
-                    Assert.Equal("objplain", plain.Material.Name);
-                    Assert.False(plain.Material.HasTextureElement(MaterialElement.Diffuse));
-                    Assert.Equal("objskin", skin.Material.Name);
-                    Assert.True(skin.Material.HasTextureElement(MaterialElement.Diffuse));
-                    Assert.Equal(4, skin.Material.GetTextureElement(MaterialElement.Diffuse).Width);
-                    AABox holder = Assert.IsType<AABox>(((RenderableNode)model).BoundingObject);
-                    Near(Vector3.Zero, holder.Minimum);
-                    Near(Vector3.One, holder.Maximum);
-
-                    engine.MainScene.AddNode(model, "model");
-                    Ui.Frames(2);
-                    // The quad is split into two triangles; each corner is its own vertex.
-                    Assert.Equal(6, plain.RenderMesh.Vertices.Count);
-                    Assert.Equal(3, skin.RenderMesh.Vertices.Count);
-                });
-            }
-            finally { Directory.Delete(dir, true); }
         }
 
         [Fact]

@@ -204,7 +204,7 @@ namespace VisimBox.Tests
         }
 
         [Fact]
-        public void Terrain_IsBuiltFromTheDialogsValues()
+        public void Terrain_HasItsSizeAndItsBouldersFromTheUniqueMeshesOnTheGround()
         {
             Ui.Run(() =>
             {

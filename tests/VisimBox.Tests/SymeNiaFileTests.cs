@@ -416,15 +416,17 @@ namespace VisimBox.Tests
                 Assert.Contains(new Vector2(1, 0), uvs);
                 Assert.Contains(new Vector2(1, 1), uvs);
 
-                // Faces of positions alone, and a material whose texture file isn't there.
+                // A quad of positions alone, and a material whose texture file isn't there.
                 string bare = Path.Combine(Dir, "model", "bare.obj");
-                File.WriteAllLines(bare, new[] { "mtllib bare.mtl", "v 0 0 0", "v 1 0 0", "v 1 1 0", "usemtl gone", "f 1 2 3" });
+                File.WriteAllLines(bare, new[] { "mtllib bare.mtl", "v 0 0 0", "v 1 0 0", "v 1 1 0", "v 0 1 0", "usemtl gone", "f 1 2 3 4" });
                 File.WriteAllLines(Path.Combine(Dir, "model", "bare.mtl"), new[] { "newmtl gone", "Kd 0 1 0", "map_Kd gone.png" });
                 GeometryNode plain = Assert.IsType<GeometryNode>(Assert.Single(Import(form, bare)));
                 Assert.False(plain.Material.HasTextureElement(MaterialElement.Diffuse));
                 Assert.Equal(new ColorByte(0, 255, 0), plain.Material.GetColorElement(MaterialElement.Diffuse));
                 plain.CreateMesh();
-                Assert.Equal(Vector3.UnitZ, plain.RenderMesh.Vertices.ReadElement(0).Normal);
+                // Split into two triangles, each corner its own vertex.
+                Assert.Equal(6, plain.RenderMesh.Vertices.Count);
+                Assert.Equal(Vector3.UnitZ, plain.RenderMesh.Vertices.ReadElement(5).Normal);
             });
         }
 

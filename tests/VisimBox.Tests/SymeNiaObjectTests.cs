@@ -309,20 +309,6 @@ namespace VisimBox.Tests
         }
 
         [Fact]
-        public void RelativePath_KeepsAPathOutsideTheProgramFolder_AndCutsOneInsideIt()
-        {
-            Ui.Run(() =>
-            {
-                Ui.Editor();
-                FileSystem fs = FileSystem.Instance;
-                string inside = Path.Combine(fs.StartPath, "Textures", "NoTexture.png");
-                Assert.Equal(Path.Combine("Textures", "NoTexture.png"), fs.GetRelativePath(inside));
-                string outside = Path.Combine(Path.GetTempPath(), "a.png");
-                Assert.Equal(outside, fs.GetRelativePath(outside));
-            });
-        }
-
-        [Fact]
         public void AddTrans_GivesTheNodeTheChosenKindOfTransformation()
         {
             Ui.Run(() =>

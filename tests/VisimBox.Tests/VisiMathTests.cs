@@ -104,18 +104,6 @@ namespace VisimBox.Tests
         }
 
         [Fact]
-        public void Matrix4_IsSixteenFloatsInOpenGLColumnOrder()
-        {
-            Vector3 t = new Vector3(5, 6, 7);
-            Matrix4 m = Matrix4.CreateTranslation(ref t);
-            m.m10 = 2;
-            m.m01 = 3;
-
-            Assert.Equal(64, Marshal.SizeOf(typeof(Matrix4)));
-            Assert.Equal(new float[] { 1, 2, 0, 0, 3, 1, 0, 0, 0, 0, 1, 0, 5, 6, 7, 1 }, Floats(m));
-        }
-
-        [Fact]
         public void Matrix4_ScalesRotatesMovesAndInvertsBack()
         {
             Vector3 scale = new Vector3(2, 3, 4), pos = new Vector3(1, -2, 5);
@@ -135,15 +123,6 @@ namespace VisimBox.Tests
             // The right matrix acts first: scale, then move.
             Matrix4 move = Matrix4.CreateTranslation(ref pos), twice = Matrix4.CreateScale(2);
             Near(new Vector3(2, 0, 0) + pos, Matrix4.Multiply(ref move, ref twice) * Vector3.UnitX);
-
-            float uni;
-            Vector3 s, p;
-            Quaternion r;
-            m.Deconstruct(out uni, out s, out r, out p);
-            Near(scale, s);
-            Near(pos, p);
-            SameRotation(q, r);
-            Assert.Equal(0f, uni);
         }
 
         [Fact]

@@ -375,10 +375,6 @@ namespace VisiMath.Geometry
         }
 
         /// <summary>
-        /// Vertex type stored in the array: the type of its first vertex, or the array's type
-        /// argument when it is empty.
-        /// </summary>
-        /// <summary>
         /// Average of the vertex positions.
         /// </summary>
         internal static Vector3 GetCenter(IVertexArray array)
@@ -391,6 +387,10 @@ namespace VisiMath.Geometry
             return center;
         }
 
+        /// <summary>
+        /// Vertex type stored in the array: the type of its first vertex, or the array's type
+        /// argument when it is empty.
+        /// </summary>
         internal static Type GetVertexType(IVertexArray array)
         {
             if (array.Count > 0)

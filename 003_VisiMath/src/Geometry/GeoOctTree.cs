@@ -25,56 +25,13 @@ namespace VisiMath.Geometry
         }
 
         /// <summary>
-        /// Point of the triangle closest to p: inside the face, on an edge or at a corner.
-        /// </summary>
-        Vector3 ClosestPoint(ref Vector3 p)
-        {
-            Vector3 a = Points[0];
-            Vector3 ab = Points[1] - a;
-            Vector3 ac = Points[2] - a;
-            Vector3 ap = p - a;
-            float d1 = ab.Dot(ref ap);
-            float d2 = ac.Dot(ref ap);
-            if (d1 <= 0 && d2 <= 0)
-                return a;
-
-            Vector3 bp = p - Points[1];
-            float d3 = ab.Dot(ref bp);
-            float d4 = ac.Dot(ref bp);
-            if (d3 >= 0 && d4 <= d3)
-                return Points[1];
-
-            float vc = d1 * d4 - d3 * d2;
-            if (vc <= 0 && d1 >= 0 && d3 <= 0)
-                return a + ab * (d1 / (d1 - d3));
-
-            Vector3 cp = p - Points[2];
-            float d5 = ab.Dot(ref cp);
-            float d6 = ac.Dot(ref cp);
-            if (d6 >= 0 && d5 <= d6)
-                return Points[2];
-
-            float vb = d5 * d2 - d1 * d6;
-            if (vb <= 0 && d2 >= 0 && d6 <= 0)
-                return a + ac * (d2 / (d2 - d6));
-
-            float va = d3 * d6 - d5 * d4;
-            if (va <= 0 && (d4 - d3) >= 0 && (d5 - d6) >= 0)
-                return Points[1] + (Points[2] - Points[1]) * ((d4 - d3) / ((d4 - d3) + (d5 - d6)));
-
-            // Inside the face: barycentric weights of b and c.
-            float denom = 1.0f / (va + vb + vc);
-            return a + ab * (vb * denom) + ac * (vc * denom);
-        }
-
-        /// <summary>
         /// True when the sphere reaches the triangle; pos is then the closest point of the
         /// triangle to the centre and pen how far the sphere reaches past it (radius less that
         /// distance).
         /// </summary>
         public bool IntersectionSphere(ref Vector3 center, float radius, out Vector3 pos, out float pen)
         {
-            pos = ClosestPoint(ref center);
+            pos = MathTools.ClosestPointTriangle(ref Points[0], ref Points[1], ref Points[2], ref center);
             float dist2 = pos.DistanceSquared(ref center);
             if (dist2 > radius * radius)
             {
