@@ -10,7 +10,7 @@ namespace VisimBox.Tests
     public class PhysicsContactTests
     {
         [Fact]
-        public void RigidSphere_DroppedOnAStaticQuadOrBox_RestsOnTop()
+        public void RigidSphere_DroppedOffCentreOnAStaticQuadOrBox_RestsWhereItLanded()
         {
             // The editor's static quad (the hull of a flat quad facing +Z) and a box, both moved so
             // that their top is at z = 0.5.
@@ -36,8 +36,9 @@ namespace VisimBox.Tests
                 ball.Position = new Vector3(0.3f, -0.2f, 4);
                 world.RegisterBody(ball);
 
-                // Eight seconds: the fall takes about 0.7 of them, and the ball must not roll away.
-                for (int i = 0; i < 400; i++)
+                // A minute: the fall takes about 0.7 s of it, and the ball, dropped off the floor's
+                // centre, must not roll away.
+                for (int i = 0; i < 3000; i++)
                 {
                     world.StartFrame();
                     world.TimeTick(0.02f);
@@ -46,6 +47,7 @@ namespace VisimBox.Tests
                 string what = geometry.GetType().Name + ": " + ball.Position + " moving " + ball.Velocity;
                 Assert.True(ball.Position.Z > 1.49f && ball.Position.Z < 1.51f, what);
                 Assert.True(ball.Velocity.Length < 0.01f, what);
+                Assert.True(MathTools.Abs(ball.Position.X - 0.3f) < 0.01f && MathTools.Abs(ball.Position.Y + 0.2f) < 0.01f, what);
             }
         }
 

@@ -47,7 +47,12 @@ namespace VisiMath.Collisions
 		protected Vector3[] Positions = new Vector3[2];
 		protected int GJKOrder = -1;
 		public float GJKMargin = 0.05f;
-		public float EPAAccuracy = 0.001f;
+		/// <summary>
+		/// EPA stops when a new support point passes the closest face by no more than this; the
+		/// face's normal may lean by about this much across the face, and a body resting on it
+		/// rolls down that lean.
+		/// </summary>
+		public float EPAAccuracy = 0.00001f;
 		/// <summary>
 		/// Maps points of the second shape into the frame of the first. MatrixTo1 only rotates
 		/// directions from the first frame into the second.
