@@ -246,9 +246,10 @@ namespace VisiMath.Collisions
                     {
                         float d = MathTools.Sqrt(d2);
                         // The normal points from the second sphere toward the first, so it is
-                        // relative to obj1 as passed in; spheres at one centre take +Z.
+                        // relative to obj1 as passed in. Spheres at one centre take +X, across
+                        // the up axis, so neither is pushed into what they rest on.
                         Vector3 cn = p1 - p2;
-                        if (d2 == 0) cn = Vector3.UnitZ;
+                        if (d2 == 0) cn = Vector3.UnitX;
                         else cn.Normalize();
                         info.ContactNormal = cn;
                         p1.AddScaled(cn, 0.5f);
