@@ -9,45 +9,120 @@ namespace VisimBox.Tests
 {
     public class PhysicsContactTests
     {
+        /// <summary>
+        /// A world whose static floor has its top at z = 0.5, as the editor's static quad or box.
+        /// </summary>
+        static PhysicalScene World(IGeometry geometry)
+        {
+            PhysicalScene world = new PhysicalScene();
+            StaticCollision floor = new StaticCollision();
+            floor.StaticGeometry = geometry;
+            floor.Trans = new MoveTransformation();
+            floor.Trans.Position = new Vector3(0, 0, 0.5f);
+            floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
+            world.RegisterStaticCol(floor);
+            return world;
+        }
+
+        static PhysicalScene Floor()
+        {
+            return World(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 20, 20, Vector3.UnitZ).ToIndexedMesh(0, 0)));
+        }
+
+        /// <summary>
+        /// A rigid body as the editor's creation panels make it, with their material.
+        /// </summary>
+        static RigidBody Body(PhysicalScene world, IVolumetric shape, Matrix3 inertia, Vector3 at, float mass = 1)
+        {
+            RigidBody body = new RigidBody();
+            body.PhysicalBody = shape;
+            body.Mass = mass;
+            body.InertiaTensor = inertia;
+            body.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
+            body.CanSleep = false;
+            body.Position = at;
+            world.RegisterBody(body);
+            return body;
+        }
+
+        static RigidBody Ball(PhysicalScene world, Vector3 at, float mass = 1)
+        {
+            return Body(world, new Sphere(Vector3.Zero, 1), Matrix3.CreateInertiaSphere(1, mass), at, mass);
+        }
+
+        static void Run(PhysicalScene world, int steps)
+        {
+            for (int i = 0; i < steps; i++)
+            {
+                world.StartFrame();
+                world.TimeTick(0.02f);
+            }
+        }
+
         [Fact]
         public void RigidSphere_DroppedOffCentreOnAStaticQuadOrBox_RestsWhereItLanded()
         {
-            // The editor's static quad (the hull of a flat quad facing +Z) and a box, both moved so
-            // that their top is at z = 0.5.
+            // The editor's static quad (the hull of a flat quad facing +Z) and a box.
             IGeometry[] floors = {
                 new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 4, 4, Vector3.UnitZ).ToIndexedMesh(0, 0)),
                 new AABox(new Vector3(-2, -2, -1), new Vector3(2, 2, 0)) };
             foreach (IGeometry geometry in floors)
             {
-                PhysicalScene world = new PhysicalScene();
-                StaticCollision floor = new StaticCollision();
-                floor.StaticGeometry = geometry;
-                floor.Trans = new MoveTransformation();
-                floor.Trans.Position = new Vector3(0, 0, 0.5f);
-                floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
-                world.RegisterStaticCol(floor);
-
-                RigidBody ball = new RigidBody();
-                ball.PhysicalBody = new Sphere(Vector3.Zero, 1);
-                ball.Mass = 1;
-                ball.InertiaTensor = Matrix3.CreateInertiaSphere(1, 1);
-                ball.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
-                ball.CanSleep = false;
-                ball.Position = new Vector3(0.3f, -0.2f, 4);
-                world.RegisterBody(ball);
+                PhysicalScene world = World(geometry);
+                RigidBody ball = Ball(world, new Vector3(0.3f, -0.2f, 4));
 
                 // A minute: the fall takes about 0.7 s of it, and the ball, dropped off the floor's
                 // centre, must not roll away.
-                for (int i = 0; i < 3000; i++)
-                {
-                    world.StartFrame();
-                    world.TimeTick(0.02f);
-                }
+                Run(world, 3000);
 
                 string what = geometry.GetType().Name + ": " + ball.Position + " moving " + ball.Velocity;
                 Assert.True(ball.Position.Z > 1.49f && ball.Position.Z < 1.51f, what);
                 Assert.True(ball.Velocity.Length < 0.01f, what);
                 Assert.True(MathTools.Abs(ball.Position.X - 0.3f) < 0.01f && MathTools.Abs(ball.Position.Y + 0.2f) < 0.01f, what);
+            }
+        }
+
+        [Fact]
+        public void LightOrHeavyBall_SlidingOnTheFloor_StartsToRoll()
+        {
+            foreach (float mass in new[] { 1f, 10f })
+            {
+                PhysicalScene world = Floor();
+                RigidBody ball = Ball(world, new Vector3(0, 0, 1.5f), mass);
+                ball.Velocity = new Vector3(3, 0, 0);
+                Run(world, 50);
+                // Friction leaves 5/7 of the speed, turned into rolling.
+                string what = "mass " + mass + ": moving " + ball.Velocity + " turning " + ball.AngularVelocity;
+                Assert.True(MathTools.Abs(ball.Velocity.X - 2.14f) < 0.05f, what);
+                Assert.True(MathTools.Abs(ball.AngularVelocity.Y - ball.Velocity.X) < 0.05f, what);
+            }
+        }
+
+        [Fact]
+        public void BallDroppedOnABallOrAPyramid_RollsOffOntoTheFloor_WhicheverWasMadeFirst()
+        {
+            for (int order = 0; order < 3; order++)
+            {
+                PhysicalScene world = Floor();
+                // A pyramid base-down on the floor, or a ball resting there, made before or after the
+                // ball dropped onto it.
+                RigidBody under = null;
+                if (order == 2)
+                    under = Body(world, new ConvexHull(new Pyramid(Vector3.Zero, Vector3.UnitZ, 1, 1).ToIndexedMesh(0, 0)),
+                        Matrix3.CreateInertiaCuboid(1, 1, 0, 1), new Vector3(0, 0, 0.5f));
+                else if (order == 1)
+                    under = Ball(world, new Vector3(0, 0, 1.5f));
+                RigidBody ball = Ball(world, new Vector3(0.5f, 0, 4.5f));
+                if (under == null) under = Ball(world, new Vector3(0, 0, 1.5f));
+
+                Run(world, 200);
+
+                string what = order + ": " + ball.Position + " moving " + ball.Velocity + " turning " + ball.AngularVelocity +
+                    ", under at " + under.Position;
+                Assert.True(ball.Position.X > 2.5f && MathTools.Abs(ball.Position.Z - 1.5f) < 0.01f, what);
+                Assert.True(MathTools.Abs(ball.AngularVelocity.Y - ball.Velocity.X) < 0.05f, what);
+                // Pushed the other way, and not into the floor, though a pyramid may end on an edge.
+                Assert.True(under.Position.Z > 0.4f && under.Position.X < 0, what);
             }
         }
 

@@ -427,6 +427,11 @@ namespace VisimBox.Tests
                 // Split into two triangles, each corner its own vertex.
                 Assert.Equal(6, plain.RenderMesh.Vertices.Count);
                 Assert.Equal(Vector3.UnitZ, plain.RenderMesh.Vertices.ReadElement(5).Normal);
+
+                // No material line at all: the default material.
+                string triangle = Path.Combine(Dir, "model", "triangle.obj");
+                File.WriteAllLines(triangle, new[] { "v 0 0 0", "v 1 0 0", "v 0 1 0", "f 1 3 2" });
+                Assert.Equal("default", Assert.IsType<GeometryNode>(Assert.Single(Import(form, triangle))).Material.Name);
             });
         }
 

@@ -482,11 +482,16 @@ namespace VisimBox.Tests
                 RigidBody ball = Ball(new Vector3(0, 0, 5));
                 form.Scene.AddNode(ball, "ball");
                 form.SelectNode(ball, false);
+                Matrix4 world = Matrix4.Identitity;
+                ball.GetWorldTransformation(ref world);
 
                 Answering(Choose(group), () => Control<ToolStripItem>(form, "toolStripDropDownButtonLink").PerformClick());
                 Assert.Same(group, ball.Parent);
                 Assert.Null(form.Scene["ball"]);
                 Assert.Same(ball, form.SelectedNode);
+                // Drawn where the group puts it from the first frame on.
+                ball.GetWorldTransformation(ref world);
+                Near(new Vector3(5, 0, 5), world.Translation);
                 Assert.InRange(Fallen(ball), -5.5f, -4.3f);
 
                 // Back under the root it still falls once a frame, not twice.

@@ -252,9 +252,9 @@ namespace VisiMath.Collisions
                         if (d2 == 0) cn = Vector3.UnitX;
                         else cn.Normalize();
                         info.ContactNormal = cn;
-                        p1.AddScaled(cn, 0.5f);
+                        p1.AddScaled(cn, -obj1.Radius);
                         info.ContactPoint1 = p1;
-                        p2.AddScaled(cn, -0.5f);
+                        p2.AddScaled(cn, s2.Radius);
                         info.ContactPoint2 = p2;
                         info.Penetration = obj1.Radius + s2.Radius - d;
                         return true;
@@ -293,9 +293,14 @@ namespace VisiMath.Collisions
                     s1 = obj2 as Sphere;
                     if (s1 != null)
                     {
-                        // The arguments are swapped so the sphere is always the first shape.
-                        // Contact points and the normal then refer to it as the first object.
-                        return Sphere(s1, ref mat2, obj1, ref mat1, ref info);
+                        // The arguments are swapped so the sphere is always the first shape;
+                        // the normal and points are then turned back to refer to obj1.
+                        if (!Sphere(s1, ref mat2, obj1, ref mat1, ref info)) return false;
+                        info.ContactNormal = -info.ContactNormal;
+                        Vector3 p = info.ContactPoint1;
+                        info.ContactPoint1 = info.ContactPoint2;
+                        info.ContactPoint2 = p;
+                        return true;
                     }
                     else
                     {

@@ -150,7 +150,7 @@ namespace VisimBox.Physics
             // (inverse mass 0) it does not move.
             if (Second != null && Second.InvertedMass != 0f)
             {
-                rotationChange2 = RelativeContactPos[1].Cross(ref impulse);
+                rotationChange2 = impulse.Cross(ref RelativeContactPos[1]);
                 invInertia2.Transform(ref rotationChange2);
                 velocityChange2.Assign(ref impulse, -Second.InvertedMass);
 
@@ -356,9 +356,9 @@ namespace VisimBox.Physics
 
                 float deltaVel = impulsePerVelocity.m00 + impulsePerVelocity.m10 * Friction * yImp +
                                   impulsePerVelocity.m20 * Friction * zImp;
-                // Y and Z keep only the direction; they are not scaled by Friction and the normal
-                // value.
-                impulse.Assign(DesiredDeltaV / deltaVel, yImp, zImp);
+                // The sliding impulse is Friction times the normal impulse, along that direction.
+                float normalImpulse = DesiredDeltaV / deltaVel;
+                impulse.Assign(normalImpulse, yImp * Friction * normalImpulse, zImp * Friction * normalImpulse);
             }
             return impulse;   
         }

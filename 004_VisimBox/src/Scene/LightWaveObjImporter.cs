@@ -227,9 +227,14 @@ namespace VisimBox.Scene
                     continue;
                 }
             }
-            // The last block is never closed by a material line, so it is added here.
+            // The last block is never closed by a material line, so it is added here; without
+            // any material line it gets a null name, as in the material branch.
             if (block != null)
+            {
                 BlockList.Add(block);
+                if (MaterialNames.Count < BlockList.Count)
+                    MaterialNames.Add(null);
+            }
             reader.Close();
             // Merged lists: blocks sharing a material end up as one block, so the later loop
             // indexes NewMatNameList by block position.

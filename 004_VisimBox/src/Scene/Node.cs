@@ -46,6 +46,8 @@ namespace VisimBox.Scene
                 _parent.RemoveNode(this);
             }
             _parent = newparent;
+            // The cached world matrix was built under the old parent.
+            ParentTransChanged();
 
             if (add)
             {
