@@ -41,7 +41,7 @@ namespace VisimBox.Tests
             body.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
             body.CanSleep = false;
             body.Position = at;
-            world.RegisterBody(body);
+            if (world != null) world.RegisterBody(body);
             return body;
         }
 
@@ -123,6 +123,31 @@ namespace VisimBox.Tests
                 Assert.True(MathTools.Abs(ball.AngularVelocity.Y - ball.Velocity.X) < 0.05f, what);
                 // Pushed the other way, and not into the floor, though a pyramid may end on an edge.
                 Assert.True(under.Position.Z > 0.4f && under.Position.X < 0, what);
+            }
+        }
+
+        [Fact]
+        public void FiveBallsRestingOnTheFloorOfAScene_StayOnIt_AlsoOnceTheSceneIsCleared()
+        {
+            // As the editor joins them: a static quad and rigid balls added as nodes of the scene,
+            // which a new or loaded scene clears first.
+            SceneRoot root = new SceneRoot();
+            for (int round = 0; round < 2; round++)
+            {
+                if (round == 1) root.Clear();
+                StaticCollision floor = new StaticCollision();
+                floor.StaticGeometry = new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 100, 100, Vector3.UnitZ).ToIndexedMesh(0, 0));
+                floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
+                root.AddNode(floor, "floor");
+                RigidBody[] balls = new RigidBody[5];
+                for (int i = 0; i < balls.Length; i++)
+                    root.AddNode(balls[i] = Ball(null, new Vector3(i * 4 - 8, 0, 1)), "ball");
+
+                for (int i = 0; i < 100; i++)
+                    root.TimeTickHierarchy(0.05);
+
+                foreach (RigidBody ball in balls)
+                    Assert.True(MathTools.Abs(ball.Position.Z - 1) < 0.005f, round + ": " + ball.Name + " at " + ball.Position + " moving " + ball.Velocity);
             }
         }
 

@@ -85,7 +85,7 @@ namespace VisimBox.Scene
 
 
 
-        private PhysicalScene _PhysScene = new PhysicalScene(20, 100, 200, 4);
+        private PhysicalScene _PhysScene = new PhysicalScene(20, 100, 200, 4) { CalculateIterations = true };
         /// <summary>
         /// Physical scene associated to scene
         /// </summary>
@@ -192,7 +192,7 @@ namespace VisimBox.Scene
             // Replaces the cleared instance with a fresh one built with the same parameters as the
             // field initializer, so keep both in step. PhysScene returns the new instance
             // afterwards; references taken earlier still point at the old one.
-            _PhysScene = new PhysicalScene(20, 100, 200, 4);
+            _PhysScene = new PhysicalScene(20, 100, 200, 4) { CalculateIterations = true };
         }
 
         public bool LoadScene(string filename, string Format = "VSB")
