@@ -10,17 +10,22 @@ namespace VisimBox.Tests
     public class PhysicsContactTests
     {
         /// <summary>
-        /// A world whose static floor has its top at z = 0.5, as the editor's static quad or box.
+        /// A static floor with its top at z = 0.5, as the editor's static quad or box.
         /// </summary>
-        static PhysicalScene World(IGeometry geometry)
+        static StaticCollision FloorAtHalf(IGeometry geometry)
         {
-            PhysicalScene world = new PhysicalScene();
             StaticCollision floor = new StaticCollision();
             floor.StaticGeometry = geometry;
             floor.Trans = new MoveTransformation();
             floor.Trans.Position = new Vector3(0, 0, 0.5f);
             floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
-            world.RegisterStaticCol(floor);
+            return floor;
+        }
+
+        static PhysicalScene World(IGeometry geometry)
+        {
+            PhysicalScene world = new PhysicalScene();
+            world.RegisterStaticCol(FloorAtHalf(geometry));
             return world;
         }
 
@@ -135,19 +140,16 @@ namespace VisimBox.Tests
             for (int round = 0; round < 2; round++)
             {
                 if (round == 1) root.Clear();
-                StaticCollision floor = new StaticCollision();
-                floor.StaticGeometry = new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 100, 100, Vector3.UnitZ).ToIndexedMesh(0, 0));
-                floor.Material = new PhysMaterial(0.5f, 0.5f, 0.2f);
-                root.AddNode(floor, "floor");
+                root.AddNode(FloorAtHalf(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 100, 100, Vector3.UnitZ).ToIndexedMesh(0, 0))), "floor");
                 RigidBody[] balls = new RigidBody[5];
                 for (int i = 0; i < balls.Length; i++)
-                    root.AddNode(balls[i] = Ball(null, new Vector3(i * 4 - 8, 0, 1)), "ball");
+                    root.AddNode(balls[i] = Ball(null, new Vector3(i * 4 - 8, 0, 1.5f)), "ball");
 
                 for (int i = 0; i < 100; i++)
                     root.TimeTickHierarchy(0.05);
 
                 foreach (RigidBody ball in balls)
-                    Assert.True(MathTools.Abs(ball.Position.Z - 1) < 0.005f, round + ": " + ball.Name + " at " + ball.Position + " moving " + ball.Velocity);
+                    Assert.True(MathTools.Abs(ball.Position.Z - 1.5f) < 0.005f, round + ": " + ball.Name + " at " + ball.Position + " moving " + ball.Velocity);
             }
         }
 
