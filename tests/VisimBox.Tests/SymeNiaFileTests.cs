@@ -224,11 +224,12 @@ namespace VisimBox.Tests
         }
 
         /// <summary>
-        /// The size of the box around a geometry node's drawn vertices.
+        /// The size of the box around a created object's drawn vertices: its own, or those of its
+        /// renderable child when it was made as a rigid body.
         /// </summary>
         static Vector3 Extent(Node node)
         {
-            GeometryNode n = (GeometryNode)node;
+            GeometryNode n = node as GeometryNode ?? (GeometryNode)node["renderable" + node.Name];
             n.CreateMesh();
             IVertexBuffer v = n.RenderMesh.Vertices;
             VisiMath.Geometry.AABox box = VisiMath.Geometry.AABox.ConstructFromPositions(
@@ -308,7 +309,7 @@ namespace VisimBox.Tests
                 string model = WriteModel("box");
                 Import(form, model);
                 List<string> before = Describe(form.Scene);
-                Vector3 peak = Extent(form.Scene["Peak"]["renderablePeak"]);
+                Vector3 peak = Extent(form.Scene["Peak"]);
 
                 string file = Path.Combine(Dir, "all.vsb");
                 File.Delete(file);
@@ -324,7 +325,7 @@ namespace VisimBox.Tests
                     Click(form, "loadSceneToolStripMenuItem");
 
                 Assert.Equal(before, Describe(form.Scene));
-                Assert.Equal(peak, Extent(form.Scene["Peak"]["renderablePeak"]));
+                Assert.Equal(peak, Extent(form.Scene["Peak"]));
                 Assert.Equal(model, ((ImportedNode)form.Scene["box"]).FileName);
                 Assert.Equal("Scene", Browser(form)[0].Text);
                 Assert.Equal(7, Browser(form)[0].Nodes.Count);
