@@ -236,10 +236,11 @@ namespace VisiMath
 		/// <param name="scale">A scale for the vector.</param>
 		public void AddVector (ref Vector3 vec, float scale=1.0f)
 		{
-			// The vector is treated as a pure quaternion (W = 0). Adding half of v × this is one
-			// integration step for a rotation rate, so a large scale adds a large error.
-			Quaternion v = new Quaternion (vec.X * scale, vec.Y * scale, vec.Z * scale, 0.0f);
-			v *= this;
+			// The vector is treated as a pure quaternion (W = 0). GetRotationMatrix is the transpose of
+			// the usual matrix, so adding half of this × (-v) is one integration step for a rotation
+			// rate by the right-hand rule; a large scale adds a large error.
+			Quaternion v = new Quaternion (-vec.X * scale, -vec.Y * scale, -vec.Z * scale, 0.0f);
+			v = this * v;
 			X += v.X * 0.5f;
 			Y += v.Y * 0.5f;
 			Z += v.Z * 0.5f;

@@ -88,6 +88,17 @@ namespace VisimBox.Tests
         }
 
         [Fact]
+        public void BodyTurningRoundZ_TurnsItsXAxisTowardsY()
+        {
+            RigidBody body = Ball(new PhysicalScene(), Vector3.Zero);
+            body.AngularVelocity = Vector3.UnitZ;
+            // Half a radian, by the right-hand rule.
+            Run(body.PhysWorld, 25);
+            Vector3 x = body.GetPointInWorldSpace(Vector3.UnitX) - body.Position;
+            Assert.True(MathTools.Abs(x.X - 0.878f) < 0.01f && MathTools.Abs(x.Y - 0.479f) < 0.01f, x.ToString());
+        }
+
+        [Fact]
         public void LightOrHeavyBall_SlidingOnTheFloor_StartsToRoll()
         {
             foreach (float mass in new[] { 1f, 10f })
