@@ -297,9 +297,7 @@ namespace VisiMath.Collisions
                         // the normal and points are then turned back to refer to obj1.
                         if (!Sphere(s1, ref mat2, obj1, ref mat1, ref info)) return false;
                         info.ContactNormal = -info.ContactNormal;
-                        Vector3 p = info.ContactPoint1;
-                        info.ContactPoint1 = info.ContactPoint2;
-                        info.ContactPoint2 = p;
+                        MathTools.Swap(ref info.ContactPoint1, ref info.ContactPoint2);
                         return true;
                     }
                     else
