@@ -55,12 +55,12 @@ namespace VisimBox.Tests
             return Body(world, new Sphere(Vector3.Zero, 1), Matrix3.CreateInertiaSphere(1, mass), at, mass);
         }
 
-        static void Run(PhysicalScene world, int steps)
+        static void Run(PhysicalScene world, int steps, float tick = 0.02f)
         {
             for (int i = 0; i < steps; i++)
             {
                 world.StartFrame();
-                world.TimeTick(0.02f);
+                world.TimeTick(tick);
             }
         }
 
@@ -140,6 +140,22 @@ namespace VisimBox.Tests
                 // Pushed the other way, and not into the floor, though a pyramid may end on an edge.
                 Assert.True(under.Position.Z > 0.4f && under.Position.X < 0, what);
             }
+        }
+
+        [Fact]
+        public void RigidPyramid_DroppedOnTheFloorOnItsDiagonal_StaysWhereItLanded()
+        {
+            // The editor's pyramid, width 2, height 2, facing +Z, with its panel's inertia.
+            PhysicalScene world = World(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 100, 100, Vector3.UnitZ).ToIndexedMesh(0, 0)));
+            RigidBody pyramid = Body(world, new ConvexHull(new Pyramid(Vector3.Zero, Vector3.UnitZ, 2, 2).ToIndexedMesh(0, 0)),
+                Matrix3.CreateInertiaCuboid(2, 2, 0, 1), new Vector3(10, 10, 2));
+
+            // A minute in the editor's 0.05 s steps, in which it must rock in place, not walk off
+            // along x = y.
+            Run(world, 1200, 0.05f);
+
+            Vector3 moved = pyramid.Position - new Vector3(10, 10, 0.5f);
+            Assert.True(MathTools.Abs(moved.X) < 1 && MathTools.Abs(moved.Y) < 1 && moved.Z > -0.2f, pyramid.Position.ToString());
         }
 
         [Fact]

@@ -122,10 +122,10 @@ namespace VisimBox.Physics
         {
             // A missing or immovable second body gets an identity matrix so the impulse helpers
             // get a defined argument; its impulse is never applied below.
-            Matrix3 invInertia1 = First.InvertedInertia;
+            Matrix3 invInertia1 = First.InvertedInertiaWorld;
             Matrix3 invInertia2;
             if (Second != null && Second.InvertedMass != 0)
-                invInertia2 = Second.InvertedInertia;
+                invInertia2 = Second.InvertedInertiaWorld;
             else invInertia2 = Matrix3.Identitity;
 
             // With zero friction the impulse has only a normal component, so the cheaper scalar
@@ -184,7 +184,7 @@ namespace VisimBox.Physics
             if (Bodies[i] != null && Bodies[i].InvertedMass != 0)
             {
                 // Calculate Angular Inertia
-                Matrix3 invInertia = Bodies[i].InvertedInertia;
+                Matrix3 invInertia = Bodies[i].InvertedInertiaWorld;
                 tmp = RelativeContactPos[i].Cross(ref ContactNormal);
                 invInertia.Transform(ref tmp);
                 tmp = tmp.Cross(ref RelativeContactPos[i]);
@@ -241,7 +241,7 @@ namespace VisimBox.Physics
                 else
                 {
                     impulsivePerMove = RelativeContactPos[i].Cross(ref ContactNormal);
-                    Matrix3 invInertia = Bodies[i].InvertedInertia;
+                    Matrix3 invInertia = Bodies[i].InvertedInertiaWorld;
                     invInertia.Transform(ref impulsivePerMove);
                     // Divides by the angular inertia per unit impulse, giving the rotation that
                     // produces the wanted angular move.

@@ -36,8 +36,8 @@ namespace VisimBox.Physics
         /// </summary>
         protected float _invertedMass;
         /// <summary>
-        /// Body-space tensor. The world-space copy used by the integrator is rebuilt only in
-        /// UpdateValues.
+        /// Body-space tensor. The integrator and the contacts use a world-space copy, rebuilt only
+        /// in UpdateValues.
         /// </summary>
         protected Matrix3 _invertedInertia = Matrix3.Identitity;
         #endregion
@@ -352,7 +352,7 @@ namespace VisimBox.Physics
         #region Methods
 
         protected bool _validData = false;
-        protected Matrix3 InvertedInertiaWorld = new Matrix3();
+        protected internal Matrix3 InvertedInertiaWorld = new Matrix3();
 
         public RigidBody(XmlReader reader) : base (reader)
         {
