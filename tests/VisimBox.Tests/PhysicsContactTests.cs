@@ -29,9 +29,9 @@ namespace VisimBox.Tests
             return world;
         }
 
-        static PhysicalScene Floor()
+        static PhysicalScene Floor(float size = 20)
         {
-            return World(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 20, 20, Vector3.UnitZ).ToIndexedMesh(0, 0)));
+            return World(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, size, size, Vector3.UnitZ).ToIndexedMesh(0, 0)));
         }
 
         /// <summary>
@@ -53,6 +53,15 @@ namespace VisimBox.Tests
         static RigidBody Ball(PhysicalScene world, Vector3 at, float mass = 1)
         {
             return Body(world, new Sphere(Vector3.Zero, 1), Matrix3.CreateInertiaSphere(1, mass), at, mass);
+        }
+
+        /// <summary>
+        /// The editor's pyramid facing +Z, as wide as it is high, with its panel's inertia.
+        /// </summary>
+        static RigidBody PyramidBody(PhysicalScene world, float size, Vector3 at)
+        {
+            return Body(world, new ConvexHull(new Pyramid(Vector3.Zero, Vector3.UnitZ, size, size).ToIndexedMesh(0, 0)),
+                Matrix3.CreateInertiaCuboid(size, size, 0, 1), at);
         }
 
         static void Run(PhysicalScene world, int steps, float tick = 0.02f)
@@ -124,8 +133,7 @@ namespace VisimBox.Tests
                 // ball dropped onto it.
                 RigidBody under = null;
                 if (order == 2)
-                    under = Body(world, new ConvexHull(new Pyramid(Vector3.Zero, Vector3.UnitZ, 1, 1).ToIndexedMesh(0, 0)),
-                        Matrix3.CreateInertiaCuboid(1, 1, 0, 1), new Vector3(0, 0, 0.5f));
+                    under = PyramidBody(world, 1, new Vector3(0, 0, 0.5f));
                 else if (order == 1)
                     under = Ball(world, new Vector3(0, 0, 1.5f));
                 RigidBody ball = Ball(world, new Vector3(0.5f, 0, 4.5f));
@@ -145,10 +153,8 @@ namespace VisimBox.Tests
         [Fact]
         public void RigidPyramid_DroppedOnTheFloorOnItsDiagonal_StaysWhereItLanded()
         {
-            // The editor's pyramid, width 2, height 2, facing +Z, with its panel's inertia.
-            PhysicalScene world = World(new ConvexHull(GeoFactory.CreateQuad(Vector3.Zero, 100, 100, Vector3.UnitZ).ToIndexedMesh(0, 0)));
-            RigidBody pyramid = Body(world, new ConvexHull(new Pyramid(Vector3.Zero, Vector3.UnitZ, 2, 2).ToIndexedMesh(0, 0)),
-                Matrix3.CreateInertiaCuboid(2, 2, 0, 1), new Vector3(10, 10, 2));
+            PhysicalScene world = Floor(100);
+            RigidBody pyramid = PyramidBody(world, 2, new Vector3(10, 10, 2));
 
             // A minute in the editor's 0.05 s steps, in which it must rock in place, not walk off
             // along x = y.
