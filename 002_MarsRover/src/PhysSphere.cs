@@ -49,7 +49,7 @@ namespace MarsRover
             if (_sleeping)
                 return 0;
 
-            if (index == List.Capacity - 1)
+            if (index == List.Capacity - 1 || index >= List.Count)
                 return 0;
 
             PhysicalContact contact = List[index];
