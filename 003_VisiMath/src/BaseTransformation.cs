@@ -510,14 +510,19 @@ namespace VisiMath
             // Reads only when the type attribute is "generic". Otherwise it returns without moving
             // the reader or touching the matrix.
             if (reader["type"] != "generic") return;
+            reader.ReadStartElement();
+            reader.ReadStartElement("TransformationMatrix");
             System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(trans.GetType());
             this.trans = (Matrix4)sl.Deserialize(reader);
+            reader.ReadEndElement();
+            // The reader is left on the outer end element, as the other transformations leave it.
+            reader.MoveToContent();
         }
 
         public virtual void WriteXml(System.Xml.XmlWriter writer)
         {
             writer.WriteAttributeString("type", "generic");
-            writer.WriteStartElement("Transformation matrix");
+            writer.WriteStartElement("TransformationMatrix");
             System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(trans.GetType());
             sl.Serialize(writer, this.trans);
             writer.WriteEndElement();
