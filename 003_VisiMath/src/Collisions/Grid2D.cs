@@ -101,8 +101,8 @@ namespace VisiMath.Collisions
 
 
         /// <summary>
-        /// Cell index is the offset from Center divided by the cell size, with the fraction
-        /// dropped. Example: Center.X 10, ScaleX 2, X 15 gives 2.5, so i is 2.
+        /// Cell index is the offset from the grid's low corner divided by the cell size, rounded
+        /// down. Example: Center.X 10, ScaleX 2, SizeX 4, X 13 gives 3.5, so i is 3.
         /// </summary>
         protected bool TransformPosition(Vector3 position, out int i, out int j)
         {
@@ -111,7 +111,7 @@ namespace VisiMath.Collisions
             position.X *= InvScaleX;
             position.Y *= InvScaleY;
 
-            i = (int)position.X; j = (int)position.Y;
+            i = (int)Math.Floor(position.X + 0.5F * SizeX); j = (int)Math.Floor(position.Y + 0.5F * SizeY);
 
             if (i < 0 || i >= SizeX || j < 0 || j >= SizeY)
                 return false;
