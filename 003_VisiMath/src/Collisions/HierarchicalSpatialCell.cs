@@ -172,7 +172,10 @@ namespace VisiMath.Collisions
             else
             {
                 ISpatialCell<TObject> cell = GetNode(obj.SpatialIndex);
-                cell.AddObject(obj, force);
+                if (cell != this && cell != null)
+                    cell.AddObject(obj, force);
+                else
+                    base.AddObject(obj, true);
             }
         }
 
@@ -202,7 +205,7 @@ namespace VisiMath.Collisions
             if (MyObjects.Contains(obj))
             {
                 ISpatialCell<TObject> newcell = GetNode(newindex);
-                if (newcell != this)
+                if (newcell != this && newcell != null)
                 {
                     // The object leaves this list before the forced add into the new cell, so it
                     // is never filed in two lists at once.
@@ -211,6 +214,7 @@ namespace VisiMath.Collisions
                     newcell.AddObject(obj, true);
                     return newcell;
                 }
+                obj.SpatialIndex = newindex;
                 return this;
             }
             else
