@@ -204,9 +204,9 @@ namespace VisiMath.Collisions {
                 }
                 return this;
             }else{
-                // GetNode can return null when no ancestor contains newindex, which would throw on
-                // the next line.
+                // GetNode can return null when no ancestor contains newindex; null is then returned.
                 var ncell = GetNode(newindex);
+                if (ncell == null) return null;
                 return ncell.MoveObject(obj, ref newindex);
             }
         }
