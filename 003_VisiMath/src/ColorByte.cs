@@ -208,14 +208,16 @@ namespace VisiMath
 
         public void ReadXml(XmlReader reader)
         {
-            // This default is overwritten by the A parse below.
+            // This default is kept when the A attribute is missing or invalid.
             A = 255;
-            // A missing or invalid attribute makes TryParse set the channel to 0. That includes A,
-            // so colours saved without alpha load as transparent.
+            // A missing or invalid attribute makes TryParse set the channel to 0. A keeps its
+            // default instead, so colours saved without alpha load as opaque.
             byte.TryParse(reader["R"], out R);
             byte.TryParse(reader["G"], out G);
             byte.TryParse(reader["B"], out B);
-            byte.TryParse(reader["A"], out A);
+            byte a;
+            if (byte.TryParse(reader["A"], out a))
+                A = a;
         }
         /// <summary>
         /// Use for writing with root elements
