@@ -201,8 +201,8 @@ namespace VisiMath.Geometry
         /// <returns>Distance from the point, 0f if point is inside the box.</returns>
         public override float Distance(ref Vector3 pos)
         {
-            // The result is the sum of the per-axis overshoots. For example, the point (3,4,0.5)
-            // against the unit box [0,1]^3 gives 2+3=5.
+            // The result is the straight-line distance built from the per-axis overshoots. For
+            // example, the point (3,4,0.5) against the unit box [0,1]^3 gives sqrt(2*2+3*3).
             if (ContainsPosition(pos)) return 0.0f;
             else
             {
@@ -211,11 +211,11 @@ namespace VisiMath.Geometry
                 {
                     float p = pos[i];
                     float k = p - Minimum[i];
-                    if (k < 0.0f) res += -k;
+                    if (k < 0.0f) res += k * k;
                     k = Maximum[i] - p;
-                    if (k < 0.0f) res += -k;
+                    if (k < 0.0f) res += k * k;
                 }
-                return res;
+                return MathTools.Sqrt(res);
             }
         }
 
@@ -287,7 +287,8 @@ namespace VisiMath.Geometry
         /// <returns>The distance (0f if it intersects the box).</returns>
         public override float DistanceSphere(ref Vector3 center, float radius)
         {
-            // Only the eight corner points are measured, and the smallest corner distance wins.
+            // The eight corner points and the nearest box point are measured, and the smallest
+            // distance wins.
             Vector3[] p = GetCorners();
             float mindist = float.MaxValue;
             for (int i = 0; i < p.Length; i++)
@@ -295,6 +296,10 @@ namespace VisiMath.Geometry
                 float dist = MathTools.DistanceVectorSphere(ref center, radius, ref p[i]);
                 if (dist < mindist) mindist = dist;
             }
+            Vector3 q = MathTools.Max(ref Minimum, ref center);
+            q = MathTools.Min(ref Maximum, ref q);
+            float qdist = MathTools.DistanceVectorSphere(ref center, radius, ref q);
+            if (qdist < mindist) mindist = qdist;
             return mindist;
         }
 
@@ -371,8 +376,9 @@ namespace VisiMath.Geometry
                     if (hitPos.Z < Minimum.Z) iHit |= 4;
                     if (hitPos.Z > Maximum.Z) jHit |= 4;
                     int iTotal = iHit + jHit;
-                    // The capsule tests only look at the ray up to the rough hit distance.
-                    Vector3 rayEndPos = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, mindist);
+                    // The capsule tests sweep the sphere along the ray up to the maximum distance and
+                    // give the part of that sweep done at the hit.
+                    Vector3 rayEndPos = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, maxdistance);
                     // 7 means the hit is outside the original box on all three axes. That is the
                     // rounded corner region, so the three edges meeting at that corner are tested.
                     if (iTotal == 7)
@@ -384,20 +390,20 @@ namespace VisiMath.Geometry
                         // min elsewhere. Flipping one bit gives the neighbouring corner along that
                         // axis, which forms one edge.
                         Vector3 b = CornerChooser2(jHit ^ 1);
-                        if (MathTools.IntersectionSegmentCapsule(ref ray.Origin, ref rayEndPos, ref a, ref b, radius, out mindist))
+                        if (MathTools.IntersectionSegmentCapsule(ref a, ref b, ref ray.Origin, ref rayEndPos, radius, out mindist))
                             closest = MathTools.Min(closest, mindist);
                         b = CornerChooser2(jHit ^ 2);
-                        if (MathTools.IntersectionSegmentCapsule(ref ray.Origin, ref rayEndPos, ref a, ref b, radius, out mindist))
+                        if (MathTools.IntersectionSegmentCapsule(ref a, ref b, ref ray.Origin, ref rayEndPos, radius, out mindist))
                             closest = MathTools.Min(closest, mindist);
                         b = CornerChooser2(jHit ^ 4);
-                        if (MathTools.IntersectionSegmentCapsule(ref ray.Origin, ref rayEndPos, ref a, ref b, radius, out mindist))
+                        if (MathTools.IntersectionSegmentCapsule(ref a, ref b, ref ray.Origin, ref rayEndPos, radius, out mindist))
                             closest = MathTools.Min(closest, mindist);
 
                         // None of the three capsules was hit, so the ray passed through the empty
                         // space of the grown box's corner.
                         if (closest == float.MaxValue) // Nothing hit?
                             return -1;
-                        else return closest;
+                        else return closest * maxdistance;
                     }
                     else if ((iTotal & (iTotal - 1)) == 0)
                     {
@@ -412,8 +418,8 @@ namespace VisiMath.Geometry
                         // agree on the two outside axes and differ on the inside axis, which picks
                         // the edge running along it.
                         Vector3 b = CornerChooser2(jHit);
-                        if (MathTools.IntersectionSegmentCapsule(ref ray.Origin, ref rayEndPos, ref a, ref b, radius, out mindist))
-                            return mindist;
+                        if (MathTools.IntersectionSegmentCapsule(ref a, ref b, ref ray.Origin, ref rayEndPos, radius, out mindist))
+                            return mindist * maxdistance;
                         else return -1;
                     }
                 }
@@ -661,9 +667,9 @@ namespace VisiMath.Geometry
             get
             {
                 float maxextent = MathTools.Max(HalfExtents);
-                // The radius is sqrt(2) times the largest half extent. For example, half extents
-                // (1,2,3) give about 4.24 around Center.
-                maxextent = MathTools.Sqrt(2 * maxextent * maxextent);
+                // The radius is sqrt(3) times the largest half extent. For example, half extents
+                // (1,2,3) give about 5.20 around Center.
+                maxextent = MathTools.Sqrt(3 * maxextent * maxextent);
                 return new Sphere(Center, maxextent);
             }
         }
