@@ -377,18 +377,30 @@ namespace VisiMath.Geometry
 
         public bool ContainsFullyBox(Vector3 min, Vector3 max)
         {
-            // Only the two opposite corners are tested.
-            return ContainsPosition(min) && ContainsPosition(max);
+            // All eight corners are tested.
+            return ContainsBoxCorners(ref min, ref max);
         }
 
         public bool ContainsFullyBox(ref Vector3 min, ref Vector3 max)
         {
-            return ContainsPosition(min) && ContainsPosition(max);
+            return ContainsBoxCorners(ref min, ref max);
         }
 
         public bool ContainsFully(AABox box)
         {
-            return ContainsPosition(box.Minimum) && ContainsPosition(box.Maximum);
+            Vector3 min = box.Minimum;
+            Vector3 max = box.Maximum;
+            return ContainsBoxCorners(ref min, ref max);
+        }
+
+        private bool ContainsBoxCorners(ref Vector3 min, ref Vector3 max)
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) == 0 ? min.X : max.X, (i & 2) == 0 ? min.Y : max.Y, (i & 4) == 0 ? min.Z : max.Z);
+                if (!ContainsPosition(corner)) return false;
+            }
+            return true;
         }
 
         public bool ContainsFully(IConvexObject convex)
