@@ -211,17 +211,17 @@ namespace VisiMath.Geometry
         {
             //one corner
             Vector3 heading = ray.Origin;
-            // end is Direction scaled by maxdistance and not added to Origin. The swept segment
-            // therefore runs from Origin to that offset vector.
-            Vector3 end = new Vector3(ref ray.Direction, maxdistance);
+            // end is Direction scaled by maxdistance and added to Origin. The swept segment
+            // therefore runs from Origin to that position.
+            Vector3 end = ray.Origin + new Vector3(ref ray.Direction, maxdistance);
             float p,u;
             //two ray
             float dist = MathTools.DistanceTwoLineSegments(ref _Top, ref _Bottom, ref heading, ref end, out p, out u) - radius;
             //check center
             if (p >= 0 && p <= 1) 
                 dist -= _Radius;//if not it. will allready be ok
-            // Radius is taken away a second time here, on top of the step above.
-            dist = MathTools.ClampMin(dist - _Radius, 0);
+            // Negative values are clamped to 0.
+            dist = MathTools.ClampMin(dist, 0);
             // 0 means contact. u is the fraction along the swept segment, so the hit distance is u
             // times maxdistance. -1 means no hit.
             if (dist == 0)
