@@ -290,8 +290,8 @@ namespace VisiMath.Geometry
         {
             VertexList<IVertex> allvertices = VertexFactory.CreateList(vertextype, 100);
             // Splits the vertex budget evenly among the elements, using integer division (e.g. 100
-            // across 3 gives 33 each). With no elements this divides by zero and throws.
-            vertexlimit /= GeoObjects.Count;
+            // across 3 gives 33 each). With no elements the budget is left as it is.
+            if (GeoObjects.Count > 0) vertexlimit /= GeoObjects.Count;
             Point3DList points;
             foreach (T geo in GeoObjects)
             {
@@ -304,7 +304,7 @@ namespace VisiMath.Geometry
         public override LineList ToLines(Type vertextype, float quality = 0, int vertexlimit = 0)
         {
             VertexList<IVertex> allvertices = VertexFactory.CreateList(vertextype, 100);
-            vertexlimit /= GeoObjects.Count;
+            if (GeoObjects.Count > 0) vertexlimit /= GeoObjects.Count;
             LineList lines;
             foreach (T geo in GeoObjects)
             {
@@ -317,7 +317,7 @@ namespace VisiMath.Geometry
         public override TriangleList ToTriangles(Type vertextype, float quality = 0, int vertexlimit = 0)
         {
             VertexList<IVertex> allvertices = VertexFactory.CreateList(vertextype, 100);
-            vertexlimit /= GeoObjects.Count;
+            if (GeoObjects.Count > 0) vertexlimit /= GeoObjects.Count;
             TriangleList triangles;
             foreach (T geo in GeoObjects)
             {
