@@ -263,9 +263,9 @@ namespace VisiMath.Geometry
             {
                 // These UVs are assigned corner by corner as listed; v2 and v3 are not diagonally
                 // opposite in UV space even though they are neighbouring corners in position.
-                v1.TexCoord2 = new Vector2(1,1);
-                v2.TexCoord2 = new Vector2(1,0);
-                v3.TexCoord2 = new Vector2(0,1);
+                v1.TexCoord2 = new Vector2(0,1);
+                v2.TexCoord2 = new Vector2(1,1);
+                v3.TexCoord2 = new Vector2(1,0);
                 v4.TexCoord2 = new Vector2(0,0);
             }
             // The vertices are value-type copies behind IVertex, so they are written into the
