@@ -56,9 +56,12 @@ namespace VisiMath.Geometry
         public static void RegisterGeometryTypes(Assembly assembly)
         {
             // RegisterGeometryTypes can run before any single-type registration. Calling it first
-            // with another assembly leaves out the built-in types, because GeoTypes is then no
-            // longer null.
-            if (GeoTypes == null) GeoTypes = new Dictionary<string,Type>(20);
+            // with another assembly registers the built-in types before that assembly's types.
+            if (GeoTypes == null)
+            {
+                GeoTypes = new Dictionary<string,Type>(20);
+                RegisterInternalTypes(); //register all internal VisiMath types
+            }
             var types = assembly.GetExportedTypes();
             foreach (var type in types) //find geometric objects
             {
