@@ -134,11 +134,11 @@ namespace VisiMath.Geometry
 					for (int i = 0; i < 4; i++) {
 						vert[i].normal = normal;
 						// Z already includes Scale.Z and Position.Z, so only X and Y are scaled
-						// here; Position is then added to all three, which adds Position.Z a
-						// second time.
+						// here; Position.X and Position.Y are then added.
 						vert[i].position.X = vert[i].position.X * Scale.X;
 						vert[i].position.Y = vert[i].position.Y * Scale.Y;
-						vert[i].position.Add(ref Position);
+						vert[i].position.X += Position.X;
+						vert[i].position.Y += Position.Y;
 						 vertices[index+i]=(IVertex)vert[i];
 						
 					}
