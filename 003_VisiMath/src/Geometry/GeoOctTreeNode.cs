@@ -147,9 +147,8 @@ namespace VisiMath.Geometry
            
             for (int i = 0; i < Triangles.Count; i++)
             {
-                // The test is "greater than", so one hit beyond limit can still be written before
-                // this returns.
-                if (add > limit)
+                // No more hits are written once limit is reached.
+                if (add >= limit)
                     return add;
                 // Hits are written into CollisionInfo objects that already exist in the list, and
                 // the list is never grown. Running out of slots ends the scan early.
@@ -188,13 +187,14 @@ namespace VisiMath.Geometry
         {
             if (!Contains(ref center, radius))
                 return 0;
+            // A limit of zero means there is no cap.
+            if (limit == 0)
+                limit = int.MaxValue;
             int add = 0;
             if (!Empty)
                 add = AddMyContactCollision(ref center, radius, list, index, limit,false);
 
-            // limit is not turned from zero into int.MaxValue in this method. A direct call with
-            // the default of zero returns as soon as any hit is found.
-            if (add > limit)
+            if (add >= limit)
                 return add;
             index += add;
             // From here on, limit holds the remaining budget, and index is the next free slot
@@ -209,9 +209,8 @@ namespace VisiMath.Geometry
                     add += toadd;
                     index += toadd;
                     limit -= toadd;
-                    // add counts all hits so far while limit counts only what is left. So once
-                    // half the original budget is used, this test can stop the walk early.
-                    if (add > limit)
+                    // limit counts only what is left, so the walk stops once it is used up.
+                    if (limit <= 0)
                         return add;
                 }
 
@@ -496,9 +495,11 @@ namespace VisiMath.Geometry
                         return this;
                 }
                 // For a new root with createnewboss set, the walk goes on from it. Growth repeats
-                // until a root holds the box, or until bosssizelimit stops it, leaving Parent
-                // null.
-                return Parent.GetNode(ref min, ref max, createnew, sizelimit, true);
+                // until a root holds the box, or until bosssizelimit stops it, and then this
+                // node is returned.
+                if (Parent == null)
+                    return this;
+                return Parent.GetNode(ref min, ref max, createnew, sizelimit, createnewboss, bosssizelimit);
             }
         }
         #endregion // tradicinal
