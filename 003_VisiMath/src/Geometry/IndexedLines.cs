@@ -143,13 +143,12 @@ namespace VisiMath.Geometry
 		public override float DistanceLineSegment(ref Vector3 pos1, ref Vector3 pos2)
 		{
 			float dist = float.MaxValue;
-			// This loop walks consecutive vertices, not index pairs, so it also measures the joins
-			// between neighbouring segments; the same holds for the triangle and sphere versions
-			// below.
-			for (int i = 0; i < Vertices.Count - 1; i++)
+			// This loop walks index pairs, so only the real segments are measured; the same holds
+			// for the triangle and sphere versions below.
+			for (int i = 0; i < Count; i++)
 			{
-				Vector3 p1 = Vertices[i].Position;
-				Vector3 p2 = Vertices[i + 1].Position;
+				Vector3 p1 = GetPosition(i * 2);
+				Vector3 p2 = GetPosition(i * 2 + 1);
 				float d = MathTools.DistanceTwoLineSegments(ref p1, ref p2, ref pos1, ref pos2);
 				if (d < dist) dist = d;
 			}
@@ -162,10 +161,10 @@ namespace VisiMath.Geometry
 		public override float DistanceTriangle(ref Vector3 pos1, ref Vector3 pos2, ref Vector3 pos3)
 		{
 			float dist = float.MaxValue;
-			for (int i = 0; i < Vertices.Count - 1; i++)
+			for (int i = 0; i < Count; i++)
 			{
-				Vector3 p1 = Vertices[i].Position;
-				Vector3 p2 = Vertices[i + 1].Position;
+				Vector3 p1 = GetPosition(i * 2);
+				Vector3 p2 = GetPosition(i * 2 + 1);
 				float d = MathTools.DistanceLineSegmentTriangle(ref p1, ref p2, ref pos1, ref pos2, ref pos3);
 				if (d < dist) dist = d;
 			}
@@ -178,10 +177,10 @@ namespace VisiMath.Geometry
 		public override float DistanceSphere(ref Vector3 center, float radius)
 		{
 			float dist = float.MaxValue;
-			for (int i = 0; i < Vertices.Count - 1; i++)
+			for (int i = 0; i < Count; i++)
 			{
-				Vector3 p1 = Vertices[i].Position;
-				Vector3 p2 = Vertices[i + 1].Position;
+				Vector3 p1 = GetPosition(i * 2);
+				Vector3 p2 = GetPosition(i * 2 + 1);
 				float d = MathTools.DistanceLineSegmentSphere(ref p1, ref p2, ref center, radius);
 				if (d < dist) dist = d;
 			}
@@ -330,8 +329,8 @@ namespace VisiMath.Geometry
 			get
 			{ return new LineSegment3D(GetVertex(index * 2), GetVertex(index * 2 + 1)); }
 			set
-			{ Vertices[index * 2] = value.Vertices[0];
-			Vertices[index * 2 + 1] = value.Vertices[1]; }
+			{ Vertices[CurrentIndices[index * 2]] = value.Vertices[0];
+			Vertices[CurrentIndices[index * 2 + 1]] = value.Vertices[1]; }
 		}
 
 		public int Count
