@@ -131,8 +131,9 @@ namespace VisiMath.Geometry
 
             for (int i = 0; i < Vertices.Count; i++)
             {
+                // Vertices used by no face have a count of zero here and keep the zero normal.
+                if (indexcounts[i] == 0) continue;
                 Vector3 norm = Vertices[i].Normal;
-                // Vertices used by no face have a count of zero here.
                 norm.Divide(indexcounts[i]);
                 // Normalising makes the division above not change the direction; it only scales.
                 norm.Normalize();
