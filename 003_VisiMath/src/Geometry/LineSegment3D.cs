@@ -183,15 +183,14 @@ namespace VisiMath.Geometry {
         }
 
         /// <summary>
-        /// The radius passed is half the squared length, not half the length: a segment of length 4
-        /// gives 8 rather than 2.
+        /// The radius passed is half the length: a segment of length 4 gives 2.
         /// </summary>
         public Sphere AsSphere
         {
             get
             {
                 Vector3 diff = GetPosition(0) - GetPosition(1);
-                return new Sphere(this.Center, 0.5f * diff.LengthSquared);
+                return new Sphere(this.Center, 0.5f * (float)Math.Sqrt(diff.LengthSquared));
             }
         }
 
