@@ -394,21 +394,21 @@ namespace VisiMath.Geometry
 		public Vector3 [] GetCorners()
 		{
 			Vector3[] res = new Vector3[8];
-			// Bit 0 of i picks the sign along Axes[0]. Along Axes[1] only i % 4 == 0 takes the
-			// negative side, and along Axes[2] only i == 0 does. The face tables below index these
-			// corners as built here.
+			// Corners 0-3 and 4-7 each run round one face along Axes[2], in the ring order of
+			// AABox: 0 and 3 take the negative side of Axes[0], 0 and 1 that of Axes[1]. The face
+			// tables below index these corners as built here.
 			for (int i = 0; i < 8; i++)
 			{
 				Vector3 cur = _Center;
-				if (i % 2 == 0)
+				if (i % 4 == 0 || i % 4 == 3)
 					cur.AddScaled(ref Axes[0], -HalfSize.X);
 				else
 					cur.AddScaled(ref Axes[0], HalfSize.X);
-				if (i % 4 == 0)
+				if (i % 4 < 2)
 					cur.AddScaled(ref Axes[1], -HalfSize.Y);
 				else
 					cur.AddScaled(ref Axes[1], HalfSize.Y);
-				if (i % 8 == 0)
+				if (i < 4)
 					cur.AddScaled(ref Axes[2], -HalfSize.Z);
 				else
 					cur.AddScaled(ref Axes[2], HalfSize.Z);
