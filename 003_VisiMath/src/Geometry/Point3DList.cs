@@ -193,8 +193,8 @@ namespace VisiMath.Geometry
 
         public override bool GetIntersectionInfo(Ray obj, ref IIntersectionInfo inters)
         {
-            // Returns at the first point that beats inters.Distance, so a nearer point later in
-            // the list is not considered.
+            // Checks every point and keeps the nearest one that beats inters.Distance.
+            bool found = false;
             foreach (IVertex pos in Vertices)
             {
                 Vector3 v = pos.Position;
@@ -207,18 +207,17 @@ namespace VisiMath.Geometry
                         inters.Distance = distance;
                         inters.GeoObject = this;
                         inters.IntersectionPoint = v;
-                        return true;
+                        found = true;
                     }
                 }
             }
-            return false;
+            return found;
         }
 
         public override bool GetIntersectionInfo(Ray obj, IntersectionList ilist)
         {
-            // One info object is created and then reused for every hit, and each ilist.Add
-            // receives that same object.
-            IIntersectionInfo inters = (IIntersectionInfo)IntersectionInfo.CreateNew();
+            // A new info object is created for every hit and added to ilist.
+            IIntersectionInfo inters;
             bool intersects = false;
 
             foreach (IVertex pos in Vertices)
@@ -228,6 +227,7 @@ namespace VisiMath.Geometry
                 if (result == 0)
                 {
                     float distance = obj.Origin.Distance(ref v);
+                    inters = (IIntersectionInfo)IntersectionInfo.CreateNew();
                     inters.Distance = distance;
                     inters.GeoObject = this;
                     inters.IntersectionPoint = v;
