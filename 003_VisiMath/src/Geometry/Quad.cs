@@ -114,10 +114,9 @@ namespace VisiMath.Geometry
 		}	
 		public override LineList		ToLines(Type VertexType, float quality =0, int vertexlimit = 0)
 		{
-			IVertexArray varr;
-			VertexFactory.CopyVertexArray (VertexType, Vertices, out varr);
-			// Makes four edges as eight endpoints: 0-1, 1-2, 2-3, 3-0. The copied array is assumed
-			// to hold at least 8 slots.
+			IVertexArray varr = VertexFactory.CreateArray (VertexType, 8);
+			// Makes four edges as eight endpoints: 0-1, 1-2, 2-3, 3-0. The array is created
+			// with 8 slots.
 			varr [0] = Vertices [0];
 			varr [1] = Vertices [1];
 			varr [2] = Vertices [1];
