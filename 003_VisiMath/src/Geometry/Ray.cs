@@ -141,12 +141,14 @@ namespace VisiMath.Geometry
         }
 
         /// <summary>
-        /// The sign test dots Direction with pos itself, not with pos minus Origin, so "in front"
-        /// is decided from the world origin.
+        /// The sign test dots Direction with pos minus Origin, so "in front"
+        /// is decided from the ray origin.
         /// </summary>
         public float Distance(Vector3 pos, bool frontOnly = true)
         {
-            float dotted = Direction.Dot(ref pos);
+            Vector3 rel = pos;
+            rel.Substract(ref Origin);
+            float dotted = Direction.Dot(ref rel);
             // With frontOnly set, a point behind gives NaN; otherwise the straight distance to
             // Origin is returned.
             if(dotted < 0)
