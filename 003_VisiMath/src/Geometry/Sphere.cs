@@ -122,6 +122,9 @@ namespace VisiMath.Geometry
 			}
 			else 
 			{
+				// Origin outside the sphere with the ray pointing away from it: no hit ahead.
+				if (c > 0.0f && b > 0.0f) return false;
+
 				// Nearer root of t² + 2bt + c = 0, which assumes a unit-length direction. With the
 				// origin inside the sphere t is negative, and that value is still stored.
 				float t = -b - MathTools.Sqrt (disc);
@@ -188,10 +191,10 @@ namespace VisiMath.Geometry
 			} else {
 				int count = 0;
 				while (true) {
-					// Grows steps until the vertex estimate passes the limit. With limit 100,
-					// steps 2 gives 62 and steps 3 gives 114, so the loop stops at 3.
+					// Grows steps until the vertex estimate passes the limit, then steps back one.
+					// With limit 100, steps 2 gives 62 and steps 3 gives 114, so steps ends at 2.
 					count = 8*steps*steps+ 12*steps+6;
-					if (count > vertexlimit) break;
+					if (count > vertexlimit) { steps--; break; }
 					steps++;
 				}
 			}
@@ -581,16 +584,19 @@ namespace VisiMath.Geometry
 		}
 		public bool ContainsFullyBox (Vector3 min, Vector3 max)
 		{
-			// Only the two corners are tested.
-			return ( ContainsPosition (min) && ContainsPosition (max) );
+			return ContainsFullyBox (ref min, ref max);
 		}
 		public bool ContainsFullyBox (ref Vector3 min, ref Vector3 max)
 		{
-			return ( ContainsPosition (min) && ContainsPosition (max) );
+			// The box corner farthest from the centre is tested; the other seven are nearer.
+			Vector3 far = new Vector3 (_Center.X - min.X > max.X - _Center.X ? min.X : max.X,
+				_Center.Y - min.Y > max.Y - _Center.Y ? min.Y : max.Y,
+				_Center.Z - min.Z > max.Z - _Center.Z ? min.Z : max.Z);
+			return ContainsPosition (far);
 		}
 		public bool ContainsFully (AABox box)
 		{
-			return ( ContainsPosition (box.Minimum) && ContainsPosition (box.Maximum) );
+			return ContainsFullyBox (ref box.Minimum, ref box.Maximum);
 		}
 		public bool ContainsFully (IConvexObject convex)
 		{
