@@ -166,12 +166,12 @@ namespace VisiMath {
         /// Returns inverted matrix from given parameter
         /// </summary>
         public static Matrix2 Invert(ref Matrix2 mat) {
-            // The reciprocal is taken first: a determinant of 0 gives infinity, which passes the
-            // near-zero test.
-            float invDet = 1 / (mat.m00 * mat.m11 - mat.m01 * mat.m10);
-            if (MathTools.IsAlmostZero(invDet)) {
+            // The determinant is tested for zero before its reciprocal is taken, as in Matrix3.
+            float det = mat.m00 * mat.m11 - mat.m01 * mat.m10;
+            if (det == 0) {
                 throw new ArgumentException("Cannot invert singular matrix");
             }
+            float invDet = 1 / det;
             // Adjugate of the matrix; scaling by 1/det gives the inverse. Example: for (2,0,0,4)
             // det is 8, and the result is (0.5,0,0,0.25).
             Matrix2 res = new Matrix2(mat.m11,-mat.m01,-mat.m10,mat.m00);
