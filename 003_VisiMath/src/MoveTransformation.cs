@@ -20,7 +20,7 @@ namespace VisiMath
             get { return _changed; }
             set
             {
-                _changed = true;
+                _changed = value;
                 OnChange();
             }
         }
