@@ -26,7 +26,7 @@ namespace VisiMath
             get { return Quaternion.CreateFromRPY(ref _rpy); }
             // Converts the quaternion to angles, so any rotation not covered by the angle form
             // comes back in angle form.
-            set { _rpy = value.GetRPY(); changed = false; }
+            set { _rpy = value.GetRPY(); changed = true; }
         }
 
         public override void UpdateMatrix()
