@@ -397,9 +397,9 @@ namespace VisiMath
 			Vector2 v1 = NormalizedCopy();
 			// v2 is passed by value, so normalizing it here does not alter the caller's vector.
 			v2.Normalize();
-			// The dot product of unit vectors may exceed 1 by rounding, and Math.Acos then returns
-			// NaN. The result is in radians in [0, π].
-			return (float)Math.Acos(v1.Dot(ref v2));
+			// The dot product of unit vectors may exceed 1 by rounding, so it is clamped to [-1, 1]
+			// before Math.Acos. The result is in radians in [0, π].
+			return (float)Math.Acos(MathTools.Clamp(v1.Dot(ref v2), -1, 1));
 		}
 		/// <summary>
 		/// Returns angle between this vector and the other.
@@ -408,7 +408,7 @@ namespace VisiMath
 		public float AngleNorm(ref Vector2 v2)
 		{
 			// Vectors that are not unit length give a wrong angle, or NaN if |dot| > 1.
-			return (float)Math.Acos(this.Dot(ref v2));
+			return (float)Math.Acos(MathTools.Clamp(this.Dot(ref v2), -1, 1));
 		}
 		#endregion Accessors
 		#region Operators
