@@ -235,7 +235,8 @@ namespace VisiMath
 					break;
 				}
 			}
-			// Replaces the whole array and leaves any existing pin on the old one.
+			// Replaces the whole array and releases any existing pin on the old one.
+			FreePointer ();
 			this.Vertices=vl.ToArray();
 		}
 
