@@ -327,12 +327,14 @@ namespace VisiMath
 		/// <param name="count">Count.</param>
 		public static IVertex[] CreateNormalArray(System.Type vertextype,int count)
 		{
-			if(!(vertextype is IVertex))
+			if(vertextype.GetInterface("IVertex")==null)
 			{
 					throw new ArgumentException("Can't create vertex array of this type - it's not vertex!");			
 			}
 			System.Array ret=Array.CreateInstance(vertextype,count);
-			return (IVertex[])ret;
+			IVertex[] res=new IVertex[count];
+			Array.Copy(ret,res,count);
+			return res;
 		}
 
 		/// <summary>
