@@ -28,9 +28,11 @@ namespace VisiMath
                 switch (ElementType)
                 {
                     case VertexElementUsage.Position:
-                        // Only Position is handled; other Vector3 elements, Normal included, fall
+                        // Position and Normal are handled; other Vector3 elements fall
                         // through to Vector3.Zero.
                         return Parent[index].Position;
+                    case VertexElementUsage.Normal:
+                        return Parent[index].Normal;
                 }
                 return Vector3.Zero;
             }
@@ -44,6 +46,11 @@ namespace VisiMath
                         IVertex v = Parent[index];
                         v.Position = value;
                         Parent[index] = v;
+                        break;
+                    case VertexElementUsage.Normal:
+                        IVertex n = Parent[index];
+                        n.Normal = value;
+                        Parent[index] = n;
                         break;
                 }
             }
