@@ -26,10 +26,17 @@ namespace VisimBox
         public bool Initialize()
         {
             if (initialized) return true;
-            initialized = true;
 
+            string startDir = Directory.GetCurrentDirectory();
             AllFiles = new List<string>();
-            RegisterAllFiles();
+            try
+            {
+                RegisterAllFiles();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(startDir);
+            }
 
             fileWatcher = new FileSystemWatcher(".");
 
@@ -37,6 +44,7 @@ namespace VisimBox
             // Relative paths are computed against this folder, which is the working directory at
             // startup.
             _StartPath = Directory.GetCurrentDirectory();
+            initialized = true;
             return true;
         }
 
