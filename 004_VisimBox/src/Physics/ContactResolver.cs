@@ -245,9 +245,9 @@ namespace VisimBox.Physics
                                     if (bb == 0) { dv = vel1; dr = rot1; }
                                     else { dv = vel2; dr = rot2; }
 
-                                    // The rotation term here is indexed by bb, the resolved
-                                    // contact's body slot, not by b.
-                                    dv += dr.Cross(ref mcon.RelativeContactPos[bb]);
+                                    // The rotation term here is indexed by b, this contact's
+                                    // body slot, not by bb.
+                                    dv += dr.Cross(ref mcon.RelativeContactPos[b]);
                                     // The first body moving along the normal reduces penetration
                                     // and the second body increases it, so the signs are opposite.
                                     mcon.Penetration += dv.Dot(ref mcon.ContactNormal) * (b == 1 ? 1 : -1);
