@@ -113,11 +113,12 @@ namespace VisimBox.Physics
             // the target.
             Vector3 force = Vector3.Substract(ref point1, ref point2);
             float magnitude = force.Length;
-            // Uses Abs, so a compressed spring also pulls toward the target instead of pushing
-            // away.
-            float springForce = SpringConstant * MathTools.Abs(magnitude - SpringLength);
-            // Dividing by the length makes the force size exactly springForce; matching points
-            // give a zero length and a division by zero.
+            // Matching points have no direction to act along and would divide by zero.
+            if (magnitude == 0) return;
+            // A compressed spring gives a negative value, so it pushes away from the target
+            // instead of pulling.
+            float springForce = SpringConstant * (magnitude - SpringLength);
+            // Dividing by the length makes the force size exactly springForce.
             force.Mul(-springForce / magnitude);
             node.AddForceWorld(ref point1, ref force);
         }
