@@ -24,7 +24,7 @@ namespace VisimBox.Physics
             get { return ContactList.Count; }
             set
             {
-                int cap = ContactList.Capacity;
+                int cap = ContactList.Count;
                 ContactList.Capacity = value;
                 if (cap < value)
                 {
