@@ -161,17 +161,17 @@ namespace VisimBox.Physics
         [Category("Physical settings")]
         public float Density
         {
-            // Computed as Volume times inverted mass, while the setter stores value / Volume. For
-            // example, setting 2 with Volume 4 stores 0.5, which reads back as 4 * 0.5 = 2.
+            // Computed as 1 / (Volume times inverted mass), while the setter stores 1 / (value * Volume).
+            // For example, setting 2 with Volume 4 stores 0.125, which reads back as 1 / (4 * 0.125) = 2.
             get 
             {
                 if (PhysicalBody == null) return 0.0f;
-                return PhysicalBody.Volume*_invertedMass;
+                return 1.0f / (PhysicalBody.Volume*_invertedMass);
             }
             set
             {
                 if (PhysicalBody == null) return;
-                _invertedMass = (value / PhysicalBody.Volume);
+                _invertedMass = 1.0f / (value * PhysicalBody.Volume);
             }
         }
 
@@ -491,9 +491,9 @@ namespace VisimBox.Physics
         public virtual void AddForce(ref Vector3 force)
         {
             _force.Add(ref force);
-            // Writes the field directly, so Motion is not reset and velocities are kept as they
-            // are.
-            _sleeping = false;
+            // Wakes a sleeping body through the Sleeping setter, which resets Motion; velocities
+            // are kept as they are.
+            if (_sleeping) Sleeping = false;
         }
 
         public void AddForce(Vector3 location, Vector3 force)
@@ -508,12 +508,12 @@ namespace VisimBox.Physics
         /// <param name="force">value of force</param>
         public void AddForce(ref Vector3 location, ref Vector3 force)
         {
-            Vector3 pt = location;
-            pt.Substract(ref location);
+            Vector3 pt = GetPointInWorldSpace(location);
+            pt.Substract(Position);
             _force.Add(ref force);
             Vector3 torque = pt.Cross(ref force);
             _torque.Add(ref torque);
-            _sleeping = false;
+            if (_sleeping) Sleeping = false;
         }
 
         public void AddForceWorld(Vector3 location, Vector3 force)
@@ -790,10 +790,13 @@ namespace VisimBox.Physics
         public override void WriteInternalData(XmlWriter writer)
         {
             base.WriteInternalData(writer);
-            writer.WriteStartElement("Body");
-            // Requires PhysicalBody to be set, because it is written with no null check.
-            PhysicalBody.WriteXml(writer);
-            writer.WriteEndElement();
+            // The Body element is written only when PhysicalBody is set.
+            if (PhysicalBody != null)
+            {
+                writer.WriteStartElement("Body");
+                PhysicalBody.WriteXml(writer);
+                writer.WriteEndElement();
+            }
             if (Material != null)
             {
                 Material.WriteXml(writer, "Material");
