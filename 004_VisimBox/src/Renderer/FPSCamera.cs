@@ -75,8 +75,8 @@ namespace VisimBox.Renderer
                         FoV = XMLHelper.FloatFromString(reader["FOV"]);
 
                         MathTools.ClampMin(ref zNear, 0.001F);
-                        // The minimum comes from zFar itself, as in StandardCamera.
-                        MathTools.ClampMin(ref zFar, zFar + 0.5F);
+                        // The minimum comes from zNear, so the far plane stays beyond the near plane.
+                        MathTools.ClampMin(ref zFar, zNear + 0.5F);
                         MathTools.Clamp(ref FoV, 0.001F, MathTools.Pi - 0.1F);
                     }
 
