@@ -49,13 +49,13 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
         // ConstructBuffer is called here, so a derived override runs before the derived
         // constructor body.
         ConstructBuffer(count);
+        _count = count;
 
         //cache
         if (cache)
         {
             _cached = true;
-            // _count is set only on this branch. Without the cache it stays 0, and the indexer
-            // then rejects every index.
+            // CreateCache sizes the new array from _count.
             _count = count;
             CreateCache();
         }
@@ -81,8 +81,8 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
         // values placed in _cache.
         ConstructBuffer(values.Length, true);
         _cache = values;
-        // This runs while _count is still 0, so WriteCache(0, _count) asks the derived WriteCache
-        // to write zero elements.
+        _count = values.Length;
+        // WriteCache(0, _count) uploads every element placed in _cache.
         WriteCache();
         if (useArrayAsCache)
         {
@@ -122,6 +122,7 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
         if (values.Count <= 0) throw new ArgumentException("HWBuffer - can't initialize with array of zero elements!", "values");
 
         ConstructBuffer(values.Count, true);
+        _count = values.Count;
         _cache = values.ToArray(); 
         _cached = true;
         // _cached must already be true here, because derived WriteCache code may rely on the cache
@@ -295,7 +296,7 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
     /// </summary>
     public virtual void ReadElements(int position, int count, ref T[] dest, int start = 0)
     {
-        if (count > position + _count)
+        if (position + count > _count)
             throw new ArgumentException("HWBuffer: Attempt to read too much data from buffer!", "count");
 
         if (dest == null)
@@ -316,7 +317,7 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
     }
     public virtual void WriteElements(int position, T[] values, int start, int count)
     {
-        if (count > position + _count)
+        if (position + count > _count)
             throw new ArgumentException("HWBuffer: Attempt to read too much data from buffer!", "count");
         for (int i = 0; i < count; i++)
         {
@@ -403,9 +404,10 @@ public abstract class HWBuffer<T> : IHWBuffer<T>
                 bool rv = cons.ResourceReplaced(this, newresource);
                 if (rv)
                 {
-                    // Removing from Consumers while looping by index shifts the next consumer into
-                    // slot i, and the loop then skips it.
+                    // Removing from Consumers shifts the next consumer into slot i, so the index
+                    // steps back to visit it.
                     RemoveReference(cons);
+                    i--;
                     if (newresource != null)
                     {
                         newresource.AddReference(cons);
