@@ -251,8 +251,9 @@ namespace VisimBox.Renderer
                     if (change)
                     {
                         // Removing from Consumers while looping forward shifts later items down,
-                        // so the one after a removed consumer is passed over in that loop.
+                        // so the index is stepped back to visit the one that moved into place.
                         RemoveReference(consumer);
+                        i--;
                         if (newresource != null)
                         {
                             newresource.AddReference(consumer);
