@@ -329,12 +329,13 @@ namespace VisimBox.Renderer
             if (reader.IsEmptyElement) return true;
             while (reader.Read())
             {
-                // Any node that is not a Material start element ends the load with false,
-                // including whitespace and end tags, unless the reader skips them.
+                // The MaterialLibrary end tag ends the load with true. Any other node that is not a
+                // Material start element ends the load with false, unless the reader skips it.
                 if (reader.IsStartElement("Material"))
                 {
                     if (!ReadMaterial(reader, merge)) return false;
                 }
+                else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "MaterialLibrary") return true;
                 else return false;
             }
             return true;
