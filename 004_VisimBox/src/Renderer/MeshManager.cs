@@ -117,8 +117,8 @@ namespace VisimBox.Renderer
                 case PrimitiveTypes.PointList: return Create(geometry.ToPoints(VertexType, requiredQuality), VertexType);
 
                 // This cast yields null unless the geometry really is IndexedQuads, which the
-                // check above already handles.
-                case PrimitiveTypes.IndexedQuadList: return Create(geometry as IndexedQuads, VertexType);
+                // check above already handles; other geometry drops to the fallback chain.
+                case PrimitiveTypes.IndexedQuadList: if (geometry is IndexedQuads) return Create(geometry as IndexedQuads, VertexType); break;
 
                 // Quad and indexed-line preferences have no conversion here and drop to the
                 // fallback chain.
