@@ -564,6 +564,7 @@ namespace VisimBox.Renderer.Render2D
                     {
                         //remove from here!
                         RemoveReference(c);
+                        i--;
                         //add to new
                         if (newresource != null)
                             newresource.AddReference(c);
