@@ -64,13 +64,17 @@ namespace VisimBox.Renderer.Render2D
             // height, so this lookup may not find fonts that were added earlier.
             if (resources.ContainsKey(key)) return resources[key];
             System.Drawing.Font font = new System.Drawing.Font(fontname, size);
-            if (font != null)
+            if (string.Equals(font.Name, fontname, StringComparison.OrdinalIgnoreCase) || !Singleton<FileSystem>.Instance.FileExists(fontname))
             {
                 Font f = Add(font);
                 font.Dispose();
                 return f;
             }
-            else return AddFromFile(fontname, size);
+            else
+            {
+                font.Dispose();
+                return AddFromFile(fontname, size);
+            }
         }
 
         /// <summary>
@@ -94,8 +98,8 @@ namespace VisimBox.Renderer.Render2D
                 PrivateFontCollection collection;
                 byte[] buffer = new byte[stream.Length];
                 stream.Read(buffer, 0, buffer.Length);
-                // The buffer is pinned so the native font collection gets a fixed address for the
-                // whole AddMemoryFont call.
+                // The buffer is pinned so the native font collection keeps a fixed address until
+                // the wrapping font has been built.
                 GCHandle pin = GCHandle.Alloc(buffer, GCHandleType.Pinned);
                 try
                 {
@@ -109,16 +113,20 @@ namespace VisimBox.Renderer.Render2D
                 {
                     // Any GDI+ failure, including a file with no families, is reported as
                     // ArgumentException with the cause inside.
+                    pin.Free();
                     throw new ArgumentException("Can't load font from file", e);
+                }
+                try
+                {
+                    // then just swap it with current Font
+                    Font f = Add(key, font);
+                    font.Dispose();
+                    return f;
                 }
                 finally
                 {
                     pin.Free();
                 }
-                // then just swap it with current Font
-                Font f = Add(key, font);
-                font.Dispose();
-                return f;
             }
         }
     }
