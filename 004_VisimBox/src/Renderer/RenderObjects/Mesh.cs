@@ -98,7 +98,7 @@ namespace VisimBox.Renderer.RenderObjects
 
         /// <summary>
         /// Consumers that accept the swap move to the new mesh; returns false if any refused. The
-        /// loop index still rises after a removal, so the entry that slides down is not visited in
+        /// loop index steps back after a removal, so the entry that slides down is still visited in
         /// that pass.
         /// </summary>
         virtual public bool ReplaceReferences(IResource newresource)
@@ -114,7 +114,9 @@ namespace VisimBox.Renderer.RenderObjects
                     bool replaced = consumer.ResourceReplaced(this, newresource);
                     if (replaced)
                     {
+                        int before = Consumers.Count;
                         RemoveReference(consumer);
+                        if (Consumers.Count < before) i--;
                         if (newresource != null)
                         {
                             newresource.AddReference(consumer);
