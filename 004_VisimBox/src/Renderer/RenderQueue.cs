@@ -190,7 +190,7 @@ namespace VisimBox.Renderer
 
             // Sorting here puts the nearest alpha items first.
             if (settings.AlphaSort) AlphaItems.Sort(CompareDistances);
-            for (int i = 0; i < AlphaItems.Count; i++)
+            for (int i = AlphaItems.Count - 1; i >= 0; i--)
             {
                 RenderItem(AlphaItems[i], args);
             }
