@@ -165,9 +165,9 @@ namespace VisimBox.Renderer
             {
                 context.Dispose();
             }
-            // initialized is never reset, so a second Close would pass the guard and then fail on
-            // the null rContexts.
-            rContexts = null;
+            // initialized is reset, so a second Close returns at the guard.
+            rContexts.Clear();
+            initialized = false;
         }
 
         public TextureManager TextureMan
