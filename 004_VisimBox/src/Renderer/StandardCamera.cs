@@ -182,12 +182,12 @@ namespace VisimBox.Renderer
 
                         // Keeps zNear above 0.001 so the perspective matrix does not degenerate.
                         MathTools.ClampMin(ref zNear, 0.001F);
-                        // The minimum is taken from zFar itself, so this clamp does not relate
-                        // zFar to zNear.
-                        MathTools.ClampMin(ref zFar, zFar + 0.5F);
+                        // The minimum comes from zNear, so the far plane stays beyond the near plane.
+                        MathTools.ClampMin(ref zFar, zNear + 0.5F);
                         // Keeps the field of view between 0.001 and Pi - 0.1 radians so the
                         // tangent in the projection stays finite.
                         MathTools.Clamp(ref FoV, 0.001F, MathTools.Pi - 0.1F);
+                        CalcProjection();
                     }
 
                 }
