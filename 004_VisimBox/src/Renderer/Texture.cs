@@ -179,8 +179,8 @@ namespace VisimBox.Renderer
             if (newresource as Texture == null) return false;
 
             bool success = true;
-            // Removing an entry during the loop shifts the remaining items down, so the element
-            // after each removed one is skipped.
+            // Removing an entry during the loop shifts the remaining items down, so the index is
+            // stepped back after each removal.
             for (int c = 0; c < Consumers.Count; c++)
             {
                 IResourceConsumer cons = Consumers[c];
@@ -192,6 +192,7 @@ namespace VisimBox.Renderer
                         // A consumer that did not switch keeps its reference here, and the method
                         // returns false.
                         RemoveReference(cons);
+                        c--;
                         if (newresource != null)
                         {
                             newresource.AddReference(cons);
