@@ -16,9 +16,8 @@ namespace VisimBox.Renderer
         public virtual Texture Add(ref string name, Bitmap bmp, bool alpha = false)
         {
             name = GetUniqueName(name);
-            // The alpha argument is not passed on; textures made here are always created with
-            // alpha false.
-            var tex = CreateTexture(bmp, name, false);
+            // The alpha argument is passed on to the subclass when the texture is created.
+            var tex = CreateTexture(bmp, name, alpha);
             Add(name, tex);
             return tex;
         }
