@@ -137,8 +137,8 @@ namespace VisimBox.Resources
         public virtual bool ReplaceReferences(IResource newresource)
         {
             bool retv = true;
-            // RemoveReference shrinks the list while it is being walked, so the element after each
-            // removed one is skipped.
+            // RemoveReference shrinks the list while it is being walked, so the index is stepped
+            // back after each removal.
             for (int i = 0; i < Consumers.Count; i++)
             {
                 IResourceConsumer RC = Consumers[i];
@@ -147,6 +147,7 @@ namespace VisimBox.Resources
                     if (RC.ResourceReplaced(this, newresource))
                     {
                         RemoveReference(RC);
+                        i--;
                         if (newresource != null)
                         {
                             newresource.AddReference(RC);
