@@ -186,14 +186,14 @@ namespace VisimBox.Scene
 
         public bool ResourceReplaced(IResource original, IResource newresource)
         {
-            // Only the first matching slot is replaced. When original is not an ILight, the cast
-            // gives null, which matches a null LightObject.
-            if (original as ILight == LightObject)
+            // Only the first matching slot is replaced. The light slot is only matched when
+            // original is an ILight.
+            if (original is ILight && original as ILight == LightObject)
             {
                 LightObject = newresource as ILight;
                 return true;
             }
-            if (original as IRenderMaterial == DebugMaterial)
+            if (original is IRenderMaterial && original as IRenderMaterial == DebugMaterial)
             {
                 DebugMaterial = newresource as IRenderMaterial;
                 return true;
@@ -253,9 +253,9 @@ namespace VisimBox.Scene
             }
             DebugMesh.Render(args.RC);
 
-            if (LightLines == null) return;
-            // LightObject is not null-checked here. Lines exist only once UpdateLight has run with
-            // a light.
+            if (LightLines == null || LightObject == null) return;
+            // Lines exist only once UpdateLight has run with a light, and are skipped when the
+            // light is gone.
             switch (LightObject.LightType)
             {
                 case LightTypes.Directional:
@@ -280,8 +280,9 @@ namespace VisimBox.Scene
             if (LightObject != null)
             {
                 // The target gets its own copy, so changes to one light do not affect the other.
-                // No reference is added for the copy here.
+                // The target node references its copy.
                 ln.LightObject = VisimEngine.Instance.Renderer.LightMan.CreateCopy(LightObject);
+                if (ln.LightObject != null) ln.LightObject.AddReference(ln);
             }
         }
 
@@ -292,13 +293,14 @@ namespace VisimBox.Scene
             {
                 case "Light":
                     // Drops this node's reference to the old light before reading a new one. The
-                    // light read from XML is not referenced here.
+                    // light read from XML is referenced here.
                     if (LightObject != null)
                     {
                         LightObject.RemoveReference(this);
                     }
                     LightManager lm = VisimEngine.Instance.Renderer.LightMan;
                     LightObject = lm.ReadFromXml(reader);
+                    if (LightObject != null) LightObject.AddReference(this);
                     break;
                 default:
                     return false;
