@@ -156,10 +156,11 @@ namespace VisimBox.Scene
         public void Add(string key, Node value)
         {
             // tmp is the name given to the node. Slashes become '-' because '/' separates path
-            // segments, but the dictionary key below still uses the unaltered key.
+            // segments, and the dictionary key below uses the same altered text.
             string tmp = key;
             
             if (tmp.IndexOf('/') >= 0) tmp = tmp.Replace('/', '-');
+            key = tmp;
    
             if (_dictionary.ContainsKey(key))
             {
