@@ -27,6 +27,8 @@ namespace VisimBox.Scene
             if (_RegisteredNodes == null)
             {
                 _RegisteredNodes = new Dictionary<string, Type>(50);
+                if (assembly != Assembly.GetExecutingAssembly())
+                    RegisterInternal();
             }
 
             Type[] types = assembly.GetTypes();
