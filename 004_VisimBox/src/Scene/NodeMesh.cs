@@ -68,6 +68,8 @@ namespace VisimBox.Scene
                 _Material = value;
                 if (_Material != null)
                     _Material.AddReference(this);
+                if (BufferedItem != null)
+                    BufferedItem.Material = _Material;
             }
         }
 
@@ -188,9 +190,9 @@ namespace VisimBox.Scene
                 if (newmat != null)
                 {
                     _Material = newmat;
-                    // BufferedItem must exist here, unlike in ResourceDisposing, which checks for
-                    // null.
-                    BufferedItem.Material = newmat;
+                    // BufferedItem may not exist yet, as in ResourceDisposing.
+                    if (BufferedItem != null)
+                        BufferedItem.Material = newmat;
                     return true;
                 }
                 return false;
