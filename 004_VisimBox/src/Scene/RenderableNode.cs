@@ -77,6 +77,7 @@ namespace VisimBox.Scene
             {
                 Vector3 origin = intersinfo.PickingRay.Origin;
                 Vector3 dir = intersinfo.PickingRay.Direction;
+                float nearest = intersinfo.Distance, scale = 1;
                 //move picking ray to local coordinates
                 Matrix4 trans = Matrix4.Identitity;
                 bool hastrans = this.GetWorldTransformation(ref trans);
@@ -85,7 +86,13 @@ namespace VisimBox.Scene
                     // The inverse of the world matrix carries the ray into this node's local
                     // space.
                     Matrix4 inv = Matrix4.Invert(ref trans);
+                    // A scaling matrix makes local lengths along the ray scale times the world
+                    // ones, so the nearest distance so far is carried over too.
+                    Vector3 localdir = dir;
+                    inv.TransformNormalFast(ref localdir);
+                    scale = localdir.Length;
                     intersinfo.PickingRay.Transform(ref inv);
+                    intersinfo.Distance = nearest * scale;
                 }
                 ret = PickNodeInternal(ref intersinfo);
                 if (hastrans)
@@ -93,10 +100,11 @@ namespace VisimBox.Scene
                     intersinfo.PickingRay.FromDirection(origin, dir);
                     if (ret)
                     {
-                        // The hit point is carried back into world space; the distance is left as
-                        // computed in local space.
+                        // The hit point and its distance are carried back into world space.
                         intersinfo.IntersectionPoint = trans.Multiply(intersinfo.IntersectionPoint);
+                        intersinfo.Distance /= scale;
                     }
+                    else intersinfo.Distance = nearest;
                 }
             }
             // The base call comes first in the OR, so children are always tested even after this
