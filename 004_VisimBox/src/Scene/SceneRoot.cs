@@ -232,6 +232,7 @@ namespace VisimBox.Scene
                                 break;
                             case "SceneRoot":
                                 this.ReadXml(reader);
+                                FileName = filename;
                                 break;
                             // A nested element with the root's name is stepped over and its
                             // children are read as usual.
