@@ -309,8 +309,8 @@ namespace VisimBox
             // Reads and restarts the clock, so each call returns the time since the previous call.
             // For 16 ms it returns 0.016.
             SimulationTimer.Stop();
-            // ElapsedMilliseconds is whole milliseconds, so steps shorter than 1 ms return 0.
-            double seconds = SimulationTimer.ElapsedMilliseconds / 1000f;
+            // Elapsed keeps fractions of a millisecond, so short steps are not lost.
+            double seconds = SimulationTimer.Elapsed.TotalSeconds;
 
             SimulationTimer.Reset();
             SimulationTimer.Start();
