@@ -231,7 +231,7 @@ namespace SymeNia
             // dialog returns early and changes nothing.
             if (ColorChanged != null)
             {
-                ColorChanged(this, new VisiMath.ColorByte(MyColor.R, MyColor.G, MyColor.B, myAlpha));
+                ColorChanged(this, EditedColor);
             }
 
             UpdateFromMyColor();
@@ -306,7 +306,7 @@ namespace SymeNia
             if (ColorChanged != null)
             {
                 // By this point value holds the alpha read above.
-                ColorChanged(this, new VisiMath.ColorByte(R, G, B, value));
+                ColorChanged(this, new VisiMath.ColorByte(R, G, B, alphaStateEnabled ? value : (byte)255));
             }
 
             // Rewrites all boxes, which also normalizes text such as "007" to "7".
