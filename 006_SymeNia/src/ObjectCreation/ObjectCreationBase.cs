@@ -187,7 +187,7 @@ namespace SymeNia.ObjectCreation
         private void TransRotCheck(object sender, EventArgs e)
         {
             // Rotation or scaling implies movement, so checking either turns Movable back on.
-            if (checkBoxRot.Checked)
+            if (checkBoxRot.CheckState == CheckState.Checked)
             {
                 if (!checkBoxDoTrans.Checked)
                 {
@@ -200,7 +200,7 @@ namespace SymeNia.ObjectCreation
 
         private void TransScaleCheck(object sender, EventArgs e)
         {
-            if (checkBoxScale.Checked)
+            if (checkBoxScale.CheckState == CheckState.Checked)
             {
                 if (!checkBoxDoTrans.Checked)
                 {
