@@ -132,19 +132,19 @@ namespace SymeNia.ObjectCreation
     // calculate inertia
     switch(Orientation)
     {
-     // Inertia is the cuboid's, with zero extent on the axis the apex points along. Each direction
+     // Inertia is the cuboid's, with the height as extent on the axis the apex points along. Each direction
      // and its opposite share one tensor, because the axis is the same.
      case 0:
      case 3:
-      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(0,QuadWidth,QuadHeight,physsettings.Mass);
+      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(QuadHeight,QuadWidth,QuadWidth,physsettings.Mass);
       break;
      case 1:
      case 4:
-      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(QuadWidth,0,QuadHeight,physsettings.Mass);
+      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(QuadWidth,QuadHeight,QuadWidth,physsettings.Mass);
       break;
      case 2:
      case 5:
-      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(QuadWidth,QuadHeight,0,physsettings.Mass);
+      rb.InertiaTensor = Matrix3.CreateInertiaCuboid(QuadWidth,QuadWidth,QuadHeight,physsettings.Mass);
       break;
     }
 
