@@ -101,13 +101,14 @@ namespace VisimRenderGL
 
                         if (Tex != null) Tex.RemoveReference(this);
                         Tex = tex;
-                        // Unlike SetTextureElement, this step has no null check on the texture
-                        // that Load returns.
-                        Tex.AddReference(this);
+                        // A texture that failed to load leaves the material with no texture.
+                        if (Tex != null) Tex.AddReference(this);
                     }
                 }
                 else
                 {
+                    // A translucent diffuse colour turns blending on, as the importer does.
+                    if (ColorValues.Diffuse.A != 255) HasAlpha = ColorValues.Alpha = true;
                     CalcValues();
                     return; // end element, we're done
                 }
@@ -137,10 +138,13 @@ namespace VisimRenderGL
                 writer.WriteStartElement("Emmisive");
                 ColorValues.Emissive.WriteXml(writer,true);
                 writer.WriteEndElement();
+                if (Tex != null)
+                {
                 writer.WriteStartElement("Texture");
-                // Tex is used here without a null check.
+                // The Texture element is written only when a texture is held.
                 Tex.WriteXml(writer);
                 writer.WriteEndElement();
+                }
         }
 
 		#region IResourceConsumer Members
