@@ -21,7 +21,7 @@ namespace VisimRenderGL
             _materialType = RenderMaterialType.Simple;
             this.Name = name;
             MyColor = col;
-            // HasAlpha is set only here. SetColorElement and ReadXml can change the alpha later
+            // HasAlpha is set here and in ReadXml. SetColorElement can change the alpha later
             // without updating it.
             if (MyColor.A != 255) HasAlpha = true;
             else HasAlpha = false;
@@ -115,6 +115,7 @@ namespace VisimRenderGL
                         if (byte.TryParse(sg, out bR)) MyColor.G = bR;
                         if (byte.TryParse(sb, out bR)) MyColor.B = bR;
                         if (byte.TryParse(sa, out bR)) MyColor.A = bR;
+                        HasAlpha = MyColor.A != 255;
                     }
                 }
                 else
