@@ -81,7 +81,7 @@ namespace VisimRenderGL
                     // texture no longer reports to this material.
                     if (Tex != null) Tex.RemoveReference(this);
                     Tex = tex;
-                    Tex.AddReference(this);
+                    if (Tex != null) Tex.AddReference(this);
                     break;
             }
         }
@@ -137,9 +137,9 @@ namespace VisimRenderGL
             }
 
             writer.WriteStartElement("Texture");
-            // Tex is dereferenced with no null check, so a material whose texture was disposed
-            // cannot be written.
-            Tex.WriteXml(writer);
+            // A material with no texture writes an empty Texture element, which reads back as
+            // no texture.
+            if (Tex != null) Tex.WriteXml(writer);
 
             writer.WriteEndElement();
         }
