@@ -188,11 +188,11 @@ namespace VisimRenderGL
 			
 			BindBuffer();
 
-			int end = count - start;
+			int end = count;
 			int i_start = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start,
 					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * end;
 			var ptr = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
-			IntPtr buf_ptr = ptr.AddrOfPinnedObject();
+			IntPtr buf_ptr = IntPtr.Add(ptr.AddrOfPinnedObject(), i_start);
 			
 			GL.GetBufferSubData(BufferTarget.ArrayBuffer, (IntPtr)i_start, (IntPtr)i_count, buf_ptr);
 			ptr.Free();
@@ -207,11 +207,11 @@ namespace VisimRenderGL
 
 			BindBuffer();
 
-			int end = count - start;
+			int end = count;
 			int i_start = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start,
 					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * end;
 			var ptr = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
-			IntPtr buf_ptr = ptr.AddrOfPinnedObject();
+			IntPtr buf_ptr = IntPtr.Add(ptr.AddrOfPinnedObject(), i_start);
 			
 			GL.BufferSubData(BufferTarget.ArrayBuffer, (IntPtr)i_start, (IntPtr)i_count, buf_ptr);
 			ptr.Free();
