@@ -86,14 +86,14 @@ namespace VisimRenderGL
             if (start < 0 || (start + count) > _cache.Length) throw new ArgumentException("Wrong start/count for reading cache!");
             BindBuffer();
 
-            // datacount is count - start. For example, start 2 and count 6 read 4 elements from
-            // byte offset 8.
-            int datacount = count - start;
+            // count elements are read from element start on. For example, start 2 and count 6
+            // read 6 elements from byte offset 8.
+            int datacount = count;
             int offset =  System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start;
             int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * datacount;
             // The cache is pinned so the GC cannot move it while GL copies into it.
             System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
-            IntPtr buffer = handle.AddrOfPinnedObject();
+            IntPtr buffer = IntPtr.Add(handle.AddrOfPinnedObject(), offset);
             GL.GetBufferSubData(BufferTarget.ElementArrayBuffer, (IntPtr)offset, (IntPtr)size, buffer);
             handle.Free();
         }
@@ -105,11 +105,11 @@ namespace VisimRenderGL
             if (start < 0 || (start + count) > _cache.Length) throw new ArgumentException("Wrong start/count for reading cache!");
             BindBuffer();
 
-            int datacount = count - start;
+            int datacount = count;
             int offset = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start;
             int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * datacount;
             System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
-            IntPtr buffer = handle.AddrOfPinnedObject();
+            IntPtr buffer = IntPtr.Add(handle.AddrOfPinnedObject(), offset);
             GL.BufferSubData(BufferTarget.ElementArrayBuffer, (IntPtr)offset, (IntPtr)size, buffer);
             handle.Free();
         }
