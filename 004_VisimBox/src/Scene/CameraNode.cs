@@ -189,7 +189,7 @@ namespace VisimBox.Scene
 
         public bool ResourceReplaced(IResource original, IResource newresource)
         {
-            if (original as IRenderMaterial == DebugMaterial)
+            if (original is IRenderMaterial && original as IRenderMaterial == DebugMaterial)
             {
                 DebugMaterial = newresource as IRenderMaterial;
                 return true;
