@@ -115,10 +115,13 @@ namespace VisimBox.Scene
 
             if (GeoObject != null)
             {
-                // The geometry writes its detailed hit data straight into intersinfo through the
-                // interface reference.
+                // The geometry writes its detailed hit data into a boxed copy of intersinfo, which
+                // is copied back.
                 IIntersectionInfo iinfo = intersinfo;
                 if (!GeoObject.GetIntersectionInfo(intersinfo.PickingRay, ref iinfo)) return false;
+                intersinfo.Distance = iinfo.Distance;
+                intersinfo.GeoObject = iinfo.GeoObject;
+                intersinfo.IntersectionPoint = iinfo.IntersectionPoint;
             }
 
             intersinfo.NodeObject = this;
