@@ -171,6 +171,8 @@ namespace VisimRenderGL
                 }
                 else
                 {
+                    // A translucent diffuse colour turns blending on, as the importer does.
+                    if (ColorValues.Diffuse.A != 255) HasAlpha = ColorValues.Alpha = true;
                     CalcValues();
                     break;
                 }
