@@ -551,9 +551,9 @@ namespace VisiMath.Geometry
             t = 0;
             for (; t < Vertices.Count; t++)
             {
+                // A vertex used by no face has count 0 and keeps its zero normal.
+                if (count[t] == 0) continue;
                 a = Vertices[t].Normal;
-                // A vertex used by no face has count 0, so its zero normal is divided by zero
-                // before normalizing.
                 a.Divide(count[t]);
                 a.Normalize();
                 IVertex vert = Vertices[t];
