@@ -485,7 +485,7 @@ namespace VisiMath
             // the dot is 0, and the result is pi/2.
             Vector3 v1 = NormalizedCopy();
             v2.Normalize();
-            return (float)Math.Acos(v1.Dot(ref v2));
+            return (float)Math.Acos(MathTools.Clamp(v1.Dot(ref v2), -1, 1));
         }
         /// <summary>
         /// Calculates angle between two vectors in radians. Both vectors must be normalized!
@@ -493,7 +493,7 @@ namespace VisiMath
         public float AngleNorm(ref Vector3 v2)
         {
             // if you're sure the vectors are normalized
-            return (float)Math.Acos(this.Dot(ref v2));
+            return (float)Math.Acos(MathTools.Clamp(this.Dot(ref v2), -1, 1));
         }
         
 
