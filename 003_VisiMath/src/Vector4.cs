@@ -355,7 +355,7 @@ namespace VisiMath {
             Vector4 tmp = this.NormalizedCopy();
             v2.Normalize();
             // Acos returns NaN if rounding pushes the dot product slightly past ±1.
-            return (float)Math.Acos(tmp.Dot(ref v2));
+            return (float)Math.Acos(MathTools.Clamp(tmp.Dot(ref v2), -1, 1));
         }
         /// <summary>
         /// Computes angle (in radians) between this normalized vector and vector parameter (that needs to be normalized)
@@ -363,7 +363,7 @@ namespace VisiMath {
         public float AngleNorm(ref Vector4 v2) {
             // Both vectors must already be unit length, otherwise the dot product is not the
             // cosine.
-            return (float)Math.Acos(this.Dot(ref v2));
+            return (float)Math.Acos(MathTools.Clamp(this.Dot(ref v2), -1, 1));
         }
         #endregion
 
