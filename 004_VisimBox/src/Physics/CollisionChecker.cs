@@ -134,20 +134,20 @@ namespace VisimBox.Physics
 
         /// <summary>
         /// Fills contacts from index onward and returns how many were written. The scan stops at
-        /// List.Capacity, not Count, so slots up to Capacity must already be filled.
+        /// the end of the list, whose slots must already be filled.
         /// </summary>
         public int AddContact(List<PhysicalContact> List, int index)
         {
             int added = 0;
             for (int j=0; j<_RigidBodies.Count; j++)
             {
-                if (index == List.Capacity) return added;
+                if (index >= List.Count) return added;
                 RigidBody r1 = _RigidBodies[j];
                 // Starting at j + 1 visits each unordered pair once and never pairs a body with
                 // itself.
                 for (int i = j + 1; i < _RigidBodies.Count; i++)
                 {
-                    if (index == List.Capacity) return added;
+                    if (index >= List.Count) return added;
                     RigidBody r2 = _RigidBodies[i];
                     // A pair is skipped only when both bodies sleep; a sleeping body can still
                     // collide with an awake one.
@@ -164,7 +164,7 @@ namespace VisimBox.Physics
                 {
                     foreach (StaticCollision sc in _StaticCollisions)
                     {
-                        if (index == List.Capacity) return added;
+                        if (index >= List.Count) return added;
                         int x = AddContact(r1, sc, List, index);
                         index += x;
                         added += x;
