@@ -54,8 +54,11 @@ namespace VisimBox.Tests
             root.AddNode(arm, "arm");
             arm.AddNode(hand, "hand");
             root.AddNode(twin, "arm");
+            Node slashed = new Node();
+            root.AddNode(slashed, "left/right");
 
             Assert.Equal("arm0", twin.Name);
+            Assert.Same(slashed, root["left-right"]);
             Assert.Same(arm, root["arm"]);
             Assert.Same(hand, root.SearchChild("hand"));
             Assert.Same(hand, root.GetChildByFullName("root/arm/hand"));
@@ -83,6 +86,27 @@ namespace VisimBox.Tests
             Assert.Null(arm.Parent);
             Assert.Null(root.SearchChild("hand"));
             Assert.Same(body, root.SearchChild("carried").Parent);
+        }
+
+        static GeometryNode SphereNode(SceneRoot root, string name, Vector3 position, float scale = 1)
+        {
+            GeometryNode node = new GeometryNode(new Sphere(Vector3.Zero, 1), (IRenderMaterial)null);
+            node.Trans = new Transformation();
+            node.Trans.Position = position;
+            node.Trans.Scale = new Vector3(scale);
+            root.AddNode(node, name);
+            return node;
+        }
+
+        [Fact]
+        public void PickNode_FindsTheNearestNodeInFrontOfTheRay_ScaledOrNot()
+        {
+            SceneRoot root = new SceneRoot();
+            GeometryNode near = SphereNode(root, "near", new Vector3(4, 0, 0), 0.5f);
+            SphereNode(root, "far", new Vector3(6, 0, 0));
+            SphereNode(root, "behind", new Vector3(-5, 0, 0));
+
+            Assert.Same(near, root.PickNode(new Ray(Vector3.Zero, Vector3.UnitX)));
         }
 
         [Fact]

@@ -29,6 +29,17 @@ namespace VisimBox.Tests
             Ui.Run(() =>
             {
                 VisimEngine engine = Ui.Engine();
+                // The engine's loop advances the scene by the time each frame took, fractions of a
+                // millisecond included.
+                engine.TimeTick();
+                System.Diagnostics.Stopwatch wall = System.Diagnostics.Stopwatch.StartNew();
+                double simulated = 0;
+                for (int tick = 1; tick <= 200; tick++)
+                {
+                    while (wall.Elapsed.TotalMilliseconds < tick * 0.25) { }
+                    simulated += engine.TimeTick();
+                }
+                Assert.True(simulated > 0.9 * wall.Elapsed.TotalSeconds, "simulated " + simulated + " s in " + wall.Elapsed);
                 // As Program joins the demo to the engine.
                 EarthAttack earth = new EarthAttack();
                 engine.MainScene.AddNode(earth, "EarthDemo");

@@ -342,21 +342,22 @@ namespace VisimBox.Tests
                 Create(form, "Skybox", "Sky", "0 : 0 : 0");
                 Create(form, "Camera", "Eye", "0 : -5 : 1");
                 List<string> saved = Describe(form.Scene);
-                string file = Path.Combine(Dir, "nomaterials.vsb");
+                string file = Path.Combine(Dir, "nomaterials.vsb"), copy = Path.Combine(Dir, "nomaterials copy.vsb");
                 File.Delete(file);
                 FileName(form, "saveFileDialogScene", file);
                 using (Answer("Save"))
                     Click(form, "saveAsToolStripMenuItem");
-                // As written when no material is used by two nodes.
-                File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file),
+                // As written when no material is used by two nodes, into a copy of the file.
+                File.WriteAllText(copy, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file),
                     "<MaterialLibrary version=\"1.0\">.*</MaterialLibrary>", "<MaterialLibrary version=\"1.0\" />",
                     System.Text.RegularExpressions.RegexOptions.Singleline));
 
-                FileName(form, "openFileDialogScene", file);
+                FileName(form, "openFileDialogScene", copy);
                 using (Answer("Yes", "Open"))
                     Click(form, "loadSceneToolStripMenuItem");
 
                 Assert.Equal(saved, Describe(form.Scene));
+                Assert.Equal(copy, form.Scene.FileName);
             });
         }
 
