@@ -17,61 +17,61 @@ namespace VisimBox.Renderer
     {
         protected string _Name;
         protected LightTypes _lType;
-        private ColorByte cd;
+        private ColorByte _ambient;
 
         public ColorByte Ambient
         {
-            get { return cd; }
-            set { cd = value; }
+            get { return _ambient; }
+            set { _ambient = value; }
         }
-        private ColorByte ce;
+        private ColorByte _diffuse;
 
         public ColorByte Diffuse
         {
-            get { return ce; }
-            set { ce = value; }
+            get { return _diffuse; }
+            set { _diffuse = value; }
         }
-        private ColorByte cg;
+        private ColorByte _specular;
 
         public ColorByte Specular
         {
-            get { return cg; }
-            set { cg = value; }
+            get { return _specular; }
+            set { _specular = value; }
         }
-        private Vector3 ci;
+        private Vector3 _position;
 
         public Vector3 Position
         {
-            get { return ci; }
-            set { ci = value; }
+            get { return _position; }
+            set { _position = value; }
         }
-        private Vector3 cj;
+        private Vector3 _direction;
 
         public Vector3 Direction
         {
-            get { return cj; }
-            set { cj = value; }
+            get { return _direction; }
+            set { _direction = value; }
         }
-        private float ck;
+        private float _spotAngle;
 
         public float SpotAngle
         {
-            get { return ck; }
-            set { ck = value; }
+            get { return _spotAngle; }
+            set { _spotAngle = value; }
         }
-        private float cl;
+        private float _spotIntensity;
 
         public float SpotIntensity
         {
-            get { return cl; }
-            set { cl = value; }
+            get { return _spotIntensity; }
+            set { _spotIntensity = value; }
         }
-        private Vector3 cm;
+        private Vector3 _attenuation;
 
         public Vector3 Attenuation
         {
-            get { return cm; }
-            set { cm = value; }
+            get { return _attenuation; }
+            set { _attenuation = value; }
         }
 
         public string Name
@@ -98,19 +98,19 @@ namespace VisimBox.Renderer
                 }
             }
         }
-        private float cn;
+        private float _radius;
 
         public float Radius
         {
-            get { return cn; }
-            set { cn = value; }
+            get { return _radius; }
+            set { _radius = value; }
         }
-        private IGeometry co;
+        private IGeometry _activeArea;
 
         public IGeometry ActiveArea
         {
-            get { return co; }
-            set { co = value; }
+            get { return _activeArea; }
+            set { _activeArea = value; }
         }
 
         protected List<IResourceConsumer> Consumers = new List<IResourceConsumer>();
@@ -192,12 +192,12 @@ namespace VisimBox.Renderer
             }
         }
 
-        private bool cp = false;
+        private bool _alwaysStay = false;
 
         public virtual bool AlwaysStay
         {
-            get { return cp; }
-            set { cp = value; }
+            get { return _alwaysStay; }
+            set { _alwaysStay = value; }
         }
 
         /// <summary>
