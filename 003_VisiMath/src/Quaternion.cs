@@ -162,19 +162,17 @@ namespace VisiMath
 
 		public Vector3 GetRPY ()
 		{
-			// Here yy holds W squared and yycyy holds Y squared; the names do not follow the
-			// components.
-			double yy = W * W;
+			double ww = W * W;
 			double xx = X * X;
-			double yycyy = Y * Y;
+			double yy = Y * Y;
 			double zz = Z * Z;
 			
 			// Returns roll about X, pitch about Y and yaw about Z, in radians. Pitch comes from
 			// Asin, so it lies between -π/2 and π/2, and an argument that rounds past ±1 gives
 			// NaN.
-			return new Vector3 ((float)Math.Atan2 (2.0f * (Y * Z + W * X), (yy - xx - yycyy + zz)),
+			return new Vector3 ((float)Math.Atan2 (2.0f * (Y * Z + W * X), (ww - xx - yy + zz)),
 		                   (float)Math.Asin (-2.0f * (X * Z - (W * Y))),
-		                   (float)Math.Atan2 (2.0f * (X * Y + W * Z), (yy + xx - yycyy - zz)));
+		                   (float)Math.Atan2 (2.0f * (X * Y + W * Z), (ww + xx - yy - zz)));
 		}
 
 
