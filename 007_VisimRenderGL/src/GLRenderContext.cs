@@ -1085,23 +1085,23 @@ namespace VisimRenderGL
             testobj = new RPYTransformation();
             testobj.Move(new Vector3(10, -2, -10));
           
-            ColorByte purple = new ColorByte(System.Drawing.Color.FloralWhite.ToArgb());
+            ColorByte color = new ColorByte(System.Drawing.Color.FloralWhite.ToArgb());
             testbuffer = new VertexArray<ColoredVertex>(12);
-            testbuffer[0] = new ColoredVertex(new Vector3(4, 0, 0), purple);
-            testbuffer[1] = new ColoredVertex(new Vector3(-4, +2, 0), purple);
-            testbuffer[2] = new ColoredVertex(new Vector3(-4, -2, 0), purple);
+            testbuffer[0] = new ColoredVertex(new Vector3(4, 0, 0), color);
+            testbuffer[1] = new ColoredVertex(new Vector3(-4, +2, 0), color);
+            testbuffer[2] = new ColoredVertex(new Vector3(-4, -2, 0), color);
 
-            testbuffer[3] = new ColoredVertex(new Vector3(-4, 4, 0), purple);
-            testbuffer[4] = new ColoredVertex(new Vector3(-4, -2, 0), purple);
-            testbuffer[5] = new ColoredVertex(new Vector3(-3.8f, -2, 0), purple);
-            purple.FromARGB(System.Drawing.Color.Yellow.ToArgb());
-            testbuffer[6] = new ColoredVertex(new Vector3(-4, 0, 2), purple);
-            testbuffer[7] = new ColoredVertex(new Vector3(-4, +2, 0), purple);
-            testbuffer[8] = new ColoredVertex(new Vector3(-4, -2, 0), purple);
-            purple.FromARGB(System.Drawing.Color.Violet.ToArgb());
-            testbuffer[9] = new ColoredVertex(new Vector3(-4, 0, 0), purple);
-            testbuffer[10] = new ColoredVertex(new Vector3(-4, 0, 1), purple);
-            testbuffer[11] = new ColoredVertex(new Vector3(3, 0, 0), purple);
+            testbuffer[3] = new ColoredVertex(new Vector3(-4, 4, 0), color);
+            testbuffer[4] = new ColoredVertex(new Vector3(-4, -2, 0), color);
+            testbuffer[5] = new ColoredVertex(new Vector3(-3.8f, -2, 0), color);
+            color.FromARGB(System.Drawing.Color.Yellow.ToArgb());
+            testbuffer[6] = new ColoredVertex(new Vector3(-4, 0, 2), color);
+            testbuffer[7] = new ColoredVertex(new Vector3(-4, +2, 0), color);
+            testbuffer[8] = new ColoredVertex(new Vector3(-4, -2, 0), color);
+            color.FromARGB(System.Drawing.Color.Violet.ToArgb());
+            testbuffer[9] = new ColoredVertex(new Vector3(-4, 0, 0), color);
+            testbuffer[10] = new ColoredVertex(new Vector3(-4, 0, 1), color);
+            testbuffer[11] = new ColoredVertex(new Vector3(3, 0, 0), color);
 
         }
         public override void StartFrame()
