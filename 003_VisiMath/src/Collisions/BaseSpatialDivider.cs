@@ -63,24 +63,24 @@ namespace VisiMath.Collisions
         {
             // Dispatch order matches AABox.ContainsFully. Unknown types are cast to IConvexObject
             // and throw if they are not one.
-            AABox index2 = index as AABox;
-            if (index2 != null) return IsFullyInside((AABox)index);
+            AABox box = index as AABox;
+            if (box != null) return IsFullyInside(box);
             else
             {
-                Sphere index3 = index as Sphere;
-                if (index3 != null) return IsFullyInside((Sphere)index);
+                Sphere sphere = index as Sphere;
+                if (sphere != null) return IsFullyInside(sphere);
                 else
                 {
-                    Point3D index4 = index as Point3D;
-                    if (index4 != null) return IsInside(index4.GetPosition(0));
+                    Point3D point = index as Point3D;
+                    if (point != null) return IsInside(point.GetPosition(0));
                     else
                     {
-                        LineSegment3D index5 = index as LineSegment3D;
-                        if (index5 != null)
+                        LineSegment3D segment = index as LineSegment3D;
+                        if (segment != null)
                         {
                             // Each region is a half-space, which is convex, so two inside
                             // endpoints put the whole segment inside.
-                            return IsInside(index5.GetPosition(0)) && IsInside(index5.GetPosition(1));
+                            return IsInside(segment.GetPosition(0)) && IsInside(segment.GetPosition(1));
                         }
                         else return IsFullyInside((IConvexObject)index);
                     }
@@ -94,23 +94,23 @@ namespace VisiMath.Collisions
         /// <param name="index">The index.</param>
         public virtual bool IsInside(ref ISpatialIndex index)
         {
-            AABox index2 = index as AABox;
-            if (index2 != null) return IsInside((AABox)index);
+            AABox box = index as AABox;
+            if (box != null) return IsInside(box);
             else
             {
-                Sphere index3 = index as Sphere;
-                if (index3 != null) return IsInside((Sphere)index);
+                Sphere sphere = index as Sphere;
+                if (sphere != null) return IsInside(sphere);
                 else
                 {
-                    Point3D index4 = index as Point3D;
-                    if (index4 != null) return IsInside(index4.GetPosition(0));
+                    Point3D point = index as Point3D;
+                    if (point != null) return IsInside(point.GetPosition(0));
                     else
                     {
-                        LineSegment3D index5 = index as LineSegment3D;
-                        if (index5 != null)
+                        LineSegment3D segment = index as LineSegment3D;
+                        if (segment != null)
                         {
                             // One endpoint inside is enough for partial ownership.
-                            return IsInside(index5.GetPosition(0)) || IsInside(index5.GetPosition(1));
+                            return IsInside(segment.GetPosition(0)) || IsInside(segment.GetPosition(1));
                         }
                         else return IsInside((IConvexObject)index);
                     }

@@ -218,24 +218,24 @@ namespace VisiMath.Geometry
         /// </summary>
         public bool Contains(ref ISpatialIndex index)
         {
-            AABox temp = index as AABox;
-            if (temp != null)
-                return Contains(temp);
+            AABox box = index as AABox;
+            if (box != null)
+                return Contains(box);
             else
             {
-                Sphere temp2 = index as Sphere;
-                if (temp2 != null)
-                    return Contains(temp2);
+                Sphere sphere = index as Sphere;
+                if (sphere != null)
+                    return Contains(sphere);
                 else
                 {
-                    Point3D temp3 = index as Point3D;
-                    if(temp3 != null)
-                        return Contains(temp3);
+                    Point3D point = index as Point3D;
+                    if(point != null)
+                        return Contains(point);
                     else
                     {
-                        LineSegment3D temp4 = index as LineSegment3D;
-                        if (temp4 != null)
-                            return Contains(temp4);
+                        LineSegment3D segment = index as LineSegment3D;
+                        if (segment != null)
+                            return Contains(segment);
                         else
                             return Contains((IConvexObject)index);
                     }
