@@ -26,10 +26,10 @@ namespace MarsRover
             // When true, boulders and terrain are merged into one mesh builder; when false, each
             // boulder gets its own scene node sharing one of the unique meshes.
             bool construct_optimized_terrain = false;           // turns on/off terrain optimization
-            int numBo = 50;
+            int boulderCount = 50;
             // One unique boulder shape per ten placed, plus one so there is always at least one;
             // 50 gives 6.
-            int uniqueNum = numBo / 10 + 1;
+            int uniqueNum = boulderCount / 10 + 1;
 
             int terrainCounts = 256;
 
@@ -43,9 +43,9 @@ namespace MarsRover
                 // Capacities are sized for the heightmap's vertices and four indices per cell,
                 // plus 500 vertices and 1000 indices per boulder.
                 MM = new IndexedMeshBuilder<TexturedVertex>(
-                           terrainCounts * terrainCounts + numBo * 500, 
+                           terrainCounts * terrainCounts + boulderCount * 500, 
                            1,
-                           terrainCounts * terrainCounts * 4 + numBo * 1000);
+                           terrainCounts * terrainCounts * 4 + boulderCount * 1000);
             }
 
 
@@ -72,7 +72,7 @@ namespace MarsRover
             IndexedMesh[] boulders = new IndexedMesh[uniqueNum];
             AABox[] boxes = new AABox[uniqueNum];
             VisimBox.Renderer.RenderObjects.Mesh[] bms = new VisimBox.Renderer.RenderObjects.Mesh[uniqueNum];
-            float[] maxss = new float[uniqueNum];
+            float[] boulderSizes = new float[uniqueNum];
             {
                 const float maxSize = 3;
 
@@ -80,24 +80,24 @@ namespace MarsRover
                 {
                     // Size lies in 0 to 3, plus 0.5 with 30% chance or 0.05 otherwise, so never
                     // below 0.05.
-                    maxss[i] = maxSize * (float)rnd.NextDouble();
+                    boulderSizes[i] = maxSize * (float)rnd.NextDouble();
 
                     if (rnd.NextDouble() > 0.7d)
-                        maxss[i] += 0.5f;
+                        boulderSizes[i] += 0.5f;
                     else
-                        maxss[i] += 0.05f;
+                        boulderSizes[i] += 0.05f;
 
-                    // Smaller boulders get a smaller roughness: 0.1 below size 0.5 and 0.05 below
+                    // Smaller boulders get a lower quality: 0.1 below size 0.5 and 0.05 below
                     // 0.25.
-                    float rrr = 0.2f;
+                    float quality = 0.2f;
 
-                    if (maxss[i] < 0.5f)
-                        rrr = 0.1f;
+                    if (boulderSizes[i] < 0.5f)
+                        quality = 0.1f;
 
-                    if (maxss[i] < 0.25f)
-                        rrr = 0.05f;
+                    if (boulderSizes[i] < 0.25f)
+                        quality = 0.05f;
 
-                    boulders[i] = GeoFactory.CreateBoulder(ColorByte.White, maxss[i],rrr,rnd);
+                    boulders[i] = GeoFactory.CreateBoulder(ColorByte.White, boulderSizes[i],quality,rnd);
 
 
 
@@ -119,7 +119,7 @@ namespace MarsRover
 
             double start2 = sw.ElapsedMilliseconds;
 
-            for (int i = 0; i < numBo; i++)
+            for (int i = 0; i < boulderCount; i++)
             {
                 int q = rnd.Next(uniqueNum);
 
@@ -132,7 +132,7 @@ namespace MarsRover
                 if (pos.IsValid())
                 {
                     // Raised up to half the boulder's size above the ground.
-                    pos.Z += (float)rnd.NextDouble() * maxss[q] * 0.5f; ;
+                    pos.Z += (float)rnd.NextDouble() * boulderSizes[q] * 0.5f; ;
                 }
                 else
                 {
