@@ -131,7 +131,6 @@ namespace VisimBox
             string current = Directory.GetCurrentDirectory();
             // The working directory is switched into dir, so the calls below see its contents.
             Directory.SetCurrentDirectory(current + "\\" + dir);
-            string todo = Directory.GetCurrentDirectory();
 
             string[] dirs = Directory.GetDirectories(".");
             foreach (string d in dirs)
