@@ -272,16 +272,16 @@ namespace VisiMath.Geometry
         /// </summary>
         public override bool GetIntersectionInfo(Ray obj, ref IIntersectionInfo inters)
         {
-            float magic;
+            float distance;
             Vector3 hit;
             bool rval = false;
             for (int i = 0; i < Count; i++)
             {
-                if (MathTools.IntersectionRayTriangle(obj.Origin, obj.Direction, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), out magic, out hit, false))
+                if (MathTools.IntersectionRayTriangle(obj.Origin, obj.Direction, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), out distance, out hit, false))
                 {
-                    if (magic < inters.Distance)
+                    if (distance < inters.Distance)
                     {
-                        inters.Distance = magic;
+                        inters.Distance = distance;
                         inters.IntersectionPoint = hit;
                         inters.GeoObject = this;
                         rval = true;
@@ -302,13 +302,13 @@ namespace VisiMath.Geometry
             float lowest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
-                float tempmagic = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), frontOnly);
+                float distance = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), frontOnly);
                 // NaN != NaN is always true, so this check never filters anything out.
-                if (tempmagic != float.NaN)
+                if (distance != float.NaN)
                 {
-                    if (tempmagic < lowest)
+                    if (distance < lowest)
                     {
-                        lowest = tempmagic;
+                        lowest = distance;
                     }
                 }
             }
@@ -323,12 +323,12 @@ namespace VisiMath.Geometry
             float lowest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
-                float tempmagic = MathTools.DistanceVectorTriangle(GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), pos);
-                if (tempmagic != float.NaN)
+                float distance = MathTools.DistanceVectorTriangle(GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2), pos);
+                if (distance != float.NaN)
                 {
-                    if (tempmagic < lowest)
+                    if (distance < lowest)
                     {
-                        lowest = tempmagic;
+                        lowest = distance;
                     }
                 }
             }
@@ -341,12 +341,12 @@ namespace VisiMath.Geometry
             float lowest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
-                float tempmagic = MathTools.DistanceLineSegmentTriangle(pos1, pos2, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
-                if (tempmagic != float.NaN)
+                float distance = MathTools.DistanceLineSegmentTriangle(pos1, pos2, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
+                if (distance != float.NaN)
                 {
-                    if (tempmagic < lowest)
+                    if (distance < lowest)
                     {
-                        lowest = tempmagic;
+                        lowest = distance;
                     }
                 }
             }
@@ -358,12 +358,12 @@ namespace VisiMath.Geometry
             float lowest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
-                float tempmagic = MathTools.DistanceTwoTriangles(pos1,pos2,pos3, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
-                if (tempmagic != float.NaN)
+                float distance = MathTools.DistanceTwoTriangles(pos1,pos2,pos3, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
+                if (distance != float.NaN)
                 {
-                    if (tempmagic < lowest)
+                    if (distance < lowest)
                     {
-                        lowest = tempmagic;
+                        lowest = distance;
                     }
                 }
             }
@@ -375,12 +375,12 @@ namespace VisiMath.Geometry
             float lowest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
-                float tempmagic = MathTools.DistanceSphereTriangle(center, radius, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
-                if (tempmagic != float.NaN)
+                float distance = MathTools.DistanceSphereTriangle(center, radius, GetPosition(i * 3), GetPosition(i * 3 + 1), GetPosition(i * 3 + 2));
+                if (distance != float.NaN)
                 {
-                    if (tempmagic < lowest)
+                    if (distance < lowest)
                     {
-                        lowest = tempmagic;
+                        lowest = distance;
                     }
                 }
             }
@@ -391,26 +391,26 @@ namespace VisiMath.Geometry
         {
             // A capsule is swept from the ray origin to a point maxdistance along it.
             Vector3 end = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction,maxdistance);
-            float magic;
-            float rstatic = float.MaxValue;
+            float fraction;
+            float nearest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
                 Vector3 a = GetPosition(i * 3);
                 Vector3 b = GetPosition(i * 3 + 1);
                 Vector3 c = GetPosition(i * 3 + 2);
-                if (MathTools.IntersectionTriangleCapsule(ref a,ref b,ref c, ref ray.Origin,ref end, radius, out magic))
+                if (MathTools.IntersectionTriangleCapsule(ref a,ref b,ref c, ref ray.Origin,ref end, radius, out fraction))
                 {
-                    // magic is a fraction along the swept segment; times maxdistance it gives the
+                    // fraction is the part of the swept segment; times maxdistance it gives the
                     // distance travelled. For example 0.25 × 40 = 10.
-                    float magicsc = (float)(magic * maxdistance);
-                    rstatic = MathTools.Min(rstatic, magicsc);
+                    float travel = fraction * maxdistance;
+                    nearest = MathTools.Min(nearest, travel);
                 }
             }
             // -1 means no triangle touched the capsule.
-            if (rstatic == float.MaxValue)
+            if (nearest == float.MaxValue)
                 return -1;
             
-            return rstatic;
+            return nearest;
         }
 
         #endregion

@@ -225,17 +225,17 @@ namespace VisiMath.Geometry
 
         public override float IntersectsMoving(float radius, Ray ray, float maxdistance)
         {
-            float magic;
-            // magic is the solver's parameter along the tested ray; it is scaled by maxdistance
+            float fraction;
+            // fraction is the solver's parameter along the tested ray; it is scaled by maxdistance
             // below.
-            float dist = MathTools.DistanceTwoRays(ref ray.Origin, ref ray.Direction, ref Origin, ref Direction, out magic, true);
+            float dist = MathTools.DistanceTwoRays(ref ray.Origin, ref ray.Direction, ref Origin, ref Direction, out fraction, true);
             if (float.IsNaN(dist))
                 return -1;
             // Returns -1 when the rays never come within radius, or when the front-only distance
             // is NaN.
             if (dist > radius)
                 return -1;
-            return magic * maxdistance;
+            return fraction * maxdistance;
         }
 
         public override PrimitiveTypes PreferredPrimitive
