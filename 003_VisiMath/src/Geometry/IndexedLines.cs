@@ -258,8 +258,8 @@ namespace VisiMath.Geometry
 				{
 					// The capsule test returns a fraction of the sweep; multiplying by maxdistance
 					// turns it into a distance, e.g. 0.25 of 8 gives 2.
-					float toplong = (float)ret * maxdistance;
-					mindist = MathTools.Min(mindist, toplong);
+					float distance = ret * maxdistance;
+					mindist = MathTools.Min(mindist, distance);
 				}
 			}
 			// -1 signals that no segment is touched within maxdistance.

@@ -285,22 +285,22 @@ namespace VisiMath.Geometry
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
-                float llret = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), frontOnly);
+                float distance = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), frontOnly);
                 // A comparison with NaN is always true for !=, so this never filters; a NaN result
                 // still fails the < test below and is never taken as the minimum.
-                if (llret != float.NaN)
+                if (distance != float.NaN)
                 {
-                    if (llret < ret)
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
-                llret = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(t * 4 + 2), GetPosition(t * 4 + 3), GetPosition(t * 4 ), frontOnly);
-                if (llret != float.NaN)
+                distance = MathTools.DistanceRayTriangle(ray.Origin, ray.Direction, GetPosition(t * 4 + 2), GetPosition(t * 4 + 3), GetPosition(t * 4 ), frontOnly);
+                if (distance != float.NaN)
                 {
-                    if (llret < ret)
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
             }
@@ -318,20 +318,20 @@ namespace VisiMath.Geometry
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
-                float llret = MathTools.DistanceVectorTriangle(GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), pos);
-                if (llret != float.NaN)
+                float distance = MathTools.DistanceVectorTriangle(GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), pos);
+                if (distance != float.NaN)
                 {
-                    if (llret < ret)
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
-                llret = MathTools.DistanceVectorTriangle(GetPosition(t * 4 + 2), GetPosition(t * 4 + 3), GetPosition(t * 4), pos);
-                if (llret != float.NaN)
+                distance = MathTools.DistanceVectorTriangle(GetPosition(t * 4 + 2), GetPosition(t * 4 + 3), GetPosition(t * 4), pos);
+                if (distance != float.NaN)
                 {
-                    if (llret < ret)
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
             }
@@ -347,10 +347,10 @@ namespace VisiMath.Geometry
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
-                float llret = MathTools.DistanceLineSegmentQuad(pos1, pos2, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
-                if (llret < ret)
+                float distance = MathTools.DistanceLineSegmentQuad(pos1, pos2, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
+                if (distance < ret)
                 {
-                    ret = llret;
+                    ret = distance;
                 }
             }
             return ret;
@@ -361,10 +361,10 @@ namespace VisiMath.Geometry
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
-                float llret = MathTools.DistanceSphereQuad(center, radius, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
-                if (llret < ret)
+                float distance = MathTools.DistanceSphereQuad(center, radius, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
+                if (distance < ret)
                 {
-                    ret = llret;
+                    ret = distance;
                 }
             }
             return ret;
@@ -375,10 +375,10 @@ namespace VisiMath.Geometry
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
-                float llret = MathTools.DistanceTriangleQuad(pos1, pos2, pos3, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
-                if (llret < ret)
+                float distance = MathTools.DistanceTriangleQuad(pos1, pos2, pos3, GetPosition(t * 4), GetPosition(t * 4 + 1), GetPosition(t * 4 + 2), GetPosition(t * 4 + 3));
+                if (distance < ret)
                 {
-                    ret = llret;
+                    ret = distance;
                 }
             }
             return ret;
@@ -386,38 +386,38 @@ namespace VisiMath.Geometry
 
 
         /// <summary>
-        /// The sweep is a capsule from the ray origin to maxdistance along the direction. vel is a
-        /// fraction of that length, so vel 0.25 with maxdistance 8 gives 2. Returns -1, not NaN,
+        /// The sweep is a capsule from the ray origin to maxdistance along the direction. fraction is a
+        /// fraction of that length, so fraction 0.25 with maxdistance 8 gives 2. Returns -1, not NaN,
         /// when nothing is hit.
         /// </summary>
         public override float IntersectsMoving(float radius, Ray ray, float maxdistance)
         {
             Vector3 endp = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, maxdistance);
-            float vel;
+            float fraction;
             float ret = float.MaxValue;
             for (int t = 0; t < Count; t++)
             {
                 Vector3 v1 = GetPosition(t * 4);
                 Vector3 v2 = GetPosition(t * 4 + 1);
                 Vector3 v3 = GetPosition(t * 4 + 2);
-                float llret;
-                if (MathTools.IntersectionTriangleCapsule(ref v1, ref v2, ref v3, ref ray.Origin, ref endp, radius, out vel))
+                float distance;
+                if (MathTools.IntersectionTriangleCapsule(ref v1, ref v2, ref v3, ref ray.Origin, ref endp, radius, out fraction))
                 {
-                    llret = vel * maxdistance;
-                    if (llret < ret)
+                    distance = fraction * maxdistance;
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
                 v1 = GetPosition(t * 4 + 2);
                 v2 = GetPosition(t * 4 + 3);
                 v3 = GetPosition(t * 4);
-                if (MathTools.IntersectionTriangleCapsule(ref v1, ref v2, ref v3, ref ray.Origin, ref endp, radius, out vel))
+                if (MathTools.IntersectionTriangleCapsule(ref v1, ref v2, ref v3, ref ray.Origin, ref endp, radius, out fraction))
                 {
-                    llret = vel * maxdistance;
-                    if (llret < ret)
+                    distance = fraction * maxdistance;
+                    if (distance < ret)
                     {
-                        ret = llret;
+                        ret = distance;
                     }
                 }
             }

@@ -240,7 +240,7 @@ namespace VisiMath.Geometry
 
         public override float IntersectsMoving(float radius, Ray ray, float maxdistance)
         {
-            float time; float maxtime = float.MaxValue;
+            float time; float nearest = float.MaxValue;
             Vector3 target = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, maxdistance);
             for (int i = 0; i < Vertices.Count; i++)
             {
@@ -251,12 +251,12 @@ namespace VisiMath.Geometry
                 if (dist < radius)
                 {
                     float actdist = time * maxdistance;
-                    maxtime = MathTools.Min(maxtime, actdist);
+                    nearest = MathTools.Min(nearest, actdist);
                 }
             }
-            if (maxtime == float.MaxValue)
+            if (nearest == float.MaxValue)
                 return -1;
-            return maxtime;
+            return nearest;
         }
         // End IGeometry
         // IGeoContainer

@@ -270,7 +270,7 @@ namespace VisiMath.Geometry
             // The sphere sweeps from the ray origin to a point maxdistance along the direction,
             // forming a capsule that each triangle is tested against.
             Vector3 target = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, maxdistance);
-            float time; float maxT = float.MaxValue;
+            float time; float nearest = float.MaxValue;
             for (int i = 0; i < Count; i++)
             {
                 Vector3 t1 = GetPosition(i * 4);
@@ -282,7 +282,7 @@ namespace VisiMath.Geometry
                     // turns it into a travel distance; for example, time 0.25 with maxdistance 8
                     // gives 2.
                     float dist1 = time * maxdistance;
-                    maxT = MathTools.Min(maxT, dist1);
+                    nearest = MathTools.Min(nearest, dist1);
                 }
                 t1 = GetPosition(i * 4 + 2);
                 t2 = GetPosition(i * 4 + 3);
@@ -290,13 +290,13 @@ namespace VisiMath.Geometry
                 if (MathTools.IntersectionTriangleCapsule(ref t1, ref t2, ref t3, ref ray.Origin, ref target, radius, out time))
                 {
                     float dist1 = time * maxdistance;
-                    maxT = MathTools.Min(maxT, dist1);
+                    nearest = MathTools.Min(nearest, dist1);
                 }
             }
             // -1 means that no triangle was touched within maxdistance.
-            if (maxT == float.MaxValue)
+            if (nearest == float.MaxValue)
                 return -1;
-            return maxT;
+            return nearest;
         }
         // IGeoContainer
         #region IGeoContainer Members
