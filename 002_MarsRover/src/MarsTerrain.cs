@@ -394,7 +394,7 @@ namespace MarsRover
         }
         public override bool TimeTick(double time)
         {
-            bool something = false;
+            bool moving = false;
             // In free camera mode WASD/R/F move the camera instead of the rover; the rover
             // branches below check freecamera so the same keys are not applied twice.
             if (freecamera == true)
@@ -404,35 +404,35 @@ namespace MarsRover
                 if (keyW == true)
                 {
                     movement.Add(multiplier, 0, 0);
-                    something = true;
+                    moving = true;
                 }
                 if (keyS == true)
                 {
                     movement.Add(-multiplier, 0, 0);
-                    something = true;
+                    moving = true;
                 }
                 if (keyA == true)
                 {
                     movement.Add(0, -multiplier, 0);
-                    something = true;
+                    moving = true;
                 }
                 if (keyD == true)
                 {
                     movement.Add(0, multiplier, 0);
-                    something = true;
+                    moving = true;
                 }
                 if (keyR == true)
                 {
                     movement.Add(0, 0, multiplier);
-                    something = true;
+                    moving = true;
                 }
                 if (keyF == true)
                 {
                     movement.Add(0, 0, -multiplier);
-                    something = true;
+                    moving = true;
                 }
 
-                if (something == true)
+                if (moving == true)
                     Singleton<VisimEngine>.Instance.Renderer.MainContext.MainCamera.MoveLocal(ref movement);
             }
 
@@ -458,10 +458,10 @@ namespace MarsRover
 
            
          
-            // Default forward step; only used when something is set true by the state switch
+            // Default forward step; only used when moving is set true by the state switch
             // below.
             Vector3 forwards = new Vector3(0.1f, 0, 0);
-            something = false;
+            moving = false;
             switch (RobotState)
             {
                 case RobotStateEnum.Manual:
@@ -470,26 +470,26 @@ namespace MarsRover
                         if (keyW == true)
                         {
                             forwards = new Vector3(0.1f, 0, 0);
-                            something = true;
+                            moving = true;
                         }
                         else
                             if (keyS == true)
                             {
-                                something = true;
+                                moving = true;
                                 forwards = new Vector3(-0.1f, 0, 0);
                             }
                     }
                     break;
                 case RobotStateEnum.Auto:
                     forwards = new Vector3(0.1f, 0, 0);
-                    something = true;
+                    moving = true;
                     break;
                 case RobotStateEnum.Braking:
-                    something = true;
+                    moving = true;
                     forwards = new Vector3(-0.1f, 0, 0);
                     break;
             }
-            if (something == true)
+            if (moving == true)
             {
                 Vector3 oldpos = RoverNode.Trans.Position;
                 RoverNode.Trans.MoveLocal(ref forwards);
@@ -505,7 +505,7 @@ namespace MarsRover
                 // The candidate position is tested against every boulder and the map edge before
                 // being kept; on failure the rover is restored to oldpos, so it never ends a tick
                 // overlapping a boulder sphere.
-                bool bok = true;
+                bool positionFree = true;
                 RoverSphere._Center = rp;
                 for (int i = 0; i < CollSpheres.Length; i++)
                 {
@@ -519,7 +519,7 @@ namespace MarsRover
 
                     if (dist < maxdist)
                     {
-                        bok = false;
+                        positionFree = false;
                         break;
                     }
 
@@ -530,10 +530,10 @@ namespace MarsRover
                 float maxrange = (TerrainSize - 3) / 2;
                 if (rp.X > maxrange || rp.Y > maxrange || rp.X < -maxrange || rp.Y < -maxrange)
                 {
-                    bok = false;
+                    positionFree = false;
                 }
 
-                if (bok == true)
+                if (positionFree == true)
                 {
                     RoverNode.Trans.Position = rp;
                 }

@@ -103,24 +103,24 @@ namespace MarsRover
                     return ret;
 
 
-                float hh;
+                float hitDistance;
                 WheelRay.FromDirection(WheelPoints[i], DownDir);
 
                 WheelRay.Transform(ref t);
 
 
 
-                hh = tn.RayCast(WheelRay.Origin, WheelRay.Direction, true);
+                hitDistance = tn.RayCast(WheelRay.Origin, WheelRay.Direction, true);
 
                 // The ray returns a distance; anything closer than 0.3 counts as wheel contact,
-                // and the penetration is how much it falls short, e.g. hh 0.1 gives 0.2.
-                if (hh < 0.3f)
+                // and the penetration is how much it falls short, e.g. hitDistance 0.1 gives 0.2.
+                if (hitDistance < 0.3f)
                 {
                     // Normal is the downward ray direction itself, not the surface normal.
                     List[index].ContactNormal = WheelRay.Direction;
                     List[index].ContactPoint1 = WheelRay.Origin;
-                    List[index].ContactPoint1.AddScaled(ref WheelRay.Direction, hh);
-                    List[index].Penetration = 0.3f - hh;
+                    List[index].ContactPoint1.AddScaled(ref WheelRay.Direction, hitDistance);
+                    List[index].Penetration = 0.3f - hitDistance;
                     List[index].SetBodyData(this, null, 0.5f, 0.1f);
                     index++;
                     ret++;

@@ -85,17 +85,17 @@ namespace VisiMath.Geometry
 			// 2π.
 			if (Angle == 0) Angle = MathTools.DoublePi;
 			Angle = MathTools.ClampMax(MathTools.Abs(Angle), MathTools.DoublePi);
-                    int clpl = 0;
+                    int extraColumn = 0;
                     // An open arc needs one extra column of vertices to close its last segment, so
                     // 10 segments give 11 columns.
                     if (Angle != MathTools.DoublePi)
                     {
-                        clpl = 1;
+                        extraColumn = 1;
                     }
 					// Example: a full ring with 10 segments has vps 20 and tps 40; with thickness
 					// these become 80 and 160, and an open ring adds 8 to each.
-					int vps = (Segments + clpl) * 2;
-					int tps = (Segments + clpl) * 4;
+					int vps = (Segments + extraColumn) * 2;
+					int tps = (Segments + extraColumn) * 4;
 					bool hasThickness = false;
 					// voff and indoff keep the single-wall sizes, which are used as block strides
 					// once thickness multiplies the totals.
@@ -106,7 +106,7 @@ namespace VisiMath.Geometry
 						vps *= 4;
 						tps *= 4;
 						hasThickness = true;
-						if (clpl == 1)
+						if (extraColumn == 1)
 						{
 							vps += 8;
 							tps += 8;
@@ -124,7 +124,7 @@ namespace VisiMath.Geometry
 					if (VertexFactory.HasColor(VertexType)) vertex.Color = ColorByte.White;
 					int vi = 0;
 					int ti = 0;
-					for (int s = 0; s < Segments + clpl; s++)
+					for (int s = 0; s < Segments + extraColumn; s++)
                      {
                          float ssa = s * (Angle / (float)Segments);
                          float cosa = MathTools.Cos(ssa);
@@ -138,10 +138,10 @@ namespace VisiMath.Geometry
 						if (hasn)
 							vertex.Normal = new Vector3(cosa, sina, 0);
 						vertex.Position = p;
-						if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),0);
+						if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),0);
 						Vertices[vi] = vertex;
 						vertex.Position = p2;
-						if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),1);
+						if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),1);
 						Vertices[vi + 1] = vertex;
 						// If has thickness, create other side
 						if (hasThickness)
@@ -154,28 +154,28 @@ namespace VisiMath.Geometry
 							Vector3 p4 = new Vector3(RingCenter.X + x, RingCenter.Y + y, RingCenter.Z + Height);
 							if (hasn)
 								vertex.Normal = new Vector3(-cosa, -sina, 0);
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),0);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),0);
 							vertex.Position = p3;
 							Vertices[voff + vi] = vertex;
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),1);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),1);
 							vertex.Position = p4;
 							Vertices[voff + vi + 1] = vertex;
 							if (hasn)
 								vertex.Normal = new Vector3(0, 0, -1);
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),0);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),0);
 							vertex.Position = p;
 							// The bottom block pairs the outer and inner bottom points, and the
 							// top block pairs the outer and inner top points.
 							Vertices[voff * 2 + vi] = vertex;
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),1);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),1);
 							vertex.Position = p3;
 							Vertices[voff * 2 + vi + 1] = vertex;
 							if (hasn)
 								vertex.Normal = new Vector3(0, 0, 1);
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),0);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),0);
 							vertex.Position = p2;
 							Vertices[voff * 3 + vi] = vertex;
-							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+clpl),1);
+							if (hasuv) vertex.TexCoord2 = new Vector2((float)s/(Segments+extraColumn),1);
 							vertex.Position = p4;
 							Vertices[voff * 3 + vi + 1] = vertex;
 
@@ -184,7 +184,7 @@ namespace VisiMath.Geometry
 					}
                     // Each quad joins column s to column s+1. The inner wall and bottom blocks
                     // reverse the winding so their faces point the opposite way.
-                    for (int s = 0; s < Segments + clpl - 1; s++)
+                    for (int s = 0; s < Segments + extraColumn - 1; s++)
                      {
                          CurrentIndices[ti] = s * 2;
                          CurrentIndices[ti + 1] = (s + 1) * 2;
