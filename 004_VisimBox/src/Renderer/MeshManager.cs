@@ -38,9 +38,9 @@ namespace VisimBox.Renderer
             Sphere sph = new Sphere(position, radius);
             // Quality here goes to tessellation; Add then converts the already indexed mesh at
             // requality 1.
-            IndexedMesh importantMesh = sph.ToIndexedMesh(quality);
+            IndexedMesh mesh = sph.ToIndexedMesh(quality);
 
-            return Add(importantMesh, "Sphere");
+            return Add(mesh, "Sphere");
         }
 
         /// <summary>

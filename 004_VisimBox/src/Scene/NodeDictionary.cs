@@ -166,23 +166,23 @@ namespace VisimBox.Scene
             {
                 //Change internal name
                 var keys = _dictionary.Keys;
-                int mi = 0;
+                int nextSuffix = 0;
                 foreach (var item in keys)
                 {
                     // Finds the highest numeric suffix already used after this key. With "Box",
-                    // "Box0" and "Box3" present, mi becomes 4 and the new node is stored as
+                    // "Box0" and "Box3" present, nextSuffix becomes 4 and the new node is stored as
                     // "Box4".
                     if (item.StartsWith(key) && item.Length > key.Length)
                     {
-                        var tmp2 = item.Substring(key.Length);
-                        int tmp1;
-                        if(int.TryParse(tmp2,out tmp1))
+                        var suffixText = item.Substring(key.Length);
+                        int suffix;
+                        if(int.TryParse(suffixText,out suffix))
                         {
-                            if (tmp1 >= mi) mi = tmp1 + 1;
+                            if (suffix >= nextSuffix) nextSuffix = suffix + 1;
                         }
                     }
                 }
-                tmp = String.Format("{0}{1}",key, mi);
+                tmp = String.Format("{0}{1}",key, nextSuffix);
                 _dictionary.Add(tmp, value);
             }
             else

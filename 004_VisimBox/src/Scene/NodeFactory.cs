@@ -43,19 +43,19 @@ namespace VisimBox.Scene
                     }
                     else if (!_RegisteredNodes.ContainsValue(type))
                     {
-                        bool conok = false;
+                        bool hasConstructor = false;
                         // Check if there is the correct instantiation constructor
                         ConstructorInfo cinfo = type.GetConstructor(new Type[] { });
-                        if (cinfo != null) conok = true;
+                        if (cinfo != null) hasConstructor = true;
 
                         cinfo = type.GetConstructor(new Type[] { typeof(XmlReader) });
                         if (cinfo == null)
                         {
                             Console.WriteLine("Warning: Node type " + type.Name + " doesn't contain constructor for XML reading!");
                         }
-                        else conok = true;
+                        else hasConstructor = true;
 
-                        if (conok)
+                        if (hasConstructor)
                             _RegisteredNodes.Add(type.Name, type);
                         else
                             Console.WriteLine("Node type " + type.Name + " doesn't contain parameterless or XML reading constructor - cannot be registered!");
@@ -90,19 +90,19 @@ namespace VisimBox.Scene
             if (!IsNodeType(t))
                 throw new ArgumentException("NodeFactory.RegisterNode - type is not NODE type!");
 
-            bool conok = false;
+            bool hasConstructor = false;
             ConstructorInfo cinfo = t.GetConstructor(Type.EmptyTypes);
             if (cinfo == null)
                 Console.WriteLine("Warning: Node type " + t.Name + " doesn't contain parameterless constructor!");
-            else conok = true;
+            else hasConstructor = true;
             cinfo = t.GetConstructor(new Type[] { typeof(XmlReader) });
             if (cinfo == null)
             {
                 Console.WriteLine("Warning: Node type " + t.Name + " doesn't contain constructor for XML reading!");
             }
-            else conok = true;
+            else hasConstructor = true;
 
-            if (conok)
+            if (hasConstructor)
                 _RegisteredNodes.Add(t.Name, t);
             else
                 Console.WriteLine("Node type " + t.Name + " doesn't contain parameterless or XML reading constructor - cannot be registered!");

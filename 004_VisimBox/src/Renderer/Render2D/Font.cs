@@ -474,8 +474,8 @@ namespace VisimBox.Renderer.Render2D
         /// Flag to indicate wether object should the garbage collection process
         /// or not. This flag is to be seen as read only.
         /// </summary>
-        bool r_alywaysstay;
-        public virtual bool AlwaysStay { get { return r_alywaysstay; } set { r_alywaysstay = value; } }
+        bool _alwaysStay;
+        public virtual bool AlwaysStay { get { return _alwaysStay; } set { _alwaysStay = value; } }
 
         /// <summary>
         /// The Resource Type of this object is always Font

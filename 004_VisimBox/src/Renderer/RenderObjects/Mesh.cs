@@ -175,19 +175,19 @@ namespace VisimBox.Renderer.RenderObjects
         /// </summary>
         virtual public void ResourceDisposing(IResource resource)
         {
-            bool doit = false;
+            bool lostBuffer = false;
             if (resource as IVertexBuffer == _Vertices)
             {
                 _Vertices = null;
-                doit = true;
+                lostBuffer = true;
             }
             if (resource as IIndexBuffer == _Indices)
             {
                 _Indices = null;
-                doit = true;
+                lostBuffer = true;
             }
 
-            if (doit)
+            if (lostBuffer)
             {
                 throw new ArgumentException("Mesh just lost it's buffers unexpectedly!");
             }
