@@ -147,10 +147,10 @@ namespace VisiMath
         public float[] GetFloats()
         {
             float[] color = new float[4];
-            color[0] = (float)(this.R / 255f);
-            color[1] = (float)(G / 255f);
-            color[2] = (float)(B / 255f);
-            color[3] = (float)(A / 255f);
+            color[0] = this.R / 255f;
+            color[1] = G / 255f;
+            color[2] = B / 255f;
+            color[3] = A / 255f;
             return color;
         }
 

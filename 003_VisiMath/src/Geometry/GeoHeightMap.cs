@@ -121,13 +121,13 @@ namespace VisiMath.Geometry
 					vert[0].position = new Vector3(h * 1.0f, w * 1.0f, zmalus);
 					
 					vert[1].texCoord = new Vector2(pu, mv);
-					vert[1].position = new Vector3(h * 1.0f + (float)1, w * 1.0f, zplus1);
+					vert[1].position = new Vector3(h * 1.0f + 1, w * 1.0f, zplus1);
 					
 					vert[2].texCoord = new Vector2(pu, pv);
-					vert[2].position = new Vector3(h * 1.0f + (float)1, w * 1.0f + (float)1, zplus2);
+					vert[2].position = new Vector3(h * 1.0f + 1, w * 1.0f + 1, zplus2);
 					
 					vert[3].texCoord = new Vector2(mu, pv);
-					vert[3].position = new Vector3(h * 1.0f, w * 1.0f + (float)1, zplus3);
+					vert[3].position = new Vector3(h * 1.0f, w * 1.0f + 1, zplus3);
 					
 					// handle Scale
 					

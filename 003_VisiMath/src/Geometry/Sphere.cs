@@ -187,7 +187,7 @@ namespace VisiMath.Geometry
 			if (vertexlimit ==0) {
 				// Without a limit, quality maps linearly to 0..20 half-rings: quality 0.5 gives
 				// steps 10.
-				steps = (int)((float)10 * quality * 2.0f);
+				steps = (int)(10 * quality * 2.0f);
 			} else {
 				int count = 0;
 				while (true) {
@@ -248,7 +248,7 @@ namespace VisiMath.Geometry
 					if (hastexture) {
 						// v goes from the top ring towards the bottom ring. Pole rows use v 0 and
 						// v 1.
-						float v =  ((float)0.5) - (float)i/(2.0f*steps+1);
+						float v =  0.5f - (float)i/(2.0f*steps+1);
 						float u = (float)j / (float)Slices;
 						vert.TexCoord2 = new Vector2(u,v);
 					}
