@@ -73,7 +73,7 @@ namespace EarthAttacks
             LightNode lnode = new LightNode(light);
 
             lnode.Trans = new QTransformation();
-            lnode.Trans.Yaw((float)Math.PI * 0.45f);
+            lnode.Trans.Yaw(MathTools.Pi * 0.45f);
 
             lnode.UpdateLight(0);
             AddNode(lnode, "lightnode1");
@@ -82,7 +82,7 @@ namespace EarthAttacks
             lnode = new LightNode(light);
 
             lnode.Trans = new QTransformation();
-            lnode.Trans.Pitch((float)Math.PI * 0.565f);
+            lnode.Trans.Pitch(MathTools.Pi * 0.565f);
             lnode.UpdateLight(0);
             AddNode(lnode, "lightnode2");
 
