@@ -103,7 +103,7 @@ namespace VisimRenderGL
 
                         // The texture is loaded through the shared texture manager, so a name that
                         // is already loaded reuses that texture instead of reading the file again.
-                        Texture tex = ((AbstractResMan<Texture>)Singleton<VisimEngine>.Instance.Renderer.TextureMan).Load(name, filename);
+                        Texture tex = Singleton<VisimEngine>.Instance.Renderer.TextureMan.Load(name, filename);
 
                         // The texture is swapped here as in SetTextureElement, but a failed load
                         // leaves the material with no texture.

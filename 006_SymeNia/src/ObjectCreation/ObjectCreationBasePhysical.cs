@@ -444,8 +444,8 @@ namespace SymeNia.ObjectCreation {
             IRenderMaterial mt = null;
             // A combo text that names no material leaves mt null, so derived panels must accept a
             // null material.
-            if(((MaterialManager)VisimEngine.Instance.Renderer.MaterialMan).Contains((string)comboBoxMaterials.SelectedItem))
-                mt = ((MaterialManager)VisimEngine.Instance.Renderer.MaterialMan)[(string)comboBoxMaterials.SelectedItem];
+            if(VisimEngine.Instance.Renderer.MaterialMan.Contains((string)comboBoxMaterials.SelectedItem))
+                mt = VisimEngine.Instance.Renderer.MaterialMan[(string)comboBoxMaterials.SelectedItem];
 
             // what physics body type
             PhysBodyType bodytype = PhysBodyType.None;

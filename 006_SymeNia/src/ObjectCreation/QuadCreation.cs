@@ -294,11 +294,11 @@ namespace SymeNia.ObjectCreation
 
             //Create Bounding object
             if (bounding == BoundingObjectType.BestFit)
-                BoundingObject = (IGeometry)GeoFactory.CreateBoundingObject(QuadList);
+                BoundingObject = GeoFactory.CreateBoundingObject(QuadList);
             else if (bounding == BoundingObjectType.Sphere)
-                BoundingObject = (IGeometry)GeoFactory.CreateBoundingSphere(QuadList);
+                BoundingObject = GeoFactory.CreateBoundingSphere(QuadList);
             else if (bounding == BoundingObjectType.Box)
-                BoundingObject = (IGeometry)GeoFactory.CreateBoundingBox(QuadList);
+                BoundingObject = GeoFactory.CreateBoundingBox(QuadList);
 
             //Create convex hull of quad
             ConvexHull CHull = new ConvexHull(QuadList.ToIndexedMesh(0, 0));
