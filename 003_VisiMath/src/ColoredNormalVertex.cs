@@ -96,7 +96,7 @@ namespace VisiMath
 		/// <summary>
 		/// Create new empty vertex
 		/// </summary>
-		/// <returns>a vertex that is implicitly convertible to IVerex</returns>
+		/// <returns>a vertex that is implicitly convertible to IVertex</returns>
 		public IVertex CreateNew()
 		{
 			// The parameterless struct constructor zeroes every field, so the normal here is the
@@ -108,7 +108,7 @@ namespace VisiMath
 		/// Create new vertex at position
 		/// </summary>
 		/// <param name="pos">position</param>
-		/// <returns>a vertex that is implicitly convertible to IVerex</returns>
+		/// <returns>a vertex that is implicitly convertible to IVertex</returns>
 		public IVertex CreateNew(Vector3 pos)
 		{
 			return new ColoredNormalVertex(pos);

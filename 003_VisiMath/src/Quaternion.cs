@@ -774,7 +774,7 @@ namespace VisiMath
 		#endregion
 
 
-#region XMl
+#region XML
 		public XmlSchema GetSchema ()
 		{
 			return null;

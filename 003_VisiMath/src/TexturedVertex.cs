@@ -104,7 +104,7 @@ namespace VisiMath
 		/// <summary>
 		/// Create new empty vertex
 		/// </summary>
-		/// <returns>a vertex that is implicitly convertible to IVerex</returns>
+		/// <returns>a vertex that is implicitly convertible to IVertex</returns>
 		public IVertex CreateNew()
 		{
             // A default struct has a zero normal and zero UV, unlike TexturedVertex(pos), which
@@ -116,7 +116,7 @@ namespace VisiMath
 		/// Create new vertex at position
 		/// </summary>
 		/// <param name="pos">position</param>
-		/// <returns>a vertex that is implicitly convertible to IVerex</returns>
+		/// <returns>a vertex that is implicitly convertible to IVertex</returns>
 		public IVertex CreateNew(Vector3 pos)
 		{
             return new TexturedVertex(pos);

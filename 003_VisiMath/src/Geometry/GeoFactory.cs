@@ -27,8 +27,8 @@ namespace VisiMath.Geometry
         /// <summary>
         /// Register single custom geometry type
         /// </summary>
-        /// <param name="geotype">geometric type that implements IGeometric and has XmlReader constructor</param>
-        /// <exception cref="System.ArgumentException">If geotype doesn't implement IGeometric or have proper XmlRedear constructor</exception>
+        /// <param name="geotype">geometric type that implements IGeometry and has XmlReader constructor</param>
+        /// <exception cref="System.ArgumentException">If geotype doesn't implement IGeometry or have proper XmlReader constructor</exception>
         public static void RegisterGeometryType(Type geotype)
         {
             // On first use the library's own types must be added first; otherwise GeoTypes would

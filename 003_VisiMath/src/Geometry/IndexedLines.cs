@@ -37,7 +37,7 @@ namespace VisiMath.Geometry
 		}
 
 		/// <summary>
-		/// Returns the IPrimitive geometryance type to use for rendering
+		/// Returns the PrimitiveTypes value to use for rendering
 		/// </summary>
 		public override PrimitiveTypes MeshType
 		{
@@ -214,7 +214,7 @@ namespace VisiMath.Geometry
 		/// Calculates the intersection of the pick ray with these lines
 		/// </summary>
 		/// <param name="obj">The pick ray</param>
-		/// <param name="inters">The IntersectInfo structure that holds the results</param>
+		/// <param name="inters">The IIntersectionInfo structure that holds the results</param>
 		/// <returns>True if intersected, false if not.</returns>
 		public override bool GetIntersectionInfo(Ray obj, ref IIntersectionInfo inters)
 		{
@@ -275,7 +275,7 @@ namespace VisiMath.Geometry
 			get { return PrimitiveTypes.LineList; }
 		}
 		/// <summary>
-		/// Returns the smoothest representation of the given geometryance as a point cloud
+		/// Returns the smoothest representation of the given geometry as a point cloud
 		/// </summary>
 		public override Point3DList ToPoints(Type VertexType, float quality = 0, int vertexlimit = 0)
 		{
@@ -283,7 +283,7 @@ namespace VisiMath.Geometry
 			return new Point3DList(VertexType, Vertices);
 		}
 		/// <summary>
-		/// Returns the smoothest representation of the given geometryance as line segments.
+		/// Returns the smoothest representation of the given geometry as line segments.
 		/// Empty interface if not implemented.
 		/// </summary>
 		public override LineList ToLines(Type VertexType, float quality = 0, int vertexlimit = 0)
@@ -302,7 +302,7 @@ namespace VisiMath.Geometry
 		}
 
 		/// <summary>
-		/// Returns the smoothest representation of the given geometryance as triangles.
+		/// Returns the smoothest representation of the given geometry as triangles.
 		/// Empty interface if not implemented.
 		/// </summary>
 		public override TriangleList ToTriangles(Type VertexType, float quality = 0, int vertexlimit = 0)
@@ -311,7 +311,7 @@ namespace VisiMath.Geometry
 		}
 
 		/// <summary>
-		/// Returns the smoothest representation of the given geometryance as an indexed mesh.
+		/// Returns the smoothest representation of the given geometry as an indexed mesh.
 		/// Empty interface if not implemented.
 		/// </summary>
 		public override IndexedMesh ToIndexedMesh(Type VertexType, float quality = 0, int vertexlimit = 0)

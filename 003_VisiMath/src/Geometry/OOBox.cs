@@ -366,7 +366,7 @@ namespace VisiMath.Geometry
 				vertex = corners[index];
 			}
 		/// <summary>
-		/// Returns preferred primitive - TriangeList.
+		/// Returns preferred primitive - TriangleList.
 		/// </summary>
 			public override PrimitiveTypes PreferredPrimitive
 			{

@@ -78,7 +78,7 @@ namespace VisimBox.Physics
             K = k;
             Squaredk = sqk;
         }
-    }// class DragforceGenerator
+    }// class DragForceGenerator
 
     /// <summary>
     /// Calculates force impulse from spring deviation.

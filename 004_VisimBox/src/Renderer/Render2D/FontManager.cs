@@ -31,7 +31,7 @@ namespace VisimBox.Renderer.Render2D
         /// Creates new Font resource and registers it with given key.
         /// </summary>
         /// <param name="key">Resource key</param>
-        /// <param name="sysfont">.NET.Drawing.Font resource to be registered with ResMan</param>
+        /// <param name="sysfont">System.Drawing.Font resource to be registered with ResMan</param>
         /// <returns>new font object</returns>
         public Font Add(string key, System.Drawing.Font sysfont)
         {
