@@ -198,7 +198,7 @@ namespace VisiMath.Geometry
         /// <param name="radius">Radius of the Cylinder</param>
         /// <param name="ray">Ray along which it has to move</param>
         /// <param name="maxdistance">Maximum distance it may travel</param>
-        /// <returns>Factor of maxdistance to travel, -1 if no intersection occured</returns>
+        /// <returns>Distance to travel, -1 if no intersection occured</returns>
         public override float IntersectsMoving(float radius, Ray ray, float maxdistance)
         {
             Vector3 endray = Vector3.MoveInDirection(ref ray.Origin, ref ray.Direction, maxdistance);
