@@ -1,80 +1,80 @@
+using System.Xml;
+using System.Xml.Serialization;
+
 using VisimBox.Resources;
+
 using VisiMath;
 
 namespace VisimBox.Renderer
 {
-    /// <summary>
-    /// Materials contain information about surface colors and textures. Physical
-    /// properties are currently not part of the renderer object model.
-    /// </summary>
-    public interface IRenderMaterial : IXmlFileObject
+    public enum RenderMaterialType
     {
         /// <summary>
-        /// Lets a material be kept loaded; see RenderMaterial for the base behavior.
+        /// A material with a single color - follows the fixed pipeline.
         /// </summary>
-        bool AlwaysStay { get; set; }
+        Simple,
         /// <summary>
-        /// This event is launched when the object is activated.
+        /// The polygon will be drawn with a texture - follows the fixed pipeline.
         /// </summary>
-        event RendererEvent Activating;
+        SimpleTextured,
+        /// <summary>
+        /// The ploygon will use more color options - will use a basic shader.
+        /// </summary>
+        Colored,
+        /// <summary>
+        /// The polygon will use more texture options - will use a basic shader.
+        /// </summary>
+        Textured,
+        /// <summary>
+        /// Brand new rendering style - will use an advanced shader.
+        /// </summary>
+        Enhanced,
+        /// <summary>
+        /// User defined shader is required for this material - will use an advanced or user shader.
+        /// </summary>
+        User
+    }
 
+    /// <summary>
+    /// Elements are handled in the Fixed Pipeline as well as in the shaders.
+    /// </summary>
+    public enum MaterialElement
+    {
         /// <summary>
-        /// Gets the description of this material.
+        /// Each element can hold a color, a texture or both; query it with HasColorElement or
+        /// HasTextureElement before reading.
         /// </summary>
+        Ambient,
+        Diffuse, 
+        Specular,
+        Emmissive,
+    }
+
+    /// <summary>
+    /// A serializable material resource; its type selects fixed-pipeline or shader rendering, as
+    /// the RenderMaterialType values describe.
+    /// </summary>
+    public interface IRenderMaterial : IResource, System.Xml.Serialization.IXmlSerializable
+    {
+        RenderMaterialType MaterialType { get; }
+        string Name { get; set; }
         string Description { get; set; }
         /// <summary>
-        /// Returns true if the material contains alpha less than 1.
-        /// </summary>
-        bool HasAlpha { get; }
-        /// <summary>
-        /// Returns the type of this material.
-        /// </summary>
-        RenderMaterialType MaterialType { get; }
-
-        /// <summary>
-        /// Returns true, if this material is colored.
-        /// </summary>
-        bool HasColorElement(MaterialElement element);
-        /// <summary>
-        /// Return true, if this material has a texture assigned.
-        /// </summary>
-        bool HasTextureElement(MaterialElement element);
-
-        /// <summary>
-        /// Activates this material. Call before rendering with a material. It updates color+texture properties in the
-        /// provised effects.
-        /// </summary>
-        void Activate(RendererEventArgs args);
-
-        #region Getters Setters
-        /// <summary>
-        /// Returns a color.
-        /// </summary>
-        ColorByte GetColorElement(MaterialElement element);
-        /// <summary>
-        /// Returns a texture.
-        /// </summary>
-        Texture GetTextureElement(MaterialElement element);
-        /// <summary>
-        /// Sets a color.
-        /// </summary>
-        void SetColorElement(MaterialElement element, ColorByte color);
-        /// <summary>
-        /// Sets a texture.
-        /// </summary>
-        void SetTextureElement(MaterialElement element, Texture tex);
-        /// <summary>
-        /// Copies the current material. The caller takes responsibility of disposal of
-        /// the new object.
+        /// Copies the material under a new name, so both can be registered side by side.
         /// </summary>
         IRenderMaterial CreateCopy(string newname);
-        #endregion
-
-        #region ISystemCoupling
+        bool HasAlpha { get; set; }
+        bool HasColorElement(MaterialElement element);
+        bool HasTextureElement(MaterialElement element);
+        ColorByte GetColorElement(MaterialElement element);
+        Texture GetTextureElement(MaterialElement element);
+        void SetColorElement(MaterialElement element, ColorByte color);
+        void SetTextureElement(MaterialElement element, Texture tex);
         /// <summary>
-        /// Disposes this material.
+        /// Sets this material's state on the renderer for drawing, alongside the Activating event.
         /// </summary>
-        void Dispose();
-        #endregion
+        void Activate(RendererEventArgs args);
+        event RendererEvent Activating;
     }
+
 }
