@@ -88,9 +88,8 @@ namespace VisimRenderGL
 
             // count elements are read from element start on. For example, start 2 and count 6
             // read 6 elements from byte offset 8.
-            int datacount = count;
             int offset =  System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start;
-            int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * datacount;
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * count;
             // The cache is pinned so the GC cannot move it while GL copies into it.
             System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
             IntPtr buffer = IntPtr.Add(handle.AddrOfPinnedObject(), offset);
@@ -105,9 +104,8 @@ namespace VisimRenderGL
             if (start < 0 || (start + count) > _cache.Length) throw new ArgumentException("Wrong start/count for reading cache!");
             BindBuffer();
 
-            int datacount = count;
             int offset = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start;
-            int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * datacount;
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * count;
             System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
             IntPtr buffer = IntPtr.Add(handle.AddrOfPinnedObject(), offset);
             GL.BufferSubData(BufferTarget.ElementArrayBuffer, (IntPtr)offset, (IntPtr)size, buffer);

@@ -188,9 +188,8 @@ namespace VisimRenderGL
 			
 			BindBuffer();
 
-			int end = count;
 			int i_start = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start,
-					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * end;
+					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * count;
 			var ptr = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
 			IntPtr buf_ptr = IntPtr.Add(ptr.AddrOfPinnedObject(), i_start);
 			
@@ -207,9 +206,8 @@ namespace VisimRenderGL
 
 			BindBuffer();
 
-			int end = count;
 			int i_start = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * start,
-					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * end;
+					i_count = System.Runtime.InteropServices.Marshal.SizeOf(_cache[0]) * count;
 			var ptr = System.Runtime.InteropServices.GCHandle.Alloc(_cache, System.Runtime.InteropServices.GCHandleType.Pinned);
 			IntPtr buf_ptr = IntPtr.Add(ptr.AddrOfPinnedObject(), i_start);
 			
