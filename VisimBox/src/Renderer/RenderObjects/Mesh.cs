@@ -114,9 +114,8 @@ namespace VisimBox.Renderer.RenderObjects
                     bool replaced = consumer.ResourceReplaced(this, newresource);
                     if (replaced)
                     {
-                        int before = Consumers.Count;
                         RemoveReference(consumer);
-                        if (Consumers.Count < before) i--;
+                        i--;
                         if (newresource != null)
                         {
                             newresource.AddReference(consumer);
