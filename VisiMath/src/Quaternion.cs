@@ -278,7 +278,7 @@ namespace VisiMath
 		/// </summary>
 		public Quaternion ClosestSingleAxis (int axis)
 		{
-			float length = W * W + vec [axis] * vec [axis];
+			float length = (float)Math.Sqrt (W * W + vec [axis] * vec [axis]);
 			// When both kept components are zero there is no rotation about this axis, so the
 			// identity is returned.
 			if (length > 0.0f) {
@@ -594,9 +594,10 @@ namespace VisiMath
 		/// <returns></returns>
 		public static Quaternion LookAt(Vector3 dir, Vector3 up)
 		{
-			// The forward direction is passed as the first row of the rotation matrix. Parallel
-			// dir and up give a zero cross product, and normalizing it gives NaN.
+			// The forward direction, made unit length, is passed as the first row of the rotation
+			// matrix. Parallel dir and up give a zero cross product, and normalizing it gives NaN.
 			Vector3 dz = dir;
+			dz.Normalize ();
 			Vector3 dx = up.Cross (ref dz);
 			dx.Normalize ();
 			Vector3 dy = dz.Cross (ref dx);

@@ -168,6 +168,12 @@ namespace VisimBox.Tests
 
             // A turn about the axis leaves the axis alone.
             Near(axis, q * axis);
+
+            // The part about one axis, and a look along a longer direction, are unit rotations.
+            Assert.Equal(1f, q.ClosestX().Length, 4);
+            Quaternion look = Quaternion.LookAt(new Vector3(0, 3, 0), Vector3.UnitZ);
+            Assert.Equal(1f, look.Length, 4);
+            SameRotation(Quaternion.LookAt(Vector3.UnitY, Vector3.UnitZ), look);
         }
 
         [Fact]
