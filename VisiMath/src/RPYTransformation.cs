@@ -56,7 +56,8 @@ namespace VisiMath
 
         public override void SetCurrentState(TransformationState state)
         {
-            // Only the position is restored, and the saved rotation is not applied.
+            // Rotation comes back in angle form, as the Rotation setter gives it.
+            Rotation = state.Rotation;
             Position = state.Position;
         }
 

@@ -229,6 +229,14 @@ namespace VisimBox.Tests
             before = rolled.Rotation;
             rolled.Rotate(ref yaw);
             Near(yaw * (before * v), rolled.Rotation * v);
+
+            // A popped state brings back the angles as well as the place.
+            RPYTransformation angles = new RPYTransformation();
+            angles.RPY = new Vector3(0.3f, -0.2f, 0.5f);
+            angles.PushState();
+            angles.RPY = Vector3.Zero;
+            angles.PopState();
+            Near(new Vector3(0.3f, -0.2f, 0.5f), angles.RPY);
         }
 
         [Fact]
