@@ -254,6 +254,9 @@ namespace VisimBox.Tests
             Assert.True(CollisionSolver.QuickTest.Geometry(a, ref turned, b, ref apart));
             Assert.True(new GJK_EPASolver().Collide(a, ref origin, b, ref near));
             Assert.False(new GJK_EPASolver().Collide(a, ref origin, b, ref apart));
+            // A ball 0.096 from the box's nearest corner is apart, past the margin of 0.05.
+            Matrix4 offCorner = Matrix4.CreateTranslation(new Vector3(1.975f, -1.3f, -1.4f));
+            Assert.False(new GJK_EPASolver().Collide(new Sphere(Vector3.Zero, 1), ref origin, b, ref offCorner));
 
             // Contacts point from the second shape towards the first, for boxes as for spheres.
             Sphere s1 = new Sphere(Vector3.Zero, 1), s2 = new Sphere(Vector3.Zero, 1);

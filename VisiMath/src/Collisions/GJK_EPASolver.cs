@@ -569,8 +569,8 @@ namespace VisiMath.Collisions
 				// check AB x AO x AB ~ 0
 				var ab = aB.Cross(ref aOrigin);
 				// The origin is taken as lying on the segment when the cross product's squared
-				// length is at or below the epsilon.
-				if (ab.LengthSquared > GJKSimplexEpsilon) {
+				// length is at or below the epsilon squared.
+				if (ab.LengthSquared > GJKSimplexEpsilonSQ) {
 					_Ray = ab.Cross(ref aB);
 				} else {
 					return true;
