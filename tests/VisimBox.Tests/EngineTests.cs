@@ -66,6 +66,12 @@ namespace VisimBox.Tests
             Near(new Vector3(1, 2, 0), WorldPosition(hand));
             arm.Trans.Position = new Vector3(5, 0, 0);
             Near(new Vector3(5, 2, 0), WorldPosition(hand));
+            // A new transformation of the arm carries the hand too.
+            ITransformation armTrans = arm.Trans;
+            arm.Trans = new MoveTransformation();
+            Near(new Vector3(0, 2, 0), WorldPosition(hand));
+            arm.Trans = armTrans;
+            Near(new Vector3(5, 2, 0), WorldPosition(hand));
 
             Node copy = arm.CreateCopy();
             Assert.Null(copy.Parent);

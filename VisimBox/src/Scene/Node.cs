@@ -332,7 +332,8 @@ namespace VisimBox.Scene
                     // Forces the world matrix to be recomputed on the next GetWorldTransformation.
                     _MyTransChanged = true;
                 }
-                
+                // Descendants' cached world matrices were built on the old transform.
+                foreach (KeyValuePair<string, Node> child in _children) child.Value.ParentTransChanged();
             }
         }
 
