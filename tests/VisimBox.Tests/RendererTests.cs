@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -6,6 +7,7 @@ using System.IO;
 using VisiMath;
 using VisiMath.Geometry;
 using VisimBox.Renderer;
+using VisimBox.Renderer.Render2D;
 using VisimBox.Renderer.RenderObjects;
 using VisimBox.Scene;
 using Xunit;
@@ -127,6 +129,23 @@ namespace VisimBox.Tests
                         // squashed part of it.
                         Assert.True(top >= 0 && bottom - top + 1 >= font.Height * 3 / 4,
                             "ink rows " + top + ".." + bottom + " of height " + font.Height);
+                    }
+
+                    // Text wrapped to a width keeps a break between the lines of a page.
+                    string[] pages = font.Repage(font.GetLineWidth("Mars Mars "), font.Height * 2, "Mars Mars Mars Mars");
+                    Assert.Equal("Mars Mars \nMars Mars", pages[0]);
+
+                    // A batch of sprites follows its texture when that is replaced or disposed.
+                    using (Bitmap pixel = new Bitmap(1, 1))
+                    {
+                        Texture first = engine.Renderer.TextureMan.CreateTexture(pixel, "first");
+                        Texture second = engine.Renderer.TextureMan.CreateTexture(pixel, "second");
+                        SpriteBatch batch = new SpriteBatch(first, new List<Vertex2D>());
+                        first.ReplaceReferences(second);
+                        Assert.Same(second, batch.Texture);
+                        second.Dispose();
+                        Assert.Null(batch.Texture);
+                        first.Dispose();
                     }
                 }
                 finally

@@ -434,8 +434,8 @@ namespace VisimBox.Renderer.Render2D
         }
 
         /// <summary>
-        /// Groups wrapped lines into pages of height pixels: a page ends once its lines reach the
-        /// height, for example 3 lines at Height 16 for a height of 40.
+        /// Groups wrapped lines into pages of height pixels, one line break between lines: a page
+        /// ends once its lines reach the height, for example 3 lines at Height 16 for a height of 40.
         /// </summary>
         public string[] Repage(int width, int height, string str)
         {
@@ -447,6 +447,7 @@ namespace VisimBox.Renderer.Render2D
             result.Add("");
             for (int i = 0; i < lines.Count; i++)
             {
+                if (result[ind].Length > 0 && !result[ind].EndsWith("\n")) result[ind] += "\n";
                 result[ind] += lines[i];
                 y += Height;
                 // If the line count fills the last page exactly, the result ends with an empty

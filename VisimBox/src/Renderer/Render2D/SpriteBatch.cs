@@ -7,10 +7,9 @@ using VisimBox.Resources;
 namespace VisimBox.Renderer.Render2D
 {
     /// <summary>
-    /// This is a struct, so each copy carries its own texture field; Dispose or a notification only
-    /// reaches the copy it runs on.
+    /// A class, so the texture's notifications reach the batch that is drawn.
     /// </summary>
-    public struct SpriteBatch : IDisposable, IResourceConsumer
+    public class SpriteBatch : IDisposable, IResourceConsumer
     {
         public Vertex2D[] Vertices;
         private Texture _Texture;
