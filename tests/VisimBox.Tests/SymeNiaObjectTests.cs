@@ -305,6 +305,9 @@ namespace VisimBox.Tests
                 // Looking along +X the view shows the front face.
                 Color seen = Middle();
                 Assert.True(seen.B > 200 && seen.R < 60 && seen.G < 60, "the front face is not shown: " + seen);
+                // A face set to a file that can't be loaded is left empty.
+                node.Skybox.FrontTexture = Path.Combine(dir, "missing.png");
+                Assert.Null(node.Skybox.GetTexture(2));
             });
         }
 

@@ -84,11 +84,11 @@ namespace VisimBox.Renderer.RenderObjects
             }
 
             Textures[index] = newtexture;
-            // The old texture is released before loading, so a failed load leaves the slot holding
-            // a texture this object no longer references.
+            // The old texture is released before loading, so a failed load leaves the slot empty.
             if (SkyboxTextures[index] != null)
             {
                 SkyboxTextures[index].RemoveReference(this);
+                SkyboxTextures[index] = null;
             }
             // Requires the engine singleton and its renderer to exist already.
             Texture tex = Singleton<VisimEngine>.Instance.Renderer.TextureMan.Load(Textures[index]);
