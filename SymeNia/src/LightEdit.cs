@@ -307,11 +307,11 @@ namespace SymeNia {
                 vectorEditingDir.EditedVector = OrigoDir;
             }
             vectorEditingAtt.EditedVector = OrigoAtt;
-            // These values must lie within the control ranges (angle 0..180, intensity 0..128,
-            // radius 0..1000), or the assignment throws.
-            numericUpDownAngle.Value = (decimal)OrigoAngle;
-            numericUpDownIntensity.Value = (decimal)OrigoIntensity;
-            numericUpDownRadius.Value = (decimal)OrigoRadius;
+            // Clamped to the control ranges (angle 0..180, intensity 0..128, radius 0..1000), as
+            // in UpdateFromLight, since the assignment throws outside them.
+            numericUpDownAngle.Value = (decimal)MathTools.Clamp( OrigoAngle, 0, 180 );
+            numericUpDownIntensity.Value = (decimal)MathTools.Clamp( OrigoIntensity, 0, 128 );
+            numericUpDownRadius.Value = (decimal)MathTools.Clamp( OrigoRadius, 0, 1000 );
             // Goes through the property so the enabled state of the controls follows the restored
             // type.
             SelectedLightType = OrigoType;

@@ -372,6 +372,12 @@ namespace VisimBox.Tests
                     Assert.Equal(LightTypes.Position, lamp.LightType);
                     Color after = Middle();
                     Assert.True(after.G - after.R > 80, "not lit green: " + after);
+
+                    // A value past its control's range shows at the range's end, also after Reset.
+                    lamp.SpotIntensity = 300;
+                    Click(edit, "buttonRefresh");
+                    Click(edit, "buttonReset");
+                    Assert.Equal(128m, Field<NumericUpDown>(edit, "numericUpDownIntensity").Value);
                 }
                 finally
                 {
