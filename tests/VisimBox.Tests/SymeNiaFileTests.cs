@@ -421,10 +421,12 @@ namespace VisimBox.Tests
                 // A quad of positions alone, and a material whose texture file isn't there.
                 string bare = Path.Combine(Dir, "model", "bare.obj");
                 File.WriteAllLines(bare, new[] { "mtllib bare.mtl", "v 0 0 0", "v 1 0 0", "v 1 1 0", "v 0 1 0", "usemtl gone", "f 1 2 3 4" });
-                File.WriteAllLines(Path.Combine(Dir, "model", "bare.mtl"), new[] { "newmtl gone", "Kd 0 1 0", "map_Kd gone.png" });
+                File.WriteAllLines(Path.Combine(Dir, "model", "bare.mtl"), new[] { "newmtl gone", "Kd 0 1 0", "Ns 40", "map_Kd gone.png" });
                 GeometryNode plain = Assert.IsType<GeometryNode>(Assert.Single(Import(form, bare)));
                 Assert.False(plain.Material.HasTextureElement(MaterialElement.Diffuse));
                 Assert.Equal(new ColorByte(0, 255, 0), plain.Material.GetColorElement(MaterialElement.Diffuse));
+                FieldInfo colours = plain.Material.GetType().GetField("ColorValues", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.Equal(40f, ((StandardColorValues)colours.GetValue(plain.Material)).Shininess);
                 plain.CreateMesh();
                 // Split into two triangles, each corner its own vertex.
                 Assert.Equal(6, plain.RenderMesh.Vertices.Count);

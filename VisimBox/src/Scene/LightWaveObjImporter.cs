@@ -400,8 +400,7 @@ namespace VisimBox.Scene
                 Console.DebugLine("OBJ MAT import - material " + mat.name + " has specular texture - ignoring");
             if (mat.BumpTexture != null)
                 Console.DebugLine("OBJ MAT import - material " + mat.name + " has bump texture - ignoring");
-            // Shininess from "Ns" is overwritten here by SpecCoeff, which the library reader never
-            // sets.
+            // Shininess comes from "Ns", which the library reader keeps in SpecCoeff.
             mat.colorvals.Shininess = mat.SpecCoeff;
             // Alpha of 0 is treated like 1 (opaque), because an entry with no "d" or "Tr" line
             // leaves alpha at 0. For example, 0.5 gives a diffuse alpha of 127.
@@ -516,7 +515,7 @@ namespace VisimBox.Scene
                         Console.DebugLine("OBJ mat import - value without specified name! " + line);
                         continue;
                     }
-                    curmat.colorvals.Shininess = XMLHelper.FloatFromString(line.Substring(3));
+                    curmat.SpecCoeff = XMLHelper.FloatFromString(line.Substring(3));
                     continue;
                 }
                 if (line.StartsWith("d ") || line.StartsWith("Tr "))//alpha value
