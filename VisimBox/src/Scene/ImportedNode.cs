@@ -54,11 +54,13 @@ namespace VisimBox.Scene
         }
 
         /// <summary>
-        /// filename and format are not stored by this constructor.
+        /// Stores the file and format the model is reimported from.
         /// </summary>
         public ImportedNode(string filename, string format = null)
         {
             DontSave = false; //Default is we want to save this node too
+            FileName = filename;
+            FileFormat = format;
         }
 
         public ImportedNode(System.Xml.XmlReader reader)
