@@ -152,9 +152,14 @@ namespace SymeNia
 		{
 			if (InLocalCoords)
 			{
-				// In local mode the handle takes the full target matrix, scale included. In world
-				// mode only the translation is kept, so the axes stay world-aligned.
-				mytrans = targettrans;
+				// In local mode the handle takes the target's rotation and translation, with its
+				// scale removed. In world mode only the translation is kept, so the axes stay
+				// world-aligned.
+				float uniscale;
+				Vector3 scale, pos;
+				Quaternion rot;
+				targettrans.Deconstruct(out uniscale, out scale, out rot, out pos);
+				mytrans = Matrix4.CreateTransformation(ref rot, ref pos);
 				myinverted = Matrix4.Invert(ref mytrans);
 			}
 			else

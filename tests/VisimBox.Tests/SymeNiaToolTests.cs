@@ -326,6 +326,12 @@ namespace VisimBox.Tests
                     Drag(form, OnScreen(localx * 1.65f), OnScreen(localx * 2.65f));
                     Assert.True(node.Trans.Position.Dot(localx) > 0.02f, "moved to " + node.Trans.Position);
                     Near(localx * node.Trans.Position.Dot(localx), node.Trans.Position, 1e-4f);
+
+                    // A node scaled small keeps arrows of the same size.
+                    node.Trans.Position = Vector3.Zero;
+                    node.Trans.Scale = new Vector3(0.1f);
+                    Drag(form, OnScreen(localx * 1.65f), OnScreen(localx * 2.65f));
+                    Assert.True(node.Trans.Position.Dot(localx) > 0.02f, "small node moved to " + node.Trans.Position);
                 }
                 finally { Check(form, "MoveGizmoInLocal"); }
             });
