@@ -2955,6 +2955,8 @@ namespace SymeNia
             string camname = (string)comboBoxCameras.SelectedItem;
             VisimBox.Scene.Node n = VisimBox.Singleton<VisimBox.VisimEngine>.Instance.MainScene.GetChildByFullName(camname);
             VisimBox.Scene.CameraNode camn = n as VisimBox.Scene.CameraNode;
+            // A refresh that clears the list, or a name that is no longer a camera's, selects none.
+            if (camn == null) return;
             VisimBox.Renderer.ICamera cam = camn.Camera;
             if (cam != null) RenWin.RenderContext.MainCamera = cam;
         }
