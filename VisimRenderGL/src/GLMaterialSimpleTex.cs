@@ -99,17 +99,19 @@ namespace VisimRenderGL
                     else if (reader.Name == "Texture")
                     {
                         string name = reader.GetAttribute("name");
-                        string filename = reader.GetAttribute("filename");
+                        string filename = reader.GetAttribute("file");
 
                         // The texture is loaded through the shared texture manager, so a name that
                         // is already loaded reuses that texture instead of reading the file again.
                         Texture tex = Singleton<VisimEngine>.Instance.Renderer.TextureMan.Load(name, filename);
 
                         // The texture is swapped here as in SetTextureElement, but a failed load
-                        // leaves the material with no texture.
+                        // leaves the material with no texture. HasAlpha follows the texture, as in
+                        // the constructor.
                         if (Tex != null) Tex.RemoveReference(this);
                         Tex = tex;
                         if (Tex != null) Tex.AddReference(this);
+                        HasAlpha = Tex != null && Tex.HasAlpha;
                     }
                 }
                 else

@@ -61,6 +61,8 @@ namespace VisimRenderGL
             // used instead of GL.Disable so that _fog stays in step with GL state.
             bool f = Fog;
             Fog = false;
+            // Lighting is turned off for the skybox and turned on again at the end if it was on.
+            bool lit = GL.IsEnabled(EnableCap.Lighting);
             // Culling is off because the camera sits inside the cube and sees the back sides of
             // its faces. CullFace is always enabled again afterwards, whatever it was on entry.
             GL.Disable(EnableCap.CullFace);
@@ -165,6 +167,7 @@ namespace VisimRenderGL
             // drawn.
             GL.Disable(EnableCap.Texture2D);
             GL.Enable(EnableCap.CullFace);
+            if (lit) GL.Enable(EnableCap.Lighting);
 
             Fog = f;
 
@@ -465,8 +468,8 @@ namespace VisimRenderGL
         }
     
         /// <summary>
-        /// Strip and fan types are drawn as plain lists, because they map to Triangles, Quads or
-        /// Lines here. Each primitive therefore takes its own full set of vertices.
+        /// Strip and fan types are drawn as strips and fans, so they take any count of vertices
+        /// (quad strips an even count).
         /// </summary>
         public void GetBeginMode(PrimitiveTypes type, out BeginMode bm, out int vertperelement)
         {
@@ -478,12 +481,12 @@ namespace VisimRenderGL
                     vertperelement = 3;
                     break;
                 case PrimitiveTypes.TriangleStrip:
-                    bm = BeginMode.Triangles;
-                    vertperelement = 3;
+                    bm = BeginMode.TriangleStrip;
+                    vertperelement = 1;
                     break;
                 case PrimitiveTypes.TriangleFan:
-                    bm = BeginMode.Triangles;
-                    vertperelement = 3;
+                    bm = BeginMode.TriangleFan;
+                    vertperelement = 1;
                     break;
                 case PrimitiveTypes.QuadList:
                 case PrimitiveTypes.IndexedQuadList:
@@ -491,8 +494,8 @@ namespace VisimRenderGL
                     vertperelement = 4;
                     break;
                 case PrimitiveTypes.QuadStrip:
-                    bm = BeginMode.Quads;
-                    vertperelement = 4;
+                    bm = BeginMode.QuadStrip;
+                    vertperelement = 2;
                     break;
                 case PrimitiveTypes.Quad:
                     bm = BeginMode.Quads;
@@ -510,8 +513,8 @@ namespace VisimRenderGL
                     vertperelement = 2;
                     break;
                 case PrimitiveTypes.LinesStrip:
-                    bm = BeginMode.Lines;
-                    vertperelement = 2;
+                    bm = BeginMode.LineStrip;
+                    vertperelement = 1;
                     break;
                   
                 case PrimitiveTypes.Line:
@@ -534,11 +537,10 @@ namespace VisimRenderGL
             GetBeginMode(type, out bm, out vertperelement);
            
 
-            if (startindex >= varray.Count)
+            if (startindex >= indices.Length)
                 throw new ArgumentException("RenderIndexedMesh: starting index too high!");
 
-            // count defaults to the number of indices from startindex. Note that startindex is
-            // checked against the vertex count, not against the index count.
+            // count defaults to the number of indices from startindex.
             if (count == 0)
                 count = indices.Length - startindex;
 
@@ -677,6 +679,7 @@ namespace VisimRenderGL
         }
 
         protected internal bool _IS2D=false;
+        bool _lit2D;
         public override void Start2DRender()
         {
             // Calling this twice must not push a second pair of matrices, because Stop2DRender
@@ -701,6 +704,7 @@ namespace VisimRenderGL
             LoadMatrix(ref proj2d);
             GL.MatrixMode(MatrixMode.Modelview);
 
+            _lit2D = GL.IsEnabled(EnableCap.Lighting);
             GL.Disable(EnableCap.Lighting);
             // 2D drawing is filled whatever the view's quality; the next frame's viewport sets
             // the 3D mode again.
@@ -721,9 +725,8 @@ namespace VisimRenderGL
             GL.PopMatrix();
 
             _IS2D = false;
-            // Lighting is turned on again whether or not it was on before Start2DRender, so any
-            // caller that had lighting off gets it back on.
-            GL.Enable(EnableCap.Lighting);
+            // Lighting is turned on again only if it was on before Start2DRender.
+            if (_lit2D) GL.Enable(EnableCap.Lighting);
         }
         public override void DrawPoint(int x, int y)
         {

@@ -10,6 +10,7 @@ using VisimBox.Renderer;
 using VisimBox.Renderer.Render2D;
 using VisimBox.Renderer.RenderObjects;
 using VisimBox.Scene;
+using OpenTK.Graphics.OpenGL;
 using Xunit;
 
 namespace VisimBox.Tests
@@ -86,7 +87,36 @@ namespace VisimBox.Tests
         }
 
         [Fact]
-        public void Renderer_DrawsTextOverTheBackgroundAtTheFontsHeight()
+        public void MaterialLibrary_ReadsBackATexturedMaterialWithItsTextureAndAlpha()
+        {
+            string png = Path.Combine(Path.GetTempPath(), "glass" + Guid.NewGuid().ToString("N") + ".png");
+            string lib = Path.ChangeExtension(png, ".xml");
+            using (Bitmap bmp = new Bitmap(4, 4))
+                bmp.Save(png, ImageFormat.Png);
+            try
+            {
+                Ui.Run(() =>
+                {
+                    VisimBox.Renderer.Renderer r = Ui.Engine().Renderer;
+                    IRenderMaterial glass = r.MaterialMan.Add("glass", png);
+                    string texture = glass.GetTextureElement(MaterialElement.Diffuse).Name;
+                    Assert.True(r.MaterialMan.SaveLibrary(lib));
+                    r.MaterialMan.Remove(glass.Name);
+                    r.TextureMan.Remove(texture);
+
+                    Assert.True(r.MaterialMan.LoadLibrary(lib));
+                    IRenderMaterial back = r.MaterialMan[glass.Name];
+                    Assert.Equal(RenderMaterialType.SimpleTextured, back.MaterialType);
+                    Assert.NotNull(back.GetTextureElement(MaterialElement.Diffuse));
+                    Assert.True(back.HasAlpha);
+                    r.MaterialMan.Remove(back.Name);
+                });
+            }
+            finally { File.Delete(png); File.Delete(lib); }
+        }
+
+        [Fact]
+        public void Renderer_DrawsTextStripsAndIndexSlicesOverTheBackground_AndLeavesLightingAsItWas()
         {
             const string text = "Hg|(Mars)";
             Ui.Run(() =>
@@ -101,9 +131,29 @@ namespace VisimBox.Tests
                     int width = font.GetLineWidth(text);
 
                     rc.StartFrame();
+                    // The default material is plain white and unlit.
+                    IRenderMaterial plain = engine.Renderer.MaterialMan["default"];
+                    RendererEventArgs args = new RendererEventArgs(engine.Renderer, rc, rc.MainCamera, 0);
+                    plain.Activate(args);
                     rc.Start2DRender();
                     rc.DrawText(10, 40, text, ColorByte.White);
+                    plain.Activate(args);
+                    // A square at 100..160 as a strip of four corners.
+                    var strip = new VertexArray<PositionVertex>(new[] { new PositionVertex(100, 100, 0), new PositionVertex(160, 100, 0),
+                        new PositionVertex(100, 160, 0), new PositionVertex(160, 160, 0) });
+                    rc.RenderIndexedMesh(strip, new[] { 0, 1, 2, 3 }, PrimitiveTypes.TriangleStrip);
+                    // A square at 200..260 of four triangles round its centre, of which the last
+                    // two (bottom and left) are drawn.
+                    var square = new VertexArray<PositionVertex>(new[] { new PositionVertex(200, 200, 0), new PositionVertex(260, 200, 0),
+                        new PositionVertex(260, 260, 0), new PositionVertex(200, 260, 0), new PositionVertex(230, 230, 0) });
+                    rc.RenderIndexedMesh(square, new[] { 0, 1, 4, 1, 2, 4, 2, 3, 4, 3, 0, 4 }, PrimitiveTypes.IndexedTriangleList, 6, 6);
                     rc.Stop2DRender();
+                    Assert.False(GL.IsEnabled(EnableCap.Lighting));
+
+                    engine.Renderer.LightMan.EnableLighting(true);
+                    SkyboxData sky = new SkyboxData(new string[6], new Vector3(100));
+                    rc.DrawSkybox(ref sky);
+                    Assert.True(GL.IsEnabled(EnableCap.Lighting));
                     rc.EndFrame();
 
                     using (Bitmap shot = rc.GetScreenShot())
@@ -129,6 +179,13 @@ namespace VisimBox.Tests
                         // squashed part of it.
                         Assert.True(top >= 0 && bottom - top + 1 >= font.Height * 3 / 4,
                             "ink rows " + top + ".." + bottom + " of height " + font.Height);
+
+                        int white = Color.White.ToArgb(), blue = Color.FromArgb(0, 0, 255).ToArgb();
+                        Assert.Equal(white, shot.GetPixel(110, 150).ToArgb());
+                        Assert.Equal(white, shot.GetPixel(150, 110).ToArgb());
+                        Assert.Equal(white, shot.GetPixel(230, 250).ToArgb());
+                        Assert.Equal(white, shot.GetPixel(210, 230).ToArgb());
+                        Assert.Equal(blue, shot.GetPixel(230, 210).ToArgb());
                     }
 
                     // Text wrapped to a width keeps a break between the lines of a page.
