@@ -186,6 +186,69 @@ namespace VisimBox.Tests
             }
         }
 
+        static PhysicalContact Contact(RigidBody first, RigidBody second, Vector3 point, Vector3 normal, float restitution = 0)
+        {
+            PhysicalContact contact = new PhysicalContact();
+            contact.ContactPoint1 = point;
+            contact.ContactNormal = normal;
+            contact.SetBodyData(first, second, 0, restitution);
+            contact.CalcInternal(0.02f);
+            return contact;
+        }
+
+        [Fact]
+        public void Contact_WithAnImmovableBodyOffItsCentre_BouncesBackAlongAnOrthonormalBasis()
+        {
+            // A ball falling at 2 onto a body of infinite mass whose centre is 5 to the side.
+            RigidBody ball = Ball(null, new Vector3(0, 0, 1));
+            ball.Velocity = new Vector3(0, 0, -2);
+            RigidBody wall = Ball(null, new Vector3(5, 0, -1));
+            wall.InvertedMass = 0;
+            Vector3 v1 = Vector3.Zero, v2 = Vector3.Zero, r1 = Vector3.Zero, r2 = Vector3.Zero;
+            Contact(ball, wall, Vector3.Zero, Vector3.UnitZ, 0.5f).ApplyVelocityChange(ref v1, ref v2, ref r1, ref r2);
+            Assert.Equal(1f, ball.Velocity.Z, 3);
+
+            // A normal nearer the Y axis than the X axis.
+            Matrix3 basis = Contact(ball, wall, Vector3.Zero, new Vector3(0.6f, 0.8f, 0)).ContactToWorld;
+            Vector3[] axes = { basis.Column0, basis.Column1, basis.Column2 };
+            for (int i = 0; i < 3; i++)
+                for (int j = 0; j < 3; j++)
+                    Assert.Equal(i == j ? 1f : 0f, axes[i].Dot(axes[j]), 4);
+        }
+
+        [Fact]
+        public void SleepingPair_StaysAsleepWhenPushedApart_AndTurnsAsABodySetUpAfresh()
+        {
+            Matrix3 inertia = Matrix3.CreateInertiaCuboid(1, 2, 3, 1);
+            RigidBody[] pair = new RigidBody[2];
+            for (int i = 0; i < 2; i++)
+            {
+                pair[i] = Body(null, new Sphere(Vector3.Zero, 1), inertia, new Vector3(0, 0, 2 * i));
+                pair[i].UpdateValues();
+                pair[i].CanSleep = true;
+                pair[i].Sleeping = true;
+            }
+            PhysicalContact contact = Contact(pair[0], pair[1], new Vector3(0.5f, 0.3f, 1), -Vector3.UnitZ);
+            contact.Penetration = 0.5f;
+            contact.SetAwake();
+            Assert.True(pair[0].Sleeping && pair[1].Sleeping);
+            Vector3 v1 = Vector3.Zero, v2 = Vector3.Zero, r1 = Vector3.Zero, r2 = Vector3.Zero;
+            contact.ApplyPositionChange(ref v1, ref v2, ref r1, ref r2);
+            Assert.True(r1.Length > 0.01f, r1.ToString());
+
+            // The same push turns the moved body as it turns a body set up in its new place.
+            RigidBody fresh = Body(null, new Sphere(Vector3.Zero, 1), inertia, pair[0].Position);
+            fresh.Rotation = pair[0].Rotation;
+            fresh.UpdateValues();
+            foreach (RigidBody body in new[] { pair[0], fresh })
+            {
+                PhysicalContact push = Contact(body, null, body.Position + new Vector3(0.5f, 0.5f, 0.5f), Vector3.UnitX);
+                push.DesiredDeltaV = 1;
+                push.ApplyVelocityChange(ref v1, ref v2, ref r1, ref r2);
+            }
+            Assert.True(fresh.AngularVelocity.Distance(pair[0].AngularVelocity) < 1e-4f, fresh.AngularVelocity + " " + pair[0].AngularVelocity);
+        }
+
         [Fact]
         public void SpheresAtOneCentre_GetAUnitContactNormal()
         {

@@ -101,9 +101,9 @@ namespace VisimBox.Physics
             bool w1 = First.Sleeping;
             bool w2 = Second.Sleeping;
 
-            // Only one body is woken here: when both are asleep only the first wakes, and a pair
-            // that is both awake is left alone.
-            if (w1 || w2)
+            // Only a sleeping body touching an awake one is woken; a pair that is both asleep or
+            // both awake is left alone.
+            if (w1 != w2)
             {
                 if (w1) First.Sleeping = false; else Second.Sleeping = false;
             }
@@ -120,13 +120,13 @@ namespace VisimBox.Physics
         public void ApplyVelocityChange(ref Vector3 velocityChange1, ref Vector3 velocityChange2,
                                    ref Vector3 rotationChange1, ref Vector3 rotationChange2)
         {
-            // A missing or immovable second body gets an identity matrix so the impulse helpers
-            // get a defined argument; its impulse is never applied below.
+            // A missing or immovable second body gets a zero matrix, so it adds no turning to the
+            // impulse helpers; its impulse is never applied below.
             Matrix3 invInertia1 = First.InvertedInertiaWorld;
             Matrix3 invInertia2;
             if (Second != null && Second.InvertedMass != 0)
                 invInertia2 = Second.InvertedInertiaWorld;
-            else invInertia2 = Matrix3.Identitity;
+            else invInertia2 = new Matrix3();
 
             // With zero friction the impulse has only a normal component, so the cheaper scalar
             // solve is enough.
@@ -268,8 +268,8 @@ namespace VisimBox.Physics
                     rot.AddVector(ref angular2, 1.0f);
                 }
                 Bodies[i].Rotation = rot;
-                // Sleeping bodies skip refreshing their derived data.
-                if (!Bodies[i].Sleeping) Bodies[i].UpdateValues();
+                // Derived data is refreshed for sleeping bodies too, as they were moved.
+                Bodies[i].UpdateValues();
             }
         }
 
@@ -429,7 +429,7 @@ namespace VisimBox.Physics
                 tangents[0].Z = ContactNormal.Y * s;
                 tangents[1].X = ContactNormal.Y * tangents[0].Z - ContactNormal.Z * tangents[0].Y;
                 tangents[1].Y = -ContactNormal.X * tangents[0].Z;
-                tangents[1].Z = ContactNormal.X * tangents[0].Z;
+                tangents[1].Z = ContactNormal.X * tangents[0].Y;
             }
 
             // Column 0 is the normal, so contact-space X is the normal direction used by the
