@@ -301,6 +301,35 @@ namespace VisimBox.Tests
             }
         }
 
+        static OOBox UnitOOBox()
+        {
+            OOBox box = new OOBox();
+            box.HalfSize = new Vector3(1);
+            box.Axes = new[] { Vector3.UnitX, Vector3.UnitY, Vector3.UnitZ };
+            return box;
+        }
+
+        [Fact]
+        public void ClosestPoint_OfASegmentOrARayPastABox_LiesOnTheLine()
+        {
+            // A segment 10 long passing the box at x = 3: its point nearest to the box's near
+            // corners is across from them, at y = -1.
+            Vector3 from = new Vector3(3, -5, 0.5f), to = new Vector3(3, 5, 0.5f), onbox, online;
+            CollisionSolver.ClosestPoint.LineSegmentOOBox(ref from, ref to, UnitOOBox(), out onbox, out online);
+            Near(new Vector3(3, -1, 0.5f), online);
+            Assert.Equal(1f, onbox.X);
+            Assert.Equal(-1f, onbox.Y);
+
+            // A ray passing 0.3 beside the box, and one hitting its top; a ball of radius 1.5
+            // moving up beside the box touches it from the start.
+            Assert.Equal(0.3f, UnitOOBox().Distance(new Ray(new Vector3(1.3f, 0.3f, 10), new Vector3(0, 0, -1))), 4);
+            Assert.Equal(0f, UnitOOBox().IntersectsMoving(1.5f, new Ray(new Vector3(1.3f, 0.3f, 0), Vector3.UnitZ), 5));
+            Ray down = new Ray(new Vector3(0.2f, 0.3f, 10), new Vector3(0, 0, -5));
+            IIntersectionInfo hit = IntersectionInfo.CreateNew();
+            Assert.True(UnitOOBox().GetIntersectionInfo(down, ref hit));
+            Near(new Vector3(0.2f, 0.3f, 1), hit.IntersectionPoint);
+        }
+
         class Item : ISpatialyIndexable
         {
             public ISpatialIndex SpatialIndex { get; set; }

@@ -86,18 +86,18 @@ namespace VisiMath.Collisions
                 for (int i = 0; i < 6; i++)
                 {
                     Vector3[] points = new Vector3[4];
-                    // Each face starts at index i * 6 in the array from GetQuads; only its first
-                    // four entries are passed on as the quad corners.
-                    points[0] = quad[i * 6];
-                    points[1] = quad[i * 6 + 1];
-                    points[2] = quad[i * 6 + 2];
-                    points[3] = quad[i * 6 + 3];
+                    // Each face takes four entries of the array from GetQuads, from index i * 4.
+                    points[0] = quad[i * 4];
+                    points[1] = quad[i * 4 + 1];
+                    points[2] = quad[i * 4 + 2];
+                    points[3] = quad[i * 4 + 3];
 
                     Vector3 onq; float d;
                     LineQuad(ref origin, ref normal, points, out onq, out d);
                     // The point on the line at parameter d is compared with the face's chosen
                     // corner. The face whose corner lies closest to the line wins.
-                    Vector3 tp = new Vector3(ref origin, d);
+                    Vector3 tp = origin;
+                    tp.AddScaled(ref normal, d);
                     float td = tp.Distance(ref onq);
                     if (td < dist)
                     {
@@ -111,17 +111,18 @@ namespace VisiMath.Collisions
             public static void LineSegmentOOBox(ref Vector3 origin, ref Vector3 target, OOBox box, out Vector3 onbox, out Vector3 online)
             {
                 float t;
-                // The direction keeps the segment's length, which fulldist records for scaling t.
+                // The direction is made unit length, so t is a distance along the segment, which
+                // is fulldist long.
                 Vector3 normal = Vector3.Substract(ref target, ref origin);
                 float fulldist = normal.Length;
+                normal.Divide(fulldist);
 
                 LineOOBox(ref origin, ref normal, box, out onbox, out t);
-                // Clamping t to 0..1 keeps the reported point within the segment's parameter
-                // range. The direction passed to LineOOBox is target minus origin and is not
-                // normalized.
-                MathTools.Clamp(ref t, 0, 1);
+                // Clamping t to 0..fulldist keeps the reported point within the segment.
+                MathTools.Clamp(ref t, 0, fulldist);
 
-                online = new Vector3(ref origin, t * fulldist);
+                online = origin;
+                online.AddScaled(ref normal, t);
             }
         }
         #endregion
@@ -145,10 +146,10 @@ namespace VisiMath.Collisions
                 for (int i = 0; i < 6; i++)
                 {
                     // Each face is tested as two triangles, corners 0,1,2 and then 2,3,0, so both
-                    // halves of the quad are covered. Faces are read with a stride of 6 entries in
+                    // halves of the quad are covered. Faces are read with a stride of 4 entries in
                     // the array from GetQuads.
                     if (MathTools.IntersectionRayTriangle(ref origin, ref normal,
-                        ref quad[i * 6], ref quad[i * 6 + 1], ref quad[i * 6 + 2], out t, out ip, false))
+                        ref quad[i * 4], ref quad[i * 4 + 1], ref quad[i * 4 + 2], out t, out ip, false))
                     {
                         if (!float.IsNaN(t))
                         {
@@ -158,7 +159,7 @@ namespace VisiMath.Collisions
                     }
 
                     if (MathTools.IntersectionRayTriangle(ref origin, ref normal,
-                        ref quad[i * 6 + 2], ref quad[i * 6 + 3], ref quad[i * 6], out t, out ip, false))
+                        ref quad[i * 4 + 2], ref quad[i * 4 + 3], ref quad[i * 4], out t, out ip, false))
                     {
                         if (!float.IsNaN(t))
                         {

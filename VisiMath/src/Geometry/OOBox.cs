@@ -260,10 +260,9 @@ namespace VisiMath.Geometry
 			if ((float.IsNaN(i)) || (i < 0)) return false;
 			inters.Distance = i;
 			inters.GeoObject = this;
-			// This constructor takes the origin and a distance and appears to place the point
-			// along the ray, as in IntersectsMoving. Direction should be unit length for Distance
-			// to match world units.
-			inters.IntersectionPoint = new Vector3(obj.Origin, i);
+			// The point lies i along the ray. Direction should be unit length for Distance to
+			// match world units.
+			inters.IntersectionPoint = obj.TravelTo(i);
 			return true;
 		}
 
@@ -278,7 +277,7 @@ namespace VisiMath.Geometry
 			// The closest parameter on the infinite line is limited to the swept segment [0,
 			// maxdistance] before the sphere center is tested.
 			MathTools.Clamp(ref linepos, 0, maxdistance);
-			Vector3 spherePos = new Vector3(ref ray.Origin, linepos);
+			Vector3 spherePos = ray.TravelTo(linepos);
 			// Squared distances avoid a square root. Touching, where the gap equals the radius,
 			// counts as a hit. -1 signals no collision.
 			if (BoxPos.DistanceSquared(ref spherePos) - radius * radius <= 0)
@@ -295,7 +294,7 @@ namespace VisiMath.Geometry
 			CollisionSolver.ClosestPoint.LineOOBox(ref ray.Origin, ref ray.Direction, this, out p, out dist);
 			// A closest approach behind the ray origin is reported as NaN, not as a distance.
 			if (dist < 0) return float.NaN;
-			Vector3 testPos = new Vector3(ray.Origin, dist);
+			Vector3 testPos = ray.TravelTo(dist);
 			return Distance(ref testPos);
 		}
 		/// <summary>
